@@ -1,0 +1,7 @@
+using Shared;
+
+namespace ImportWizard
+{
+    public  delegate void  EventHandlerForExcelImport(object sender, EventArgumentForExcelImport Earg);
+    
+}

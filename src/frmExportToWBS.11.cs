@@ -1,0 +1,23 @@
+/*
+ * Declares, inside the partial export form class, an int-backed enum that numbers the two import
+ * file types, MsExcel and MsProject.
+ */
+using System.Resources;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using ImportWizard.COMMon;
+using Search;
+using Shared;
+using WMsg;
+using Nuc;
+using LevelManager;
+using System.Xml.Serialization;
+
+namespace ImportWizard {
+	public partial class frmExportToWBS : System.Windows.Forms.Form {
+		public enum ImportFileTypes : int {
+			MsExcel = 0,
+			MsProject = 1,
+		}
+	}
+}
