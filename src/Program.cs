@@ -45,8 +45,8 @@ namespace ImportWizard
         }
 
         /// <summary>
-        /// Creates the program's Tools from App.config; the environment's PGPORT, where set, names
-        /// the port of the database.
+        /// Creates the program's Tools from App.config, for a login session numbered by the
+        /// process; the environment's PGPORT, where set, names the port of the database.
         /// </summary>
         public static Shared.Tools CreateTools()
         {
@@ -55,7 +55,9 @@ namespace ImportWizard
             string sPort = Environment.GetEnvironmentVariable("PGPORT");
             if (!string.IsNullOrEmpty(sPort)) oBuilder["Port"] = sPort;
             return new Shared.Tools(oBuilder.ConnectionString, ConfigurationManager.AppSettings["LoginName"],
-                ConfigurationManager.AppSettings["ApplicationName"], ConfigurationManager.AppSettings["ErrorLogFile"]);
+                System.Diagnostics.Process.GetCurrentProcess().Id, ConfigurationManager.AppSettings["ApplicationName"],
+                ConfigurationManager.AppSettings["ErrorLogFile"], Convert.ToInt32(ConfigurationManager.AppSettings["TaskSecurity"]),
+                Convert.ToInt32(ConfigurationManager.AppSettings["IntegratePart"]), ConfigurationManager.AppSettings["DateTimeFormat"]);
         }
 
         /// <summary>

@@ -1,6 +1,8 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.IO;
+using System.Text;
 using SqlServer;
 
 namespace Shared
@@ -12,6 +14,11 @@ namespace Shared
     /// </summary>
     public class Tools
     {
+        /// <summary>
+        /// What the program's functions return on success.
+        /// </summary>
+        public const int FUNCTION_SUCCESS_RETURN_CODE = 1;
+
         private readonly SqlServerConnection oConnection;
         private readonly string sErrorLogFile;
 
@@ -34,19 +41,59 @@ namespace Shared
         public string LoginName { get; private set; }
 
         /// <summary>
+        /// Number of this login session, which keeps the session's rows in the staging tables
+        /// apart from those of other sessions.
+        /// </summary>
+        public int SloginID { get; private set; }
+
+        /// <summary>
+        /// SloginID as text, as the staging tables hold it.
+        /// </summary>
+        public string sLogin_ID
+        {
+            get { return SloginID.ToString(); }
+        }
+
+        /// <summary>
+        /// 1 when the rights of the user on single tasks limit what the user sees of a WBS.
+        /// </summary>
+        public int TaskSecurity { get; private set; }
+
+        /// <summary>
+        /// 1 when the program works with parts, 0 when part fields are left out.
+        /// </summary>
+        public int IntegratePart { get; private set; }
+
+        /// <summary>
+        /// Format of dates and times as the user writes them.
+        /// </summary>
+        public string sLocalDateTimeFormat { get; private set; }
+
+        /// <summary>
+        /// 1 once the login session has expired; the session of this program lasts as long as
+        /// the program runs.
+        /// </summary>
+        public int miLoginSessionExpired = 0;
+
+        /// <summary>
         /// The program's dialogs that the module opens.
         /// </summary>
         public CShowObj oIShowObj { get; private set; }
 
         /// <summary>
-        /// Connects to the database and logs in as vsLoginName.
+        /// Connects to the database and logs in as vsLoginName, for the session viLoginId.
         /// </summary>
-        public Tools(string vsConnectionString, string vsLoginName, string vsApplicationName, string vsErrorLogFile)
+        public Tools(string vsConnectionString, string vsLoginName, int viLoginId, string vsApplicationName, string vsErrorLogFile,
+            int viTaskSecurity, int viIntegratePart, string vsLocalDateTimeFormat)
         {
             oConnection = new SqlServerConnection(vsConnectionString);
             LoginName = vsLoginName;
+            SloginID = viLoginId;
             ApplicationName = vsApplicationName;
             sErrorLogFile = vsErrorLogFile;
+            TaskSecurity = viTaskSecurity;
+            IntegratePart = viIntegratePart;
+            sLocalDateTimeFormat = vsLocalDateTimeFormat;
             oIShowObj = new CShowObj();
         }
 
@@ -83,21 +130,68 @@ namespace Shared
         }
 
         /// <summary>
+        /// The first value that the query vsSql gives, as text; empty when it gives no row.
+        /// </summary>
+        public void GetFieldValue(string vsSql, ref string rsValue, ref string rsErr)
+        {
+            try
+            {
+                DataTable oTable = oConnection.Query(vsSql);
+                rsValue = oTable.Rows.Count > 0 && oTable.Columns.Count > 0 ? oTable.Rows[0][0].ToString() : string.Empty;
+                rsErr = string.Empty;
+            }
+            catch (Exception ex)
+            {
+                rsErr = ex.Message;
+            }
+        }
+
+        /// <summary>
         /// Runs the statements of vsSql as one unit: outside an explicit transaction they are
         /// committed together or not at all. rsResults gets the rows each element changed.
         /// </summary>
         public int ExecuteSQL(string vsTarget, string[] vsSql, ref string[] rsResults, ref string rsErr)
         {
-            bool bOwnTransaction = !oConnection.InTransaction;
-            rsResults = new string[vsSql.Length];
-            try
+            string[] sResults = new string[vsSql.Length];
+            rsResults = sResults;
+            return AsOneUnit(() =>
             {
-                if (bOwnTransaction) oConnection.BeginTransaction();
                 for (int i = 0; i < vsSql.Length; i++)
                 {
                     if (!string.IsNullOrWhiteSpace(vsSql[i]))
-                        rsResults[i] = oConnection.Execute(vsSql[i]).ToString();
+                        sResults[i] = oConnection.Execute(vsSql[i]).ToString();
                 }
+            }, ref rsErr);
+        }
+
+        /// <summary>
+        /// Runs the statements of vsPreSql, then copies the one table of voDs into the table
+        /// vsTable, each column into the column of the same name; all or nothing outside an
+        /// explicit transaction. vsResults is not used.
+        /// </summary>
+        public int BulkCopy(DataSet voDs, string[] vsPreSql, string[] vsResults, string vsTable, ref string rsErr)
+        {
+            return AsOneUnit(() =>
+            {
+                foreach (string sSql in vsPreSql ?? new string[0])
+                {
+                    if (!string.IsNullOrWhiteSpace(sSql)) oConnection.Execute(sSql);
+                }
+                oConnection.BulkCopy(voDs.Tables[0], vsTable);
+            }, ref rsErr);
+        }
+
+        /// <summary>
+        /// Runs voWork as one unit: in a transaction of its own when none is open, committed when
+        /// voWork succeeds and rolled back when it fails. Returns 1, or -1 with the error in rsErr.
+        /// </summary>
+        private int AsOneUnit(Action voWork, ref string rsErr)
+        {
+            bool bOwnTransaction = !oConnection.InTransaction;
+            try
+            {
+                if (bOwnTransaction) oConnection.BeginTransaction();
+                voWork();
                 if (bOwnTransaction) oConnection.Commit();
                 rsErr = string.Empty;
                 return 1;
@@ -161,6 +255,63 @@ namespace Shared
         public string CompileSQL(string vsText)
         {
             return vsText == null ? string.Empty : vsText.Replace("'", "''");
+        }
+
+        /// <summary>
+        /// Makes a text safe inside a LIKE pattern of a DataTable filter: its wildcard and
+        /// bracket characters stand for themselves.
+        /// </summary>
+        public string CompileRowFilter(string vsText)
+        {
+            StringBuilder oText = new StringBuilder();
+            foreach (char c in vsText ?? string.Empty)
+                oText.Append(c == '*' || c == '%' || c == '[' || c == ']' ? "[" + c + "]" : c.ToString());
+            return oText.ToString();
+        }
+
+        /// <summary>
+        /// Makes a value fit into one field of a tab-separated line: tabs and line breaks
+        /// become blanks.
+        /// </summary>
+        public string CompileSpecialCharacter(string vsText)
+        {
+            return (vsText ?? string.Empty).Replace("\r\n", " ").Replace('\t', ' ').Replace('\r', ' ').Replace('\n', ' ');
+        }
+
+        /// <summary>
+        /// Checks that rsInput, the value of the field vsField, is a date; trims it. Returns 1
+        /// with rsErr empty for a date, else -1 with rsErr telling why.
+        /// </summary>
+        public int ValidateDate(ref string rsInput, string vsField, ref string rsErr)
+        {
+            DateTime dtValue;
+            rsInput = (rsInput ?? string.Empty).Trim();
+            if (DateTime.TryParse(rsInput, CultureInfo.CurrentCulture, DateTimeStyles.None, out dtValue)
+                || DateTime.TryParse(rsInput, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtValue))
+            {
+                rsErr = string.Empty;
+                return 1;
+            }
+            rsErr = "Invalid date '" + rsInput + "'" + (string.IsNullOrEmpty(vsField) ? "" : " in " + vsField) + ".";
+            return -1;
+        }
+
+        /// <summary>
+        /// The whole number a text gives, rounded; 0 for a text that is no number.
+        /// </summary>
+        public int ConvertToInt(string vsText)
+        {
+            double dValue;
+            return double.TryParse(vsText, NumberStyles.Any, CultureInfo.CurrentCulture, out dValue) ? System.Convert.ToInt32(dValue) : 0;
+        }
+
+        /// <summary>
+        /// True when a text is a number.
+        /// </summary>
+        public static bool IsNumeric(string vsText)
+        {
+            double dValue;
+            return double.TryParse(vsText, NumberStyles.Any, CultureInfo.CurrentCulture, out dValue);
         }
 
         /// <summary>

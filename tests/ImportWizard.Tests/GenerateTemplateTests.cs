@@ -14,7 +14,7 @@ namespace ImportWizard.Tests
     /// </summary>
     public class GenerateTemplateTests
     {
-        private Shared.Tools oTools = Program.CreateTools();
+        private static Shared.Tools oTools = Program.CreateTools();
 
         public GenerateTemplateTests()
         {

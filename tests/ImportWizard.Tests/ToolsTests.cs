@@ -8,7 +8,7 @@ namespace ImportWizard.Tests
     /// </summary>
     public class ToolsTests
     {
-        private Shared.Tools oTools = Program.CreateTools();
+        private static Shared.Tools oTools = Program.CreateTools();
         private string sErr = "text of an earlier error";
         private string[] sResults = null;
 
