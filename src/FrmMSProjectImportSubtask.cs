@@ -2,7 +2,7 @@
  * Shows the first table of oDsDetails as a task tree and hands the edited table back to the
  * caller. The caller fills oDsDetails and shows the form. Load renames spreadsheet-sourced columns
  * to the names the tree binds to, then binds the table and expands every node. The import button
- * commits edits and clears WORK_PERCENT on every task that has children. It then renames most
+ * commits edits and clears WORK_PERCENT on every task that has children. It then renames the
  * columns back to their spreadsheet names, sets iRestartImport to 1 and closes. Close only closes
  * the form.
  */
@@ -100,6 +100,7 @@ namespace ImportWizard
 					oDsDetails.Tables[0].Columns["SCH_START_DATE\\W"].ColumnName = "SCH_START_DATE";
 					oDsDetails.Tables[0].Columns["SCH_FINISH_DATE\\W"].ColumnName = "SCH_FINISH_DATE";
 					oDsDetails.Tables[0].Columns["CONTRIBUTION_TO_PROJECT\\W"].ColumnName = "CONTRIBUTION_TO_PROJECT";
+					oDsDetails.Tables[0].Columns["BUDGETED_DURATION\\W"].ColumnName = "BUDGETED_DURATION";
 					oDsDetails.Tables[0].Columns["PERCENT_COMPLETED\\W"].ColumnName = "WORK_PERCENT";
 					oDsDetails.Tables[0].Columns["TASK_CODE\\W"].ColumnName = "TASK_CODE";
 					oDsDetails.Tables[0].Columns["CUST_WEIGHTAGE\\W"].ColumnName = "CUST_WEIGHTAGE";
@@ -169,6 +170,7 @@ namespace ImportWizard
 					oDsDetails.Tables[0].Columns["SCH_START_DATE"].ColumnName = "SCH_START_DATE\\W";
 					oDsDetails.Tables[0].Columns["SCH_FINISH_DATE"].ColumnName = "SCH_FINISH_DATE\\W";
 					oDsDetails.Tables[0].Columns["BUDGETED_DURATION"].ColumnName = "BUDGETED_DURATION\\W";
+					oDsDetails.Tables[0].Columns["CONTRIBUTION_TO_PROJECT"].ColumnName = "CONTRIBUTION_TO_PROJECT\\W";
 					oDsDetails.Tables[0].Columns["WORK_PERCENT"].ColumnName = "PERCENT_COMPLETED\\W";
 					oDsDetails.Tables[0].Columns["TASK_CODE"].ColumnName = "TASK_CODE\\W";
 					oDsDetails.Tables[0].Columns["CUST_WEIGHTAGE"].ColumnName = "CUST_WEIGHTAGE\\W";

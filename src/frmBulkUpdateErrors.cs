@@ -11,18 +11,13 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using CustomProperties.CPCtrlMgr;
 using System.Data;
 using Shared;
-using ComponentsExchanger;
 using System.Reflection;
 using DevExpress.XtraTreeList.Nodes;
-using ImportWizard.Common;
 using DevExpress.XtraTreeList.Columns;
-using CommonFunctions;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraTreeList;
-using ImportWizard.DataAccess;
 
 
 namespace ImportWizard

@@ -14,7 +14,6 @@ using System.Collections;
 using System.Data;
 using System.Text;
 using System.Windows.Forms;
-using DevExpress.Data.Filtering;
 using DevExpress.Utils;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraEditors;

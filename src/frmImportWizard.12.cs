@@ -8,7 +8,6 @@ using System.Security.Cryptography;
 
 using Shared;
 using SpreadsheetGear.Advanced.Cells;
-using DevExpress;
 using CustomPropertyUI;
 using WSecurity;
 

@@ -12,7 +12,6 @@ using Utilities;
 using WorkBreakDown;
 using System.Collections.Generic;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraEditors.DXErrorProvider;
 
 namespace ImportWizard
 {

@@ -16,7 +16,6 @@ using LevelManager;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using Microsoft.Win32;
-using DevExpress.XtraGrid.Views.Layout;
 using Shared;
 using WSecurity;
 

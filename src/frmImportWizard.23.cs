@@ -10,7 +10,6 @@ using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraTreeList;
 
 
-using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 
 
 

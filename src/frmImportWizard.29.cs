@@ -12,7 +12,6 @@ using SpreadsheetGear.Advanced.Cells;
 using SpreadsheetGear;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraGrid.Views.Layout;
 using DevExpress.Data;
 using DevExpress.XtraEditors;
 using AppLink;

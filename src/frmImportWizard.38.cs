@@ -16,7 +16,6 @@ using LevelManager;
 
 
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Views.Layout;
 using DevExpress.XtraWizard;
 #endregion
 

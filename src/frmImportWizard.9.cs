@@ -3,7 +3,6 @@ using System;
 using System.Data;
 using System.Windows.Forms;
 using System.Linq;
-using DevExpress.Data.Filtering;
 
 using Shared;
 using WSecurity;

@@ -37,17 +37,7 @@ namespace ImportWizard.Tests
         {
             bool bSpreadSheetGear = false, bFail = false, bCancel = false;
             DataSet oDs = new DataSet();
-            Timer oTimer = new Timer { Interval = 100 };
-            oTimer.Tick += (sender, e) =>
-            {
-                frmGenerateTemplate oForm = Application.OpenForms.OfType<frmGenerateTemplate>().FirstOrDefault();
-                if (oForm == null || !oForm.Visible) return;
-                oTimer.Stop();
-                try { voUser(oForm); } finally { if (oForm.Visible) oForm.Close(); }
-            };
-            oTimer.Start();
-            Assert.Equal(1, oTools.oIShowObj.WBSGenerateTemplate(ref oTools, 77, ref bSpreadSheetGear, ref bFail, ref bCancel, ref oDs));
-            oTimer.Dispose();
+            Dialogs.Drive(() => Assert.Equal(1, oTools.oIShowObj.WBSGenerateTemplate(ref oTools, 77, ref bSpreadSheetGear, ref bFail, ref bCancel, ref oDs)), voUser);
             rbConfirmed = bFail;
             rbBasic = bCancel;
             rbTemplate = bSpreadSheetGear;
