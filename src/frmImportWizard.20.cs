@@ -19,7 +19,6 @@ using DevExpress.XtraTreeList;
 using LordelixPLUS.Utilities;
 using Infragistics.Excel;
 using SpreadsheetGear;
-using SpreadsheetGear.Advanced.Cells;
 
 
 namespace ImportWizard

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using WMsg;
 using DevExpress.Utils;
 using DevExpress.XtraWizard;
-using SpreadsheetGear.Advanced.Cells;
 using SpreadsheetGear;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
