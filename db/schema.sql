@@ -14,7 +14,11 @@ CREATE TABLE export_template_mst (
     template_id   int PRIMARY KEY,
     template_name varchar(250) COLLATE ci NOT NULL,
     geno_key      int,
-    temp_type     int NOT NULL DEFAULT 1
+    temp_type     int NOT NULL DEFAULT 1,
+    -- the stored spreadsheet of a template that maps no fields (CommomSearch.Get_NonMappedTemplates,
+    -- frmBulkImport.cs:986-992, WBSTools.cs:585-588)
+    file_id         int,
+    original_f_name varchar(260) COLLATE ci
 );
 
 CREATE TABLE export_template_wbs_link (
@@ -40,7 +44,11 @@ CREATE TABLE order_master (
     start_date        timestamp,
     end_date          timestamp,
     rev_series_id     int,
-    doc_rev_series_id int
+    doc_rev_series_id int,
+    -- the project's cost of a man hour (OrderTools.Get_ManHourRate)
+    man_hour_rate     numeric(18,4),
+    -- 1 when the project's progress is reported by packages (frmImportWizard.35.cs:621-637)
+    is_package_based_progress int
 );
 
 CREATE TABLE wbs_header (
@@ -109,7 +117,35 @@ CREATE TABLE wbs_details (
     approved_by             varchar(100) COLLATE ci,
     external_applink_id     int,
     last_edited_by          varchar(100) COLLATE ci,
-    last_edited_on          timestamp
+    last_edited_on          timestamp,
+    -- the task's planning values that the gateway's bulk import and update write
+    -- (INPUT_TASK_DETAILS, frmImportWizard.27.cs:449-1076; the TASKS rows of
+    -- frmImportWizard.38.cs:368-966)
+    early_start_date        timestamp,
+    early_finish_date       timestamp,
+    early_percent           numeric(18,4),
+    late_start_date         timestamp,
+    late_finish_date        timestamp,
+    late_percent            numeric(18,4),
+    constraint_start        timestamp,
+    constraint_finish       timestamp,
+    forecast_duration       numeric(18,4),
+    forecast_cost           numeric(18,4),
+    forecast_quantity       numeric(18,4),
+    actual_cost             numeric(18,4),
+    actual_quantity         numeric(18,4),
+    budgeted_quantity       numeric(18,4),
+    as_built_quantity       numeric(18,4),
+    weightage               numeric(18,4),
+    conversion_factor       numeric(18,4),
+    alpha_value             numeric(18,4),
+    beta_value              numeric(18,4),
+    planning_mode           int,
+    progress_value_type     int,
+    contribution_towards    int,
+    beta_distribution_type  int,
+    beta_interval           int,
+    uom                     varchar(50) COLLATE ci
 );
 
 -- Users of a task (privileged task resources) and the users' planned durations on tasks, with
@@ -168,7 +204,16 @@ CREATE TABLE wbs_objects (
 CREATE TABLE doc_info (
     idoc_id  int PRIMARY KEY,
     doc_no   varchar(100) COLLATE ci,
-    sheet_no varchar(16) COLLATE ci
+    sheet_no varchar(16) COLLATE ci,
+    -- the document's genealogy and numbers that cDocument.UpdateDocument writes
+    -- (frmImportWizard.28.cs:478-506)
+    geno_key      int,
+    client_doc_no varchar(100) COLLATE ci,
+    vendor_doc_no varchar(100) COLLATE ci,
+    apr_req_code  varchar(16) COLLATE ci,
+    -- the stored file of a document and its kind (DocumentTools.Add_File)
+    file_id       int,
+    doc_type      int
 );
 
 CREATE TABLE wf_run (
@@ -269,7 +314,12 @@ CREATE TABLE wbs_task_rules (
     app_stat_code         varchar(16) COLLATE ci,
     lcs_code              varchar(16) COLLATE ci,
     intr_stat_code        varchar(16) COLLATE ci,
-    user_rev_no_value     varchar(50) COLLATE ci
+    user_rev_no_value     varchar(50) COLLATE ci,
+    -- a progress entry (RULE_TYPE 1) made under a rule, its earned quantity, and the customer's
+    -- planned value of a rule (INPUT_RULE_CREATE / _UPDATE, frmImportWizard.27.cs:1360-1421)
+    parent_rule_id        int,
+    earned_value          numeric(18,4),
+    cust_planned_value    numeric(18,4)
 );
 
 CREATE TABLE wbs_task_rules_dtl (
@@ -341,7 +391,11 @@ CREATE TABLE wf_team_mst (
 CREATE TABLE wf_team_stage_det (
     wf_team_id int,
     stage_name varchar(32) COLLATE ci,
-    stage_type int
+    stage_type int,
+    -- the user group that works the stage and the days allotted to it (cWorkFlow.GetResourcePool,
+    -- GetLeadTime; WBSTools.4.cs:356-440)
+    group_code int,
+    time_allot numeric(18,4)
 );
 
 CREATE TABLE wf_module_manger (
@@ -595,6 +649,15 @@ CREATE TABLE custom_project_lov (
     order_id int
 );
 
+-- The list values chosen for an object's custom properties (Custom.SaveCustomLovInObjects).
+CREATE TABLE custom_lov_in_objects (
+    object        int,
+    object_id     int,
+    object_rev_no int,
+    char_id       int,
+    lov_id        int
+);
+
 -- Values of custom properties (OBJECT 1: task). The property columns, named by
 -- CUSTOM_CHAR_MSTR.FIELD_NAME, are added by whoever defines a property, and so are the tables
 -- CUSTOM_OBJECT_CHAR_DETAILS_2 .. _n (n = MAX(CUSTOM_CHAR_MSTR.TABLE_ID)) and
@@ -651,7 +714,32 @@ CREATE TABLE wbs_import_hdr (
 
 CREATE TABLE wxx_msp_project_links (
     external_applink_id int,
-    mpp_file_name       varchar(500) COLLATE ci
+    mpp_file_name       varchar(500) COLLATE ci,
+    -- where the uploaded file was stored and its upload's number (cDocument.ManageFile,
+    -- frmImportWizard.34.cs:303-324)
+    file_path           varchar(500) COLLATE ci,
+    upload_doc_id       int
+);
+
+-- Settings each user keeps (the batch size of a bulk import or update, what to do with an
+-- exported file), by kind, item and code (cUtilities.CreateCache / GetCacheDetails,
+-- frmImportWizard.10.cs:613-633, FrmImportWizard.42.cs:284-290).
+CREATE TABLE user_cache (
+    login_name      varchar(100) COLLATE ci NOT NULL,
+    cache_type      int NOT NULL,
+    cache_item_type int NOT NULL,
+    cache_code      varchar(100) COLLATE ci NOT NULL DEFAULT '',
+    cache_value     varchar(250) COLLATE ci,
+    PRIMARY KEY (login_name, cache_type, cache_item_type, cache_code)
+);
+
+-- Working hours of a project's days: a row without a date is its usual day, a row with a
+-- date that day's own hours (cUtilities.GetCalendarDetailsOfTheDay, FrmImportWizard.42.cs:366-430).
+CREATE TABLE order_calendar (
+    order_id      int NOT NULL,
+    calendar_date date,
+    start_time    time,
+    end_time      time
 );
 
 -- Staging tables, one set of rows per login session (LOGIN_ID: the session number, compared

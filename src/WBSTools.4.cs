@@ -4,7 +4,6 @@ using System.Text;
 using System.Globalization;
 using System.Windows.Forms;
 using Shared;
-using Services;
 using WMsg;
 using Workflow;
 

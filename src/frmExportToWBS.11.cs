@@ -5,11 +5,9 @@
 using System.Resources;
 using System.Windows.Forms;
 using Microsoft.Win32;
-using ImportWizard.COMMon;
 using Search;
 using Shared;
 using WMsg;
-using Nuc;
 using LevelManager;
 using System.Xml.Serialization;
 

@@ -16,7 +16,7 @@ using System.Windows.Forms;
 using System.Globalization;
 using WSecurity;
 using Shared;
-using Shared.NucleusEnumerators;
+using static Shared.NucleusEnumerators;
 using Utilities;
 using Workflow;
 using CustomProperties;

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Shared;
 using Nucleus_GateWay;
 using Utilities;
-using Services;
 using System.Data.OleDb;
 using System.Data.SqlClient;
 using WMsg;

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Security.Cryptography;
 
 using Shared;
-using CustomPropertyUI;
 using WSecurity;
 
 

@@ -4,20 +4,13 @@ using System.Linq;
 using System.Windows.Forms;
 using System.IO;
 
-using WConfig;
-using WDatabase;
-using WConstants;
 using System.Data;
 using DevExpress.XtraEditors;
 using Microsoft.VisualBasic;
-using Bulk;
 using Shared;
 using System.Globalization;
-using LordelixPLUS.WMsg;
 using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList;
-using LordelixPLUS.Utilities;
-using Infragistics.Excel;
 using SpreadsheetGear;
 
 

@@ -11,7 +11,6 @@ using DevExpress.XtraWizard;
 using DevExpress.XtraTreeList.Nodes;
 using Utilities;
 using DevExpress.XtraEditors;
-using Services;
 using LevelManager;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;

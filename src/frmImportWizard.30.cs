@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Windows.Forms;
 using System.Collections;
-using WBSConst;
 using Microsoft.Win32;
 using System.Data.OleDb;
 using Shared;

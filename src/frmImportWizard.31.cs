@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Data;
 using System.Windows.Forms;
 using Shared;
-using Services;
 using Utilities;
 using WSecurity;
 using CustomProperties;

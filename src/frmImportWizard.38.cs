@@ -10,7 +10,6 @@ using SpreadsheetGear.Data;
 using WMsg;
 using WSecurity;
 using Search;
-using Services;
 using Workflow;
 using LevelManager;
 

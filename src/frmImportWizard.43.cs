@@ -12,9 +12,6 @@ using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.Columns;
 
 using Shared;
-using Shared.Controls;
-using ImportWizard.ImportProject;
-using ImportWizard.ImportProject.Exceptions;
 using Windows = System.Windows;
 using TreeListNode = DevExpress.XtraTreeList.Nodes.TreeListNode;
 using System.Linq;

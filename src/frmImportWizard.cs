@@ -3,7 +3,6 @@ namespace ImportWizard
     using DevExpress.XtraEditors;
     using DevExpress.XtraWizard;
     using Shared;
-    using Services;
     using System;
     using System.Collections;
     using System.Collections.Generic;

@@ -21,6 +21,7 @@ namespace Shared
 
         private readonly SqlServerConnection oConnection;
         private readonly string sErrorLogFile;
+        private readonly System.Diagnostics.Stopwatch oDiagWatch = System.Diagnostics.Stopwatch.StartNew();
 
         /// <summary>
         /// Name of the program's own database, the target of the data calls.
@@ -94,7 +95,7 @@ namespace Shared
             TaskSecurity = viTaskSecurity;
             IntegratePart = viIntegratePart;
             sLocalDateTimeFormat = vsLocalDateTimeFormat;
-            oIShowObj = new CShowObj();
+            oIShowObj = new CShowObj(this);
         }
 
         /// <summary>
@@ -321,6 +322,145 @@ namespace Shared
         {
             File.AppendAllText(sErrorLogFile, string.Format("{0:yyyy-MM-dd HH:mm:ss} {1} {2}.{3}.{4}: {5}{6}{7}{6}",
                 DateTime.Now, LoginName, vsModule.Trim(), vsForm.Trim(), vsProcedure.Trim(), vsMessage, Environment.NewLine, vsDetail));
+        }
+
+        /// <summary>
+        /// The log of the operations done on the program's objects, beside the error log:
+        /// "ImportWizard.log" gives "ImportWizard.operations.log". The database keeps no log table.
+        /// </summary>
+        private string OperationsLogFile
+        {
+            get
+            {
+                return Path.Combine(Path.GetDirectoryName(sErrorLogFile) ?? string.Empty,
+                    Path.GetFileNameWithoutExtension(sErrorLogFile) + ".operations" + Path.GetExtension(sErrorLogFile));
+            }
+        }
+
+        /// <summary>
+        /// Records that the user did veOperation on the object veObject numbered viObjectId in
+        /// its revision viRevNo, with vsDescription, and an object it touched besides
+        /// (viRelatedObjectType, viRelatedObjectId; 0, 0 for none): one tab-separated line with
+        /// the time and the user in the operations log. Returns 1, or -1 with the error in rsErr.
+        /// </summary>
+        public int WriteLog(Enumerators.LogOperations veOperation, Enumerators.Objects veObject, int viObjectId, int viRelatedObjectType,
+            int viRelatedObjectId, string vsDescription, int viRevNo, ref string rsErr)
+        {
+            try
+            {
+                File.AppendAllText(OperationsLogFile, string.Join("\t", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
+                    LoginName, veOperation.ToString(), veObject.ToString(), viObjectId.ToString(CultureInfo.InvariantCulture),
+                    viRevNo.ToString(CultureInfo.InvariantCulture), viRelatedObjectType.ToString(CultureInfo.InvariantCulture),
+                    viRelatedObjectId.ToString(CultureInfo.InvariantCulture), CompileSpecialCharacter(vsDescription)) + Environment.NewLine);
+                rsErr = string.Empty;
+                return 1;
+            }
+            catch (Exception ex)
+            {
+                rsErr = ex.Message;
+                try
+                {
+                    ErrorLog(ex.ToString(), ex.Message, "WriteLog", "Tools", "Shared");
+                }
+                catch
+                {
+                }
+                return -1;
+            }
+        }
+
+        /// <summary>
+        /// Puts the texts of voForm, the form veFormId, into the user's language. As with
+        /// CGuiApi.CustomiseUI, the program keeps no translations for this module: the form keeps
+        /// the texts of its own resources, which already follow the UI culture, so nothing is
+        /// changed here.
+        /// </summary>
+        public void Localize(System.Windows.Forms.Form voForm, Enumerators.FormID veFormId)
+        {
+        }
+
+        /// <summary>
+        /// Starts timing a step: PrintDiagResult then tells the time from here.
+        /// </summary>
+        public void DiagStart()
+        {
+            oDiagWatch.Restart();
+        }
+
+        /// <summary>
+        /// Writes vsText with the milliseconds since DiagStart (or since these Tools were made)
+        /// to the operations log, as a timing diagnostic.
+        /// </summary>
+        public void PrintDiagResult(string vsText)
+        {
+            try
+            {
+                File.AppendAllText(OperationsLogFile, string.Format(CultureInfo.InvariantCulture, "{0:yyyy-MM-dd HH:mm:ss}\tDIAG\t{1}\t{2} ms{3}",
+                    DateTime.Now, CompileSpecialCharacter(vsText), oDiagWatch.ElapsedMilliseconds, Environment.NewLine));
+            }
+            catch (Exception ex)
+            {
+                try
+                {
+                    ErrorLog(ex.ToString(), ex.Message, "PrintDiagResult", "Tools", "Shared");
+                }
+                catch
+                {
+                }
+            }
+        }
+
+        /// <summary>
+        /// True when vsPath can be written: an existing file that is not read-only and that no
+        /// one else holds open, or a new file or a folder in which a file can be made. Else
+        /// false with rsErr telling why.
+        /// </summary>
+        public bool CanWrite(string vsPath, ref string rsErr)
+        {
+            try
+            {
+                if (File.Exists(vsPath))
+                {
+                    if ((File.GetAttributes(vsPath) & FileAttributes.ReadOnly) != 0)
+                    {
+                        rsErr = vsPath + " is read-only.";
+                        return false;
+                    }
+                    using (new FileStream(vsPath, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                    {
+                    }
+                }
+                else
+                {
+                    string sFolder = Directory.Exists(vsPath) ? vsPath : Path.GetDirectoryName(Path.GetFullPath(vsPath));
+                    string sProbe = Path.Combine(sFolder, Guid.NewGuid().ToString("N") + ".tmp");
+                    using (new FileStream(sProbe, FileMode.CreateNew, FileAccess.Write, FileShare.None, 1, FileOptions.DeleteOnClose))
+                    {
+                    }
+                }
+                rsErr = string.Empty;
+                return true;
+            }
+            catch (Exception ex)
+            {
+                rsErr = ex.Message;
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// vsName without the characters a file name cannot hold (\ / : * ? " &lt; &gt; | and
+        /// control characters, and whatever else this system forbids), e.g. "A/1:B" gives "A1B".
+        /// </summary>
+        public string RemoveIllegalCharacters_In_FileNames(string vsName)
+        {
+            StringBuilder oName = new StringBuilder();
+            char[] cInvalid = Path.GetInvalidFileNameChars();
+            foreach (char c in vsName ?? string.Empty)
+            {
+                if (c >= ' ' && "\\/:*?\"<>|".IndexOf(c) < 0 && Array.IndexOf(cInvalid, c) < 0) oName.Append(c);
+            }
+            return oName.ToString();
         }
 
         /// <summary>
