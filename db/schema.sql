@@ -752,13 +752,54 @@ CREATE TABLE wbs_bulk_update_taskids (
     login_id int
 );
 
--- TEMP_IMPORT_TASK: its columns are read with SELECT * ... WHERE LOGIN_ID=-999 and the sheet
--- rows merged into them (WBSTools.6.cs:133-172).
+-- TEMP_IMPORT_TASK: the task rows of an Excel bulk import, checked and completed by SQL
+-- (WBSTools.BulkImportValidations, WBSTools.5.cs). The sheet's rows are merged into the table's
+-- own columns (CreateDatasetForBulkImport, WBSTools.6.cs:133-172: SELECT * ... WHERE
+-- LOGIN_ID=-999), bulk-copied, completed and read back with SELECT *, and ValidateTasks
+-- (frmImportWizard.11.cs:917) reads the columns it merges into the wizard's rows. So it holds
+-- the sheet fields the checks read, under the sheet's names without "\W", and the ids they fill
+-- in. The rows are staged before the wizard cuts texts to their lengths
+-- (frmImportWizard.10.cs:84-597), so the texts are wide; the numbers are unbounded for the same
+-- reason: the checks report out-of-range values instead of failing the copy.
 CREATE TABLE temp_import_task (
-    login_id   int,
-    login_name varchar(100) COLLATE ci,
-    wbs_id     int,
-    project_id int
+    login_id                    int,
+    login_name                  varchar(100) COLLATE ci,
+    wbs_id                      int,
+    project_id                  int,
+    sl_no                       int,
+    parent_task_slno            int,
+    is_error                    varchar(4000) COLLATE ci,
+    is_warning                  varchar(4000) COLLATE ci,
+    task_status                 varchar(4000) COLLATE ci,
+    task_status_internal        varchar(16) COLLATE ci,
+    task_genealogy              varchar(4000) COLLATE ci,
+    geno_key                    int,
+    is_documenttask             varchar(4000) COLLATE ci,
+    document_genealogy          varchar(4000) COLLATE ci,
+    doc_geno_key                int,
+    part_genealogy              varchar(4000) COLLATE ci,
+    part_geno_key               int,
+    wf_team_name                varchar(4000) COLLATE ci,
+    wf_team_id                  int,
+    doc_wf_team_name            varchar(4000) COLLATE ci,
+    doc_wf_team_id              int,
+    part_group_code             varchar(4000) COLLATE ci,
+    structure_id                int,
+    area_code                   varchar(4000) COLLATE ci,
+    areacode_id                 int,
+    rule_set_name               varchar(4000) COLLATE ci,
+    rule_set_id                 int,
+    apr_req_code                varchar(4000) COLLATE ci,
+    client_doc_no               varchar(4000) COLLATE ci,
+    vendor_doc_no               varchar(4000) COLLATE ci,
+    cust_weightage              numeric,
+    contribution_to_project     numeric,
+    uom_string                  varchar(4000) COLLATE ci,
+    uom                         varchar(4000) COLLATE ci,
+    contribution_towards_string varchar(4000) COLLATE ci,
+    contribution_towards        int,
+    progress_value_type_string  varchar(4000) COLLATE ci,
+    progress_value_type         int
 );
 
 -- TEMP_UPDATE_TASKS: the sheet rows of a bulk update, checked and completed by SQL

@@ -167,7 +167,7 @@ namespace ImportWizard
                 oDr["CLIENT_DOC_NO"] = oDrSourceRow["CLIENT_DOC_NO"];
                 oDr["GROUP_CODE"] = oDrSourceRow["GROUP_CODE"];
                 oDr["GROUP_DESC"] = oDrSourceRow["GROUP_DESC"];
-                oDr["AREA_CODE"] = oDrSourceRow["AREA_CODE"];
+                oDr["AREA_DESCRIPTION(AREA_CODE)"] = oDrSourceRow["AREA_CODE"];
                 oDr["ORIGIN_NAME"] = oDrSourceRow["ORIGIN_NAME"];
                 oDr["ACT_START_DATE"] = oDrSourceRow["ACT_START_DATE"];
                 oDr["ACT_FINISH_DATE"] = oDrSourceRow["ACT_FINISH_DATE"];

@@ -1215,7 +1215,7 @@ namespace ImportWizard
                     {
                         return -1;
                     }
-                    if (oDsdata == null && oDsdata.Tables.Count == 0 && oDsdata.Tables[0].Rows.Count == 0)
+                    if (oDsdata == null || oDsdata.Tables.Count == 0 || oDsdata.Tables[0].Rows.Count == 0)
                         return -1;
                     for (int i = 0; i < oDsdata.Tables[0].Rows.Count; i++)
                     {
@@ -1651,8 +1651,190 @@ namespace ImportWizard
                 oDsProjectInfo = null;
             }
         }
+        #endregion
 
+        #region ++++++++++++++++++++++ function 10/------>  BulkImportValidations ++++++++++++++++++++++
+        /// <summary>
+        /// Checks the task rows of an Excel bulk import on the server, as BulkUpdateValidations
+        /// does for an update: the rows (WRENCH_EXCEL_TASK, "\W" columns) are staged in
+        /// TEMP_IMPORT_TASK under this session's sLogid, where SQL resolves the sheet's texts to
+        /// the ids the import needs (task, document and part genealogy, workflow teams, system
+        /// code, area, rule set, unit, progress settings, internal status) and appends a text
+        /// ending in ';' to IS_ERROR for each one it cannot resolve, and to IS_WARNING for each
+        /// client or vendor document number used twice. roDsTasks comes back as the staged rows,
+        /// read back under the staging table's column names (no "\W"), in SL_NO order; the
+        /// staged rows are then removed. Returns 1, or -1 with rsErr.
+        /// </summary>
+        /// <param name="roDsTasks">In: a copy of the task sheet. Out: the checked rows.</param>
+        /// <param name="rsErr">Error description on failure.</param>
+        /// <param name="viOrderId">Project of the WBS, whose systems, areas and rule sets apply.</param>
+        /// <param name="viWbsId">WBS imported into, whose tasks' document numbers count as taken.</param>
+        /// <returns>1 on success, -1 on failure.</returns>
+        public int BulkImportValidations(ref DataSet roDsTasks, ref string rsErr, int viOrderId, int viWbsId)
+        {
+            // The session's staged rows, as the condition of every statement below. Quotes are
+            // doubled once here, as in BulkUpdateValidations.
+            string sRowsSql = " LOGIN_ID=N'" + oTools.CompileSQL(sLogid) + "' ";
+            string sIsDocumentTaskSql = " UPPER(LEFT(LTRIM(ISNULL(T.IS_DOCUMENTTASK,'')),1))='Y' ";
+            string[] sStagingSql = new string[1];
+            string[] sResults = null;
+            List<string> oSqlList = new List<string>();
+            DataTable oDtTasks;
+            try
+            {
+                oDtTasks = roDsTasks.Tables[0];
+                // The ids are what this check works out: those left from an earlier run (the
+                // wizard merges them into its rows) are dropped, so that a text edited since is
+                // resolved anew or reported.
+                foreach (string sIdColumn in new string[] { "GENO_KEY", "DOC_GENO_KEY", "PART_GENO_KEY", "WF_TEAM_ID", "DOC_WF_TEAM_ID", "STRUCTURE_ID", "AREACODE_ID", "RULE_SET_ID", "UOM", "CONTRIBUTION_TOWARDS", "PROGRESS_VALUE_TYPE", "TASK_STATUS_INTERNAL" })
+                {
+                    if (oDtTasks.Columns.Contains(sIdColumn)) oDtTasks.Columns.Remove(sIdColumn);
+                }
+                // The sheet's fields go to the staging columns of the same name without the "\W"
+                // suffix; ValidateTasks gives the checked ones their suffix back.
+                foreach (DataColumn oColumn in oDtTasks.Columns.Cast<DataColumn>().ToList())
+                {
+                    if (oColumn.ColumnName.EndsWith("\\W"))
+                        oColumn.ColumnName = oColumn.ColumnName.Substring(0, oColumn.ColumnName.Length - 2);
+                }
 
+                // Brings the rows into TEMP_IMPORT_TASK's columns, with LOGIN_ID, LOGIN_NAME,
+                // WBS_ID and PROJECT_ID added.
+                if (CreateDatasetForBulkImport(ref roDsTasks, ref rsErr, viOrderId, viWbsId) < 1)
+                    throw new Exception(rsErr);
+
+                // The session's rows of an earlier run are cleared before the copy.
+                sStagingSql[0] = "DELETE FROM TEMP_IMPORT_TASK WHERE" + sRowsSql;
+                if (oTools.BulkCopy(roDsTasks, sStagingSql, new string[1], "TEMP_IMPORT_TASK", ref rsErr) != 1)
+                    throw new Exception(rsErr);
+
+                // Task status: blank is Unscheduled; the text gives the stored two-letter code
+                // (GetTaskStatus, frmImportWizard.12.cs:180-221); a text naming no status is an error.
+                oSqlList.Add(" UPDATE TEMP_IMPORT_TASK SET TASK_STATUS='UNSCHEDULED' WHERE ISNULL(LTRIM(RTRIM(TASK_STATUS)),'')='' AND" + sRowsSql);
+                oSqlList.Add(" UPDATE TEMP_IMPORT_TASK SET TASK_STATUS_INTERNAL= CASE UPPER(LTRIM(RTRIM(TASK_STATUS))) " +
+                             " WHEN 'UNSCHEDULED' THEN 'CR' WHEN 'SCHEDULED' THEN 'AP' WHEN 'WIP' THEN 'WI' WHEN 'WORK IN PROGRESS' THEN 'WI' " +
+                             " WHEN 'ISSUED' THEN 'RE' WHEN 'COMPLETED' THEN 'CO' END WHERE" + sRowsSql);
+                oSqlList.Add(" UPDATE TEMP_IMPORT_TASK SET IS_ERROR=ISNULL(IS_ERROR,'')+'Task status not specified/invalid;' WHERE TASK_STATUS_INTERNAL IS NULL AND" + sRowsSql);
+
+                // Genealogies: the task's is required; document and part genealogies are checked
+                // only when given. Texts are compared trimmed, as the MS Project path does
+                // (frmImportWizard.12.cs:140-162).
+                oSqlList.Add(" UPDATE T SET GENO_KEY=G.GENO_KEY FROM TEMP_IMPORT_TASK T INNER JOIN GENEALOGY G " +
+                             " ON LTRIM(RTRIM(G.GENEALOGY_STRING))=LTRIM(RTRIM(T.TASK_GENEALOGY)) AND G.OBJECT=1 AND G.LEVEL_NUMBER>=0 WHERE T." + sRowsSql.Trim());
+                oSqlList.Add(" UPDATE TEMP_IMPORT_TASK SET IS_ERROR=ISNULL(IS_ERROR,'')+'Invalid Task Genealogy;' WHERE GENO_KEY IS NULL AND" + sRowsSql);
+                oSqlList.Add(" UPDATE T SET DOC_GENO_KEY=G.GENO_KEY FROM TEMP_IMPORT_TASK T INNER JOIN GENEALOGY G " +
+                             " ON LTRIM(RTRIM(G.GENEALOGY_STRING))=LTRIM(RTRIM(T.DOCUMENT_GENEALOGY)) AND G.OBJECT=0 AND G.LEVEL_NUMBER>=0 WHERE T." + sRowsSql.Trim());
+                oSqlList.Add(" UPDATE TEMP_IMPORT_TASK SET IS_ERROR=ISNULL(IS_ERROR,'')+'Invalid Document Genealogy assigned in the task field;' " +
+                             " WHERE ISNULL(LTRIM(RTRIM(DOCUMENT_GENEALOGY)),'')<>'' AND DOC_GENO_KEY IS NULL AND" + sRowsSql);
+                oSqlList.Add(" UPDATE T SET PART_GENO_KEY=G.GENO_KEY FROM TEMP_IMPORT_TASK T INNER JOIN GENEALOGY G " +
+                             " ON LTRIM(RTRIM(G.GENEALOGY_STRING))=LTRIM(RTRIM(T.PART_GENEALOGY)) AND G.OBJECT=2 AND G.LEVEL_NUMBER>=0 WHERE T." + sRowsSql.Trim());
+                oSqlList.Add(" UPDATE TEMP_IMPORT_TASK SET IS_ERROR=ISNULL(IS_ERROR,'')+'Invalid Part Genealogy;' " +
+                             " WHERE ISNULL(LTRIM(RTRIM(PART_GENEALOGY)),'')<>'' AND PART_GENO_KEY IS NULL AND" + sRowsSql);
+
+                // Workflow teams by name, active ones only. A task that is not a document task
+                // may not take a team with a client comment stage (stage type 2 or 3), as in
+                // ValidateTaskUsingTaskType (frmImportWizard.15.cs:459-485); a document team may
+                // be any active team.
+                oSqlList.Add(" UPDATE T SET WF_TEAM_ID=W.WF_TEAM_ID FROM TEMP_IMPORT_TASK T INNER JOIN WF_TEAM_MST W " +
+                             " ON W.WF_TEAM_NAME=LTRIM(RTRIM(T.WF_TEAM_NAME)) AND W.STATUS=1 WHERE T." + sRowsSql.Trim() + " AND (" + sIsDocumentTaskSql +
+                             " OR W.WF_TEAM_ID NOT IN (SELECT WF_TEAM_ID FROM WF_TEAM_STAGE_DET WHERE STAGE_TYPE=2 OR STAGE_TYPE=3))");
+                oSqlList.Add(" UPDATE TEMP_IMPORT_TASK SET IS_ERROR=ISNULL(IS_ERROR,'')+'Invalid work flow team name or workflows with Client Comment stage is assigned to non document task;' " +
+                             " WHERE ISNULL(LTRIM(RTRIM(WF_TEAM_NAME)),'')<>'' AND WF_TEAM_ID IS NULL AND" + sRowsSql);
+                oSqlList.Add(" UPDATE T SET DOC_WF_TEAM_ID=W.WF_TEAM_ID FROM TEMP_IMPORT_TASK T INNER JOIN WF_TEAM_MST W " +
+                             " ON W.WF_TEAM_NAME=LTRIM(RTRIM(T.DOC_WF_TEAM_NAME)) AND W.STATUS=1 WHERE T." + sRowsSql.Trim());
+                oSqlList.Add(" UPDATE TEMP_IMPORT_TASK SET IS_ERROR=ISNULL(IS_ERROR,'')+'Invalid Document work flow team name;' " +
+                             " WHERE ISNULL(LTRIM(RTRIM(DOC_WF_TEAM_NAME)),'')<>'' AND DOC_WF_TEAM_ID IS NULL AND" + sRowsSql);
+
+                // System code, area code and rule set name are the project's own.
+                oSqlList.Add(" UPDATE T SET STRUCTURE_ID=OS.ORD_SYS_ID FROM TEMP_IMPORT_TASK T INNER JOIN ORDER_SYSTEM OS " +
+                             " ON OS.SYSTEM_CODE=LTRIM(RTRIM(T.PART_GROUP_CODE)) AND OS.ORDER_ID=" + viOrderId + " WHERE T." + sRowsSql.Trim());
+                oSqlList.Add(" UPDATE TEMP_IMPORT_TASK SET IS_ERROR=ISNULL(IS_ERROR,'')+'Invalid System Code;' " +
+                             " WHERE ISNULL(LTRIM(RTRIM(PART_GROUP_CODE)),'')<>'' AND STRUCTURE_ID IS NULL AND" + sRowsSql);
+                // FillTaskList has already turned an area's "description(code)" into its code.
+                oSqlList.Add(" UPDATE T SET AREACODE_ID=OA.ORD_AREA_ID FROM TEMP_IMPORT_TASK T INNER JOIN ORDER_AREA OA " +
+                             " ON OA.AREA_CODE=LTRIM(RTRIM(T.AREA_CODE)) AND OA.ORDER_ID=" + viOrderId + " WHERE T." + sRowsSql.Trim());
+                oSqlList.Add(" UPDATE TEMP_IMPORT_TASK SET IS_ERROR=ISNULL(IS_ERROR,'')+'Invalid Area Code;' " +
+                             " WHERE ISNULL(LTRIM(RTRIM(AREA_CODE)),'')<>'' AND AREACODE_ID IS NULL AND" + sRowsSql);
+                oSqlList.Add(" UPDATE T SET RULE_SET_ID=RS.RULE_SET_ID FROM TEMP_IMPORT_TASK T INNER JOIN ORDER_RULE_SET_MSTR RS " +
+                             " ON RS.RULE_SET_NAME=LTRIM(RTRIM(T.RULE_SET_NAME)) AND RS.ORDER_ID=" + viOrderId + " WHERE T." + sRowsSql.Trim());
+                oSqlList.Add(" UPDATE TEMP_IMPORT_TASK SET IS_ERROR=ISNULL(IS_ERROR,'')+'Invalid Rule Set name;' " +
+                             " WHERE ISNULL(LTRIM(RTRIM(RULE_SET_NAME)),'')<>'' AND RULE_SET_ID IS NULL AND" + sRowsSql);
+
+                // A document task's approval requirement code must be a known one
+                // (ValidateApprReqCode, frmImportWizard.15.cs:384-403).
+                oSqlList.Add(" UPDATE T SET IS_ERROR=ISNULL(T.IS_ERROR,'')+'Invalid Approval Requirement Code;' FROM TEMP_IMPORT_TASK T " +
+                             " WHERE ISNULL(LTRIM(RTRIM(T.APR_REQ_CODE)),'')<>'' AND" + sIsDocumentTaskSql + "AND T." + sRowsSql.Trim() +
+                             " AND LTRIM(RTRIM(T.APR_REQ_CODE)) NOT IN (SELECT APR_REQ_CODE FROM DOC_APR_REQ_CODES_MSTR WHERE APR_REQ_CODE IS NOT NULL)");
+
+                // Unit, progress contribution and progress capture, mapped as the update maps
+                // them (BulkUpdateValidations above): an unknown unit keeps its text.
+                oSqlList.Add(" UPDATE TEMP_IMPORT_TASK SET UOM=ISNULL(UM.UOM_CODE,T.UOM_STRING) FROM TEMP_IMPORT_TASK T LEFT JOIN UOM_MSTR UM ON UM.UOM=T.UOM_STRING " +
+                             " WHERE ISNULL(T.UOM_STRING,'')<>'' AND T." + sRowsSql.Trim());
+                oSqlList.Add(" UPDATE TEMP_IMPORT_TASK SET CONTRIBUTION_TOWARDS= CASE WHEN T.CONTRIBUTION_TOWARDS_STRING='Planned' THEN 1 " +
+                             " WHEN T.CONTRIBUTION_TOWARDS_STRING='Actual' THEN 2 WHEN T.CONTRIBUTION_TOWARDS_STRING='Planned and Actual' THEN 0 END " +
+                             " FROM TEMP_IMPORT_TASK T WHERE ISNULL(T.CONTRIBUTION_TOWARDS_STRING,'')<>'' AND T." + sRowsSql.Trim());
+                oSqlList.Add(" UPDATE TEMP_IMPORT_TASK SET PROGRESS_VALUE_TYPE= CASE WHEN T.PROGRESS_VALUE_TYPE_STRING='Date' THEN 0 " +
+                             " WHEN T.PROGRESS_VALUE_TYPE_STRING='Percentage' THEN 1 WHEN T.PROGRESS_VALUE_TYPE_STRING='Quantity' THEN 2 " +
+                             " WHEN T.PROGRESS_VALUE_TYPE_STRING='Hybrid' THEN 2 END " +
+                             " FROM TEMP_IMPORT_TASK T WHERE ISNULL(T.PROGRESS_VALUE_TYPE_STRING,'')<>'' AND T." + sRowsSql.Trim());
+
+                // Weightage and contribution ranges of the MS Project path
+                // (frmImportWizard.12.cs:318-350); a blank weightage counts 1.
+                oSqlList.Add(" UPDATE TEMP_IMPORT_TASK SET IS_ERROR=ISNULL(IS_ERROR,'')+'Customer Weightage factor must be between 1 - 99999;' " +
+                             " WHERE (CUST_WEIGHTAGE<=0 OR CUST_WEIGHTAGE>99999) AND" + sRowsSql);
+                oSqlList.Add(" UPDATE TEMP_IMPORT_TASK SET CUST_WEIGHTAGE=1 WHERE CUST_WEIGHTAGE IS NULL AND" + sRowsSql);
+                oSqlList.Add(" UPDATE TEMP_IMPORT_TASK SET IS_ERROR=ISNULL(IS_ERROR,'')+'Contribution to Project must be between 0-9999999;' " +
+                             " WHERE (CONTRIBUTION_TO_PROJECT<0 OR CONTRIBUTION_TO_PROJECT>9999999) AND" + sRowsSql);
+
+                // A client or vendor document number used by another row of the sheet, or by a
+                // task of the WBS, is a warning (the texts of frmExportToWBS.4.cs:1670-1767).
+                foreach (string[] sDocNo in new string[][] { new string[] { "CLIENT_DOC_NO", "Client", "with other task in WBS(existing task);" },
+                                                             new string[] { "VENDOR_DOC_NO", "Vendor", "with the exisitng task in WBS;" } })
+                {
+                    oSqlList.Add(" UPDATE TEMP_IMPORT_TASK SET IS_WARNING=ISNULL(IS_WARNING,'')+'" + sDocNo[1] + " Document Number is duplicated within the import values (in excel);' " +
+                                 " WHERE ISNULL(" + sDocNo[0] + ",'')<>'' AND" + sRowsSql + "AND " + sDocNo[0] + " IN (SELECT " + sDocNo[0] +
+                                 " FROM TEMP_IMPORT_TASK WHERE" + sRowsSql + "GROUP BY " + sDocNo[0] + " HAVING COUNT(*)>1)");
+                    oSqlList.Add(" UPDATE TEMP_IMPORT_TASK SET IS_WARNING=ISNULL(IS_WARNING,'')+'" + sDocNo[1] + " Document Number is duplicated " + sDocNo[2] + "' " +
+                                 " WHERE ISNULL(" + sDocNo[0] + ",'')<>'' AND" + sRowsSql + "AND " + sDocNo[0] + " IN (SELECT " + sDocNo[0] +
+                                 " FROM WBS_DETAILS WHERE WBS_ID=" + viWbsId + " AND " + sDocNo[0] + " IS NOT NULL)");
+                }
+
+                // The statements run in list order as one unit: the error checks rely on the
+                // resolutions before them.
+                if (oTools.ExecuteSQL(oTools.Native, oSqlList.ToArray(), ref sResults, ref rsErr) != 1)
+                    throw new Exception(rsErr);
+
+                sStagingSql[0] = "*,SELECT * FROM TEMP_IMPORT_TASK WHERE" + sRowsSql + "ORDER BY SL_NO";
+                if (oTools.GetData(oTools.Native, sStagingSql, ref roDsTasks, ref rsErr) != 1)
+                    throw new Exception(rsErr);
+
+                // The checked rows are in memory now; the session's staged rows are removed.
+                sStagingSql[0] = "DELETE FROM TEMP_IMPORT_TASK WHERE" + sRowsSql;
+                if (oTools.ExecuteSQL(oTools.Native, sStagingSql, ref sResults, ref rsErr) != 1)
+                    throw new Exception(rsErr);
+
+                return 1;
+            }
+            catch (Exception ex)
+            {
+                rsErr = ex.Message;
+                try
+                {
+                    oTools.ErrorLog(ex.ToString(), ex.Message, "BulkImportValidations", "WBSTools", "ImportWizard");
+                }
+                catch
+                {
+                }
+                return -1;
+            }
+            finally
+            {
+                oSqlList = null;
+                sStagingSql = null;
+                sResults = null;
+                oDtTasks = null;
+            }
+        }
         #endregion
     }
 }

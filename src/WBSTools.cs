@@ -19,7 +19,7 @@ using Search;
 #endregion
 namespace ImportWizard
 {
-    public class WBSTools
+    public partial class WBSTools
     {
         Shared.Tools oTools;
         public string sLogid;

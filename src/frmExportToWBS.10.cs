@@ -611,6 +611,15 @@ namespace ImportWizard
         }
         
         /// <summary>
+        /// Frees the memory of the data sets ReleaseMemmory has let go.
+        /// </summary>
+        private void CallGarbageCollector()
+        {
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+        }
+
+        /// <summary>
         /// Reads the current process's memory counters in bytes and formats them, one per line with
         /// tab alignment, after the operation label; any failure reading them is swallowed.
         /// </summary>

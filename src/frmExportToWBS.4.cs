@@ -498,6 +498,7 @@ namespace ImportWizard
                 oDsLoc.Tables[0].AcceptChanges();
 
                 iAns = GetNullDataFromDB(ref oDsLoc, ref oDsDocs, ref sErr);
+                if (iAns != 1) throw (new Exception(sErr));
 
                 oDrTemps = null;
                 // Iterate thru dataset from excel irrespective of sheets

@@ -517,6 +517,48 @@ namespace ImportWizard
         }
 
         /// <summary>
+        /// Checks that the document number sDocNo and sheet number sSheetNo of the task iTaskID
+        /// are free, by the rules of the wizard's check (frmImportWizard.24.cs:376) without its
+        /// last step, which needs the wizard's import set: a sheet number needs a document number;
+        /// no other task of oDtTasks, no document linked to another task (oDsDoc table 1) and no
+        /// task of another WBS (oDsDoc table 0) holds the number, or the pair when a sheet is
+        /// given. Returns 1 when free, 0 with the reason in sMsg, -1 with the error in sMsg.
+        /// </summary>
+        private int ValidateDoc_Sheet_No_Reservation(string sDocNo, string sSheetNo, int iTaskID, DataTable oDtTasks, DataSet oDsDoc, ref string sMsg)
+        {
+            try
+            {
+                sMsg = string.Empty;
+                bool bSheet = sSheetNo.Trim().Length > 0;
+                if (sDocNo.Trim().Length == 0)
+                {
+                    if (bSheet) sMsg = "Sheet number cannot be reserved without document number;";
+                    return bSheet ? 0 : 1;
+                }
+                string sOther = "DOC_NO='" + oTools.CompileSQL(sDocNo) + "' AND TASK_ID<>" + iTaskID;
+                string sPair = sOther + " AND SHEET_NO='" + oTools.CompileSQL(sSheetNo) + "'";
+                string sNoSheet = sOther + " AND (SHEET_NO IS NULL OR SHEET_NO='')";
+                DataRow[] arrLinked = oDsDoc.Tables[1].Select(bSheet ? sPair : sOther);
+                if (oDtTasks.Select(bSheet ? sPair : sOther).Length > 0)
+                    sMsg = bSheet ? "This document number is already reserved with a sheet number in another task ." : "This document number is already reserved with another task .";
+                else if (arrLinked.Length > 0)
+                    sMsg = bSheet ? " This document number and sheet number combination is already linked to another task."
+                        : arrLinked[0]["SHEET_NO"].ToString().Trim() != "" && arrLinked[0]["SHEET_NO"].ToString().Trim() != "0"
+                        ? " This document number is already linked to another task with sheet number combination." : " This document number is already linked to another task.";
+                else if (oDsDoc.Tables[0].Select(sNoSheet).Length > 0)
+                    sMsg = bSheet ? " This document number is already reserved with out sheet number in another task." : " This document number is already reserved to another task.";
+                else if (oDsDoc.Tables[0].Select(bSheet ? sPair : sOther).Length > 0)
+                    sMsg = bSheet ? " This document number and sheet number combination is already reserved in another task." : " This document number is already reserved with a sheet number combination in another task.";
+                return sMsg.Length == 0 ? 1 : 0;
+            }
+            catch (Exception ex)
+            {
+                sMsg = ex.Message;
+                return -1;
+            }
+        }
+
+        /// <summary>
         /// Acts only when iIsFromOutSideWrn is 0. In that case it binds xtlTasks to the first
         /// table's default view, so the tree nests each row under the row whose TASK_Id equals its
         /// PARENT_Id. Errors are shown in a message box, not thrown.

@@ -639,11 +639,12 @@ namespace ImportWizard
 								else
 									oDr["Approval Requirement Code"] = oDrsTaskIds["APR_REQ_CODE"];
 							}
-							if (oDs.Tables[0].Columns.Contains("DOC_GENO_KEY"))
+							if (oDs.Tables[0].Columns.Contains("Document Genealogy"))
 							{
 								// The document genealogy text is turned into a key through the
 								// sixth table of oDsDoc; when no row matches, indexing [0] throws
-								// and the whole import rolls back.
+								// and the whole import rolls back. Files without the column keep
+								// the stored key (ValidateMapping always adds DOC_GENO_KEY).
 								int.TryParse(oDsDoc.Tables[5].Select("GENEALOGY_STRING='" + oDr["Document Genealogy"].ToString() + "'")[0]["GENO_KEY"].ToString(), out genoKey);
 								oDr["DOC_GENO_KEY"] = genoKey;
 								if (oDr["DOC_GENO_KEY"] != DBNull.Value && !oDr["DOC_GENO_KEY"].ToString().Trim().Equals(string.Empty))
@@ -811,17 +812,17 @@ namespace ImportWizard
 								// Project-plan imports always overwrite the task name; spreadsheet
 								// imports do so only when bUpdateTaskName is set and the cell is
 								// not empty.
-								if (oTools.CompileSQL(oDr["TASK_NAME"].ToString()).Length > 255)
-									oDrsTaskIds["TASK_NAME"] = oTools.CompileSQL(oDr["TASK_NAME"].ToString()).Substring(1, 255);
+								if (oDr["TASK_NAME"].ToString().Length > 255)
+									oDrsTaskIds["TASK_NAME"] = oDr["TASK_NAME"].ToString().Substring(0, 255);
 								else
-									oDrsTaskIds["TASK_NAME"] = oTools.CompileSQL(oDr["TASK_NAME"].ToString());
+									oDrsTaskIds["TASK_NAME"] = oDr["TASK_NAME"].ToString();
 							}
 							else if (bUpdateTaskName && oDs.Tables[0].Columns.Contains("TASK_NAME") && !oDr["TASK_NAME"].ToString().Equals(string.Empty))
 							{
-								if (oTools.CompileSQL(oDr["TASK_NAME"].ToString()).Length > 255)
-									oDrsTaskIds["TASK_NAME"] = oTools.CompileSQL(oDr["TASK_NAME"].ToString()).Substring(1, 255);
+								if (oDr["TASK_NAME"].ToString().Length > 255)
+									oDrsTaskIds["TASK_NAME"] = oDr["TASK_NAME"].ToString().Substring(0, 255);
 								else
-									oDrsTaskIds["TASK_NAME"] = oTools.CompileSQL(oDr["TASK_NAME"].ToString());
+									oDrsTaskIds["TASK_NAME"] = oDr["TASK_NAME"].ToString();
 							}
 							if (oDs.Tables[0].Columns.Contains("TASK_CODE") && !oDr["TASK_CODE"].ToString().Equals(string.Empty))
 							{
@@ -1077,7 +1078,7 @@ namespace ImportWizard
 							}
 							// Every matched task gets an edit stamp with the current login and the
 							// single database date read at the start.
-							oDrsTaskIds["LAST_EDITED_BY"] = "'" + oTools.CompileSQL(oTools.LoginName) + "'";
+							oDrsTaskIds["LAST_EDITED_BY"] = oTools.LoginName;
 							oDrsTaskIds["LAST_EDITED_ON"] = System.Convert.ToDateTime(sDate.ToString()).ToString("yyyy/MM/dd HH:mm tt", CultureInfo.CreateSpecificCulture("en-US"));
 							//added extralinks also in this method
 							if (oDs.Tables[0].Columns.Contains("PR_TASK") && oDs.Tables[0].Columns.Contains("SUC_TASK"))

@@ -920,7 +920,7 @@ namespace ImportWizard
                     // Loads the project's tasks into the oDsMsProjectTask field. A non-success
                     // code is turned into an exception so the catch below logs it and returns -1
                     // with the message in sErr.
-                    int i = osMsProjectInterface.Get_MsProjectDetails(txtExcelFilePath.Text, out oDsMsProjectTask,out sErr);
+                    int i = osMsProjectInterface.Get_MsProjectDetails(txtExcelFilePath.Text, ref oDsMsProjectTask, ref sErr);
 
                     if (i != Tools.FUNCTION_SUCCESS_RETURN_CODE)
                         throw new Exception(sErr);

@@ -675,6 +675,12 @@ namespace ImportWizard
             this.ShowInTaskbar = false;
             this.Load += new System.EventHandler(this.frmExportToWBS_Load);
             this.VisibleChanged += new System.EventHandler(this.frmExportToWBS_VisibleChanged);
+            this.btnSelectXLSfile.Click += new System.EventHandler(this.btnSelectXLSfile_Click);
+            this.btnShowHide.Click += new System.EventHandler(this.btnShowHide_Click);
+            this.tsbAdvanced.Click += new System.EventHandler(this.tsbAdvanced_Click);
+            this.tsbClear.Click += new System.EventHandler(this.tsbClear_Click);
+            this.btnImport.Click += new System.EventHandler(this.btnImport_Click);
+            this.button3.Click += new System.EventHandler(this.button3_Click);
             ((System.ComponentModel.ISupportInitialize)(this.rpiEWI)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.rpiProgress)).EndInit();
             this.groupBox1.ResumeLayout(false);

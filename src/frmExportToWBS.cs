@@ -156,8 +156,8 @@ namespace ImportWizard
         public int iBulkCopy = 0;
         public bool bImportSucceeded = false;
         /// <summary>
-        /// Order id used in FillMasterClones' area code, structure and resource queries; neither
-        /// constructor sets it, so it is 0 unless assigned from outside.
+        /// Order id used in FillMasterClones' area code, structure and resource queries; the
+        /// constructor that takes an order id sets it, the other leaves it 0.
         /// </summary>
         public int iSharedOrderId = 0;
         /// <summary>
@@ -226,7 +226,7 @@ namespace ImportWizard
                 oDsShared = oDsTasks.Copy();
                 oTools = roTools;
                 iSharedWbsId = iWbs_Id;
-                iOrderID = iOrder_Id;
+                iSharedOrderId = iOrderID = iOrder_Id;
             }
             catch
             {
@@ -402,6 +402,86 @@ namespace ImportWizard
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
             lblStatus.Text = "";
             lblStatus.Refresh();
+        }
+
+        /// <summary>
+        /// Import: checks the loaded file against the tasks of the WBS (ValidateStage, the custom
+        /// property columns, ValidateMapping, which shows the differences and errors in the tree)
+        /// and, when it passes, writes the changes (ModifyWBS_BulkCopy, which commits the
+        /// transaction ValidateMapping began). A failure is shown to the user and that transaction
+        /// is rolled back; the status text is cleared either way.
+        /// </summary>
+        private void btnImport_Click(object sender, System.EventArgs e)
+        {
+            string sErr = string.Empty;
+            string sRollbackErr = string.Empty;
+            System.Data.DataSet oDsLoc = null;
+            try
+            {
+                sExcelFile = txtExcelFilePath.Text;
+                bUpdateTaskName = chkTaskNames.Checked;
+                int iRet = ValidateStage(ref sStageNames, ref sErr);
+                if (iRet == 2)
+                    iRet = ValidateCustomProperties(oArrCustomNames, ref sErr);
+                if (iRet == 1)
+                    iRet = ValidateMapping(ref oDsLoc, ref sErr);
+                if (iRet == 1)
+                    iRet = ModifyWBS_BulkCopy(ref oDsLoc, sStageNames, ref sErr);
+                if (iRet != 1)
+                    throw new System.Exception(sErr);
+                bImportSucceeded = true;
+                System.Windows.Forms.MessageBox.Show("The tasks of the WBS were updated.", oTools.ApplicationName, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
+            }
+            catch (System.Exception ex)
+            {
+                oTools.DBTransaction("R", ref sRollbackErr);
+                System.Windows.Forms.MessageBox.Show(ex.Message, oTools.ApplicationName, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
+                try
+                {
+                    oTools.ErrorLog(ex.ToString(), ex.Message, "btnImport_Click", this.Name, "Task Linking and Sequencing");
+                }
+                catch
+                {
+                }
+            }
+            finally
+            {
+                lblStatus.Text = "";
+                lblStatus.Refresh();
+            }
+        }
+
+        /// <summary>
+        /// Cancel: closes the form; nothing more is written.
+        /// </summary>
+        private void button3_Click(object sender, System.EventArgs e)
+        {
+            this.Close();
+        }
+
+        /// <summary>
+        /// Fills oDsWrenchFields with the program's task fields a file column can be linked to
+        /// (FIELD caption, ORGINAL column, LINK empty), through the wizard's list
+        /// (frmImportWizard.FillWrenchDefaultFields) for the order: its spreadsheet list for both
+        /// file types, as this form compares and writes the forecast dates as SCH_START_DATE and
+        /// SCH_FINISH_DATE, with the project file's predecessors (PredecessorValue) as PREDECESSORS
+        /// for an MS Project file.
+        /// </summary>
+        private void FillWrenchDefaultFields()
+        {
+            frmImportWizard oWizard = new frmImportWizard(ref oTools, iSharedWbsId, iSharedOrderId);
+            try
+            {
+                oWizard.oImportFileType = frmImportWizard.ImportFileTypes.MsExcel;
+                oWizard.FillWrenchDefaultFields();
+                oDsWrenchFields = oWizard.oDsWrenchFields;
+                if (oImportFileType == ImportFileTypes.MsProject && oDsWrenchFields.Tables.Count > 0)
+                    oDsWrenchFields.Tables[0].Rows.Add("PredecessorValue", System.DBNull.Value, "PREDECESSORS");
+            }
+            finally
+            {
+                oWizard.Dispose();
+            }
         }
 
         /// <summary>

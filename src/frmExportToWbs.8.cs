@@ -233,7 +233,7 @@ namespace ImportWizard
 			}
 
 			//Inserting DataSet(s) As Custom Properties For Task
-			if (oDsCustProperty.Tables[0] != null && oDsCustProperty.Tables.Count > 0)
+			if (oDsCustProperty != null && oDsCustProperty.Tables.Count > 0)
 			{
 				DataSet dsCusObjChrDet = null;
 				DataTable dtCusObjChrDet = null;

@@ -18,19 +18,6 @@ namespace ImportWizard
 {
     public partial class frmImportWizard : Form
     {
-        public Thread oValidateThread;
-        public Thread oValidateTaskCustomThread;
-        public Thread oValidateDocumentCustomThread;
-        public CProgressBarManager oProgressManager;
-        private Tools oTools;
-        private DevExpress.XtraWizard.WizardControl wizardControl;
-        private DevExpress.XtraWizard.CompletionWizardPage wpComplition;
-        private NumericUpDown nudBatchesImport;
-        private CheckBox chkBatchWiseImport;
-        public DataSet oDsWrenchVsExcel;
-        public DataTable oDtCustomLov;
-        private WBSTools oWBSTools;
-        private DataSet oDsUpdateErrors;
 
         #region Main Sucess
 
@@ -599,7 +586,11 @@ namespace ImportWizard
 
                 #region " Invoke Back End"
                 vProgressChange(20);
-                if (chkBatchWiseImport.CheckState == System.Windows.Forms.CheckState.Checked)
+                // Rows with errors stop the whole import unless the user chose to import by
+                // skipping them; the failure page then offers the errors for correction.
+                if (!vbErrorFreeValidation && !chkImportBySkippingErrors.Checked)
+                    lProcessStatus = -1;
+                else if (chkBatchWiseImport.CheckState == System.Windows.Forms.CheckState.Checked)
                 {
                     #region " Batch Wise Import "
 
@@ -710,7 +701,8 @@ namespace ImportWizard
                                         drRowTask = oDsWrenchVsExcel.Tables[0].Select("SL_NO=" + drRowActualTask[iM]["PARENT_TASK_SLNO"]);
                                         if (drRowTask == null || drRowTask.Length == 0)
                                         {
-                                            drRowDocRow = dsMergTask.Tables[0].Select("SL_NO=" + drRowActualTask[iM]["PARENT_TASK_SLNO"] + " AND _PROCESS_STATUS_<>-1");
+                                            // The request rows keep the sheet's SL_NO as PROCESS_ID.
+                                            drRowDocRow = dsMergTask.Tables[0].Select("PROCESS_ID=" + drRowActualTask[iM]["PARENT_TASK_SLNO"] + " AND _PROCESS_STATUS_<>-1");
                                             if (drRowDocRow != null && drRowDocRow.Length > 0)
                                             {
                                                 drRowActualTask[iM]["PARENT_TASK_SLNO"] = drRowDocRow[0]["TASK_ID"];

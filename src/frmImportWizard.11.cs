@@ -914,7 +914,7 @@ namespace ImportWizard
 
                     // Distinct rows over the listed columns keep only what the validation fills
                     // in; rows that differ only in other columns collapse into one.
-                    dtTask = new DataView(oDsTempExcelTasks.Tables[0]).ToTable(true, new string[] { "TASK_STATUS", "SL_NO", "PARENT_TASK_SLNO", "IS_ERROR", "IS_WARNING", "GENO_KEY", "DOC_GENO_KEY", "PART_GENO_KEY", "WF_TEAM_ID", "WF_TEAM_NAME", "DOC_WF_TEAM_ID", "DOC_WF_TEAM_NAME", "STRUCTURE_ID", "AREACODE_ID", "RULE_SET_ID", "CLIENT_DOC_NO", "VENDOR_DOC_NO", "IS_DOCUMENTTASK", "DOCUMENT_GENEALOGY", "CUST_WEIGHTAGE", "CONTRIBUTION_TO_PROJECT", "UOM", "CONTRIBUTION_TOWARDS", "PROGRESS_VALUE_TYPE", "APR_REQ_CODE" });
+                    dtTask = new DataView(oDsTempExcelTasks.Tables[0]).ToTable(true, new string[] { "TASK_STATUS", "SL_NO", "PARENT_TASK_SLNO", "IS_ERROR", "IS_WARNING", "GENO_KEY", "DOC_GENO_KEY", "PART_GENO_KEY", "WF_TEAM_ID", "WF_TEAM_NAME", "DOC_WF_TEAM_ID", "DOC_WF_TEAM_NAME", "STRUCTURE_ID", "AREACODE_ID", "RULE_SET_ID", "CLIENT_DOC_NO", "VENDOR_DOC_NO", "IS_DOCUMENTTASK", "DOCUMENT_GENEALOGY", "CUST_WEIGHTAGE", "CONTRIBUTION_TO_PROJECT", "UOM", "CONTRIBUTION_TOWARDS", "PROGRESS_VALUE_TYPE", "APR_REQ_CODE", "TASK_STATUS_INTERNAL" });
 
                     oDsTempExcelTasks = new DataSet();
                     oDsTempExcelTasks.Tables.Add(dtTask);

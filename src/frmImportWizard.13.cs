@@ -13,18 +13,6 @@ namespace ImportWizard
 {
     public partial class frmImportWizard : System.Windows.Forms.Form
     {
-        public string[] sStageName;
-        public string[] sStageFieldName;
-        Shared.Tools oTools;
-        WSecurity.Tools oSecurity = null;
-        DateTime dtmOrderStartDate,dtmOrderEndDate;
-        public bool bOrderStartValid = false, bOrderEndValid = false;
-        public DataSet oDsWrenchVsExcel;
-        public DataSet oDsExcel;
-        public DataSet oDsMastersClone;
-        public int iOrderId;
-        private DataRow[] oDrFilter;
-        private string sLoginId;
         private void ValidateStageDatesInTask(ref DataRow oRow, string sCurDate)
         {
             bool bIsDateValid = false, bIsIncremental = true;

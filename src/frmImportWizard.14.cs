@@ -9,7 +9,6 @@ using System.Linq;
 using DevExpress.XtraEditors;
 using System.Data;
 using Utilities;
-using WorkBreakDown;
 using System.Collections.Generic;
 using DevExpress.XtraEditors.Controls;
 

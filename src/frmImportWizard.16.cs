@@ -387,7 +387,7 @@ namespace ImportWizard
 
         #region FillData For Ms Project
 
-        private bool FillTaskListMsProject1()
+        private bool FillTaskListMsProject()
         {
             int iSLNo = 0;
             int iRetValue = 0;

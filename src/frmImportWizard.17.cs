@@ -185,6 +185,100 @@ namespace ImportWizard
         }
 
         /// <summary>
+        /// Runs the bulk update on arrival at page 6: validates the file (an MS Project file
+        /// through ValidateData, a spreadsheet through ValidateDataForBulkUpdateFromExcel, whose
+        /// rows BulkUpdateTaskToNucleus reads), then sends the rows that passed (GetImportDataset,
+        /// ImportData) and shows the outcome on page 6 and the completion page. While rows have
+        /// errors nothing is sent, unless "Import by skipping the errors" (chkDelTask) is ticked:
+        /// page 6 offers the rows for review, correction and writing to Excel, and Next with the
+        /// box ticked comes back here (frmImportWizard.3.cs:610) to send the other rows; the box is
+        /// cleared once they were sent. Failures are shown to the user and logged.
+        /// </summary>
+        private void ValidateUpdate()
+        {
+            DataSet oDsLoc = null;
+            DataSet oDsImport = new DataSet();
+            string sErr = string.Empty;
+            int iRet;
+            int iUpdated = 0;
+            bool bHasErrors;
+            try
+            {
+                this.Cursor = Cursors.WaitCursor;
+                iHasSuccess = 0;
+                bSuccessWithFailure = false;
+                oDsUpdate = null;
+                // The file chosen on page 4 (browsed, or handed in and shown there) is the one
+                // ValidateStage checks.
+                sExcelFile = txtFilePath4.Text;
+                if (oImportFileType == ImportFileTypes.MsProject)
+                    iRet = ValidateData(ref oDsLoc, ref sErr);
+                else
+                    iRet = ValidateDataForBulkUpdateFromExcel(ref oDsLoc, ref sErr);
+                bHasErrors = HasUpdateErrors(oDsUpdate);
+                if (iRet == 1 && sErr == string.Empty && (!bHasErrors || chkDelTask.Checked))
+                {
+                    GetImportDataset(ref oDsImport);
+                    if (oDsImport.Tables.Count > 0 && oDsImport.Tables[0].Rows.Count > 0)
+                    {
+                        iRet = ImportData(ref oDsImport, ref sErr);
+                        // A row sent is updated unless it came back with an error.
+                        foreach (DataRow oDrSent in oDsImport.Tables[0].Rows)
+                        {
+                            if (oDsUpdateErrors == null || oDsUpdateErrors.Tables.Count == 0
+                                || oDsUpdateErrors.Tables[0].Select("TASK_ID = '" + oDrSent["TASK_ID"] + "' AND EWI IS NOT NULL AND EWI <> ''").Length == 0)
+                                iUpdated++;
+                        }
+                        chkDelTask.Checked = false;
+                    }
+                    else
+                        iRet = -1;
+                }
+                else
+                    iRet = -1;
+                bHasErrors = HasUpdateErrors(oDsUpdateErrors);
+                if (iRet == 1 && !bHasErrors)
+                {
+                    iHasSuccess = 1;
+                    wpPage6.Text = wpComplition.Text = "Update successfully";
+                    lblErrorMessage.Text = "You have successfully completed the update operation.";
+                }
+                else
+                {
+                    wpPage6.Text = wpComplition.Text = iUpdated > 0 ? "Some of the tasks failed to update." : "Update operation Failed.";
+                    lblErrorMessage.Text = sErr;
+                    lblValidation.Text = sErr != string.Empty ? sErr : "Your update operation was not successful. Please remove the errors by selecting any of the below options and try again.";
+                    lblValidation.Visible = true;
+                    lnlDisplayWreScr.Visible = label15.Visible = bHasErrors;
+                    lnlWriteExcel.Visible = label14.Visible = bHasErrors && oImportFileType != ImportFileTypes.MsProject;
+                }
+                wpPage6.DescriptionText = "";
+            }
+            catch (Exception ex)
+            {
+                try
+                {
+                    oTools.ErrorLog(ex.ToString(), ex.Message, "ValidateUpdate", this.Name, "ImportWizard");
+                }
+                catch { }
+                MessageBox.Show(ex.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
+            finally
+            {
+                this.Cursor = Cursors.Default;
+            }
+        }
+
+        /// <summary>
+        /// True when the first table of voDs has a row with an error text (EWI).
+        /// </summary>
+        private static bool HasUpdateErrors(DataSet voDs)
+        {
+            return voDs != null && voDs.Tables.Count > 0 && voDs.Tables[0].Columns.Contains("EWI")
+                && voDs.Tables[0].Select("EWI IS NOT NULL AND EWI <> ''").Length > 0;
+        }
+
+        /// <summary>
         /// this method validates the stage that exist in the excel sheet.if the stage is custum then 
         /// it returns 2
         /// </summary>

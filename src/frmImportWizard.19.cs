@@ -11,10 +11,10 @@ using CustomProperties;
 using Workflow;
 //Let Shared.Tools have Tools
 using Tools = Shared.Tools;
-using WMsg = Shared.MessageHandling;
 
 namespace ImportWizard
 {
+    using WMsg = Shared.MessageHandling;
     public partial class frmImportWizard : Form
     {
         /// <summary>
@@ -203,13 +203,13 @@ namespace ImportWizard
                             throw (new Exception(oTools.GetMessage("Errors in validation, Please remove the errors by selecting the ‘Display in Wrench Screen’ option and try again.",(int)WMsg.CCMESSAGES_NEW.XL_FIX_ERRORS,true)));
                         }
                     }
-                    catch (Exception)
+                    catch (Exception e2)
                     {
                         try
                         {
                             // Any failure in this cleanup is logged with the original key error
-                            // e1, and the message shown to the user is built from e1, not from the
-                            // inner exception.
+                            // e1; the message shown to the user is the one thrown above (no data,
+                            // errors to fix, or the duplicate check's failure).
                             oTools.ErrorLog(e1.ToString(), e1.Message, "ValidateMapping", this.Name, " frmExportToWBS");
                         }
                         catch { }
@@ -218,7 +218,7 @@ namespace ImportWizard
                         if (oImportFileType == ImportFileTypes.MsProject)
                             throw (new Exception("The selected project template contains invalid data. Please select a template with valid data."));
                         else
-                            throw (new Exception(oTools.GetMessage(e1.Message, (int)WMsg.CCMESSAGES_NEW.XL_IMPORT, true)));
+                            throw (new Exception(oTools.GetMessage(e2.Message, (int)WMsg.CCMESSAGES_NEW.XL_IMPORT, true)));
                     }
                 }
 

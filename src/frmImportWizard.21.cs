@@ -383,7 +383,7 @@ namespace ImportWizard
 
                 // Fills cells left empty in the sheet from the database values in dsTasks, and can
                 // set iIsChanged.
-                iResult = GetNullDataFromDB(ref oDsLoc, ref dsTasks, ref sErr, ref iIsChanged);
+                iResult = GetNullDataFromDBMSP(ref oDsLoc, ref dsTasks, ref sErr, ref iIsChanged);
                 File.AppendAllText(Path.Combine(Application.StartupPath, "BulkUpdateErrorLog.txt"), "GetNullDataFromDB() --> End " + "\t" + DateTime.Now.ToString("dd-MMM-yyyy HH:mm:ss") + "\t" + Environment.NewLine);
 
                 if (iResult != 1)

@@ -51,7 +51,7 @@ namespace ImportWizard
         /// <summary>
         /// Returns the number of flagged rows, 0 when none or the table is empty, or -1 with the
         /// message in sEror if anything throws. Flagged rows get their EWI text set and TYPE1 set
-        /// to 2, so both columns must already exist.
+        /// to 2; EWI must already exist, TYPE1 is added where the sheet has none (a spreadsheet).
         /// </summary>
         private int FindDuplicateTaskId(ref DataSet oDs, ref string sEror)
         {
@@ -59,6 +59,7 @@ namespace ImportWizard
             DataRow[] oRowsFound = null;
             try
             {
+                if (!oDs.Tables[0].Columns.Contains("TYPE1")) oDs.Tables[0].Columns.Add("TYPE1", typeof(int));
                 for (int i = 0; i < oDs.Tables[0].Rows.Count; i++)
                 {
                     // Each row gets at most one error, checked in order: blank, then non-numeric,

@@ -287,8 +287,8 @@ namespace ImportWizard
                         int.TryParse(oDsTaskUpdate.Tables[3].Rows[0][0].ToString(), out iMaxTableId);
 
                         // One query is sent per TABLE_ID, and every query is identical. For
-                        // example, a maximum of 3 gives three identical result tables, all renamed
-                        // below to the same name.
+                        // example, a maximum of 3 gives three identical result tables, of which
+                        // the first is read below.
                         sqlArrayCustProp = new string[iMaxTableId];
 
                         for (int iTable = 1; iTable <= iMaxTableId; iTable++)
@@ -304,9 +304,9 @@ namespace ImportWizard
                         {
                             for (int iTable = 0; iTable < oDsCustProperty.Tables.Count; iTable++)
                             {
-                                // Each table gets the same name. Later lookups by that name
-                                // therefore reach only one of them.
-                                oDsCustProperty.Tables[iTable].TableName = "CUSTOM_OBJECT_CHAR_DETAILS";
+                                // The first table is the one later looked up by this name; the
+                                // identical others are numbered, as a data set's names must differ.
+                                oDsCustProperty.Tables[iTable].TableName = "CUSTOM_OBJECT_CHAR_DETAILS" + (iTable == 0 ? string.Empty : iTable.ToString());
                             }
                             oDsCustProperty.AcceptChanges();
                         }

@@ -1330,7 +1330,7 @@ namespace ImportWizard
                                 // Any WARNINGS value in the update-error table sets the warning
                                 // flag. That flag decides between the error return and iHasWarning
                                 // below.
-                                if ((oDsUpdateErrors.Tables[0].Select("WARNINGS is not null or WARNINGS<>" + DBNull.Value)).Length > 0)
+                                if ((oDsUpdateErrors.Tables[0].Select("WARNINGS is not null and WARNINGS<>''")).Length > 0)
                                 {
                                     IsWarningSet = true;
                                 }

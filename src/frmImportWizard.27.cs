@@ -146,6 +146,8 @@ namespace ImportWizard
                     for (int iRow = 0; iRow < oDsExcelData.Tables[0].Rows.Count; iRow++)
                     {
                         rows = null;
+                        // A task's rule count, users and resources are its own.
+                        oTaskRow = null; dtAccessUsers = new DataTable(); dtResources = new DataTable();
                         iTaskId = oTools.ConvertToInt(oDsExcelData.Tables[0].Rows[iRow]["TASK_ID"].ToString());
                         sRuleSetName = string.Empty;
                         sRuleSet = string.Empty;
@@ -1089,9 +1091,7 @@ namespace ImportWizard
                                 // Looks up the number of manual (type 1) rules this task already
                                 // has. The new intermediate rule's SL_NO comes after them.
                                 // Example: CNT 2 gives SL_NO 3 and the description "Intermediate
-                                // Percentage 3". With no match, SL_NO is 1. oTaskRow is not reset
-                                // for each spreadsheet row, so a row without a match can still see
-                                // the previous row's value.
+                                // Percentage 3". With no match, SL_NO is 1.
                                 if (dsTaskRuleProgressVal != null && dsTaskRuleProgressVal.Tables.Count > 0 && dsTaskRuleProgressVal.Tables[0].Select("TASK_ID = " + oDsExcelData.Tables[0].Rows[iRow]["TASK_ID"]).Length > 0 && dsTaskRuleProgressVal.Tables[0].Rows.Count > 0)
                                     oTaskRow = dsTaskRuleProgressVal.Tables[0].Select("TASK_ID = " + oDsExcelData.Tables[0].Rows[iRow]["TASK_ID"])[0];
 
@@ -1143,7 +1143,7 @@ namespace ImportWizard
                                 // "(Actual)" is handled later. A value of 3 means a filled "(New
                                 // Quantity)" cell becomes a child rule instead of setting the
                                 // actual date directly.
-                                if (dsProjectDetails != null && dsProjectDetails.Tables.Count > 2 && dsProjectDetails.Tables[3].Rows.Count > 0)
+                                if (dsProjectDetails != null && dsProjectDetails.Tables.Count > 3 && dsProjectDetails.Tables[3].Rows.Count > 0)
                                 {
                                     int.TryParse(dsProjectDetails.Tables[3].Select("RULE_SET_NAME='" + sRuleSetName + "'")[0]["PROGRESS_VALUE_TYPE"].ToString(), out iPrjRuleSet);
                                 }
@@ -1155,7 +1155,7 @@ namespace ImportWizard
                                 rows1 = dsRuleSet.Tables[0].Select("TASK_ID = '" + oDsExcelData.Tables[0].Rows[iRow]["TASK_ID"].ToString() + "'");
                                 if (rows1 != null && rows1.Length > 0)
                                 {
-                                    if (dsProjectDetails != null && dsProjectDetails.Tables.Count > 2 && dsProjectDetails.Tables[3].Rows.Count > 0)
+                                    if (dsProjectDetails != null && dsProjectDetails.Tables.Count > 3 && dsProjectDetails.Tables[3].Rows.Count > 0)
                                     {
                                         sRuleSet = dsProjectDetails.Tables[3].Select("RULE_SET_NAME='" + rows1[0]["RULE_SET_NAME"].ToString() + "'")[0]["RULE_SET_NAME"].ToString();
                                     }
@@ -2026,9 +2026,6 @@ namespace ImportWizard
                             {
                                 oPrivTaskUserValues = oDsExcelData.Tables[0].Rows[iRow]["PRIVILEGED TASK RESOURCES"].ToString().Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries);
                                 rows1 = dsTaskUsers.Tables[0].Select("TASK_ID = '" + oDsExcelData.Tables[0].Rows[iRow]["TASK_ID"].ToString() + "'");
-                                // dtAccessUsers is not reset for each row. A task with no existing
-                                // users can reuse the table from an earlier row and get removals
-                                // meant for that row.
                                 if (rows1 != null && rows1.Length > 0)
                                     dtAccessUsers = rows1.CopyToDataTable();
                                 if (dtAccessUsers != null && dtAccessUsers.Rows.Count > 0)
@@ -2083,7 +2080,7 @@ namespace ImportWizard
                             }
                         }
                         // Same add/remove logic as privileged users, applied to resource
-                        // assignments. dtResources also carries over between rows.
+                        // assignments.
                         if (oDsExcelData.Tables[0].Columns.Contains("RESOURCE NAMES")) // for resource assignments
                         {
                             rows = null;
@@ -2439,10 +2436,8 @@ namespace ImportWizard
                             {
                                 if (oDsUpdateErrors.Tables[0].Columns.Contains("WARNINGS"))
                                 {
-                                    // Comparing with DBNull.Value builds the filter text
-                                    // "WARNINGS<>" followed by an empty string. In practice the
-                                    // "is not null" part decides the outcome.
-                                    if (oDsUpdateErrors.Tables[0].Select("WARNINGS is not null or WARNINGS<>" + DBNull.Value).Length > 0)
+                                    // A row with a warning text sets the warning flag.
+                                    if (oDsUpdateErrors.Tables[0].Select("WARNINGS is not null and WARNINGS<>''").Length > 0)
                                     {
                                         bHasWarings = true;
                                     }

@@ -85,12 +85,12 @@ namespace ImportWizard
                 // All routing below applies only to the WBS object. For any other object the
                 // handler does nothing beyond the overwrite check, and the wizard's default next
                 // or previous page is used.
-                if (eObject == EObject.WBS)
+                if (eObject == (int)EObject.WBS)
                 {
                     // Each operation and source pair has its own branch, and each branch sets
                     // e.Page for every page it knows. A page not listed in a branch falls through
                     // to the wizard's default order.
-                    if (eOperation == EOperation.Import && eFrom == EFrom.Browse)
+                    if (eOperation == (int)EOperation.Import && eFrom == (int)EFrom.Browse)
                     {
                         if (e.Direction == DevExpress.XtraWizard.Direction.Forward)
                         {
@@ -247,7 +247,7 @@ namespace ImportWizard
                             }
                         }
                     }
-                    else if (eOperation == EOperation.Import && eFrom == EFrom.Manual)
+                    else if (eOperation == (int)EOperation.Import && eFrom == (int)EFrom.Manual)
                     {
                         // A manual import starts on the manual entry page instead of the file
                         // page, because there is no file to choose.
@@ -317,7 +317,7 @@ namespace ImportWizard
                     }
                         #endregion
                         #region Import and update operation from Excel
-                    else if (eOperation == EOperation.ImportSubTask && eFrom == EFrom.Browse)
+                    else if (eOperation == (int)EOperation.ImportSubTask && eFrom == (int)EFrom.Browse)
                     {
                         if (e.Direction == DevExpress.XtraWizard.Direction.Forward)
                         {
@@ -438,7 +438,7 @@ namespace ImportWizard
                     }
                         #endregion
                         #region Import and update operation from msproject
-                    else if (eOperation == EOperation.Iupdate3 && oImportFileType == ImportFileTypes.MsProject)
+                    else if (eOperation == (int)EOperation.Iupdate3 && oImportFileType == ImportFileTypes.MsProject)
                     {
                         // This branch is tested before the general update branch below, so an
                         // Iupdate3 MS Project update always lands here, whatever source is set.
@@ -456,7 +456,7 @@ namespace ImportWizard
                                 if (iOrderId > 0)
                                 {
 
-                                    txtProject2.Text = sOrderNo;
+                                    txtProject2.Text = sOrderNoForImport;
                                     txtProject2.Enabled = false;
                                     btnProject2.Enabled = false;
                                 }
@@ -526,7 +526,7 @@ namespace ImportWizard
                             }
                         }
                     }
-                    else if ((eOperation == EOperation.Iupdate || eOperation == EOperation.Iupdate3) && eFrom == EFrom.Browse)
+                    else if ((eOperation == (int)EOperation.Iupdate || eOperation == (int)EOperation.Iupdate3) && eFrom == (int)EFrom.Browse)
                     {
                         this.Text = "Bulk Update Wizard";
                         if (e.Direction == DevExpress.XtraWizard.Direction.Forward)
@@ -564,8 +564,6 @@ namespace ImportWizard
                                     chkUpdTaskName4.Visible = true;
                                     chkAcceptalldatefromExcel.Visible = true;
                                 }
-                                // This uses sOrderNoForImport, while the MS Project update branch
-                                // above uses sOrderNo for the same locked project box.
                                 if (iOrderId > 0)
                                 {
 
@@ -680,7 +678,7 @@ namespace ImportWizard
                     }
                         #endregion
                         #region Update operation via Manual Steps (Generating Data) 
-                    else if ((eOperation == EOperation.Iupdate || eOperation == EOperation.Iupdate3) && eFrom == EFrom.Manual)
+                    else if ((eOperation == (int)EOperation.Iupdate || eOperation == (int)EOperation.Iupdate3) && eFrom == (int)EFrom.Manual)
                     {
                         this.Text = "Bulk Update Wizard";
 
@@ -761,7 +759,7 @@ namespace ImportWizard
                     }
                         #endregion
                         #region Export operation via screen
-                    else if (eOperation == EOperation.Export && eFrom == EFrom.Browse)
+                    else if (eOperation == (int)EOperation.Export && eFrom == (int)EFrom.Browse)
                     {
                         this.Text = "Bulk Export Wizard";
                         if (e.Direction == DevExpress.XtraWizard.Direction.Forward)
@@ -863,7 +861,7 @@ namespace ImportWizard
                     }
                         #endregion
                         #region Export operation via WBS						
-                    else if (eOperation == EOperation.Export && eFrom == EFrom.Manual)
+                    else if (eOperation == (int)EOperation.Export && eFrom == (int)EFrom.Manual)
                     {
                         this.Text = "Bulk Export Wizard";
                         if (e.Direction == DevExpress.XtraWizard.Direction.Forward)

@@ -720,7 +720,7 @@ namespace ImportWizard
                   bPredSucRes = false;
                   bOriginType = false;
                   bTaskResource = false;
-                  if (oDscolumnNames != null && oDscolumnNames.Tables.Count > 0)
+                  if (oDsSelcolumnNames != null && oDsSelcolumnNames.Tables.Count > 0)
                   {
                       // Predecessor, successor and resource data are loaded below only when one of
                       // those columns was picked.

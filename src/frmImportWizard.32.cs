@@ -257,19 +257,19 @@ namespace ImportWizard
 								obCustomProperty = null;
 								oInstanceArgs[0] = i;
 
-								moCellVals = moCellVals.GetType().InvokeMember("Item", System.Reflection.BindingFlags.GetProperty,
+								object oItem = moCellVals.GetType().InvokeMember("Item", System.Reflection.BindingFlags.GetProperty,
 																			   null,
 																			   moCellVals, oInstanceArgs);
 
-								obCustomProperty = moCellVals.GetType().InvokeMember("Name",
+								obCustomProperty = oItem.GetType().InvokeMember("Name",
 																					 System.Reflection.BindingFlags.GetProperty,
-																					 null, moCellVals, null);
+																					 null, oItem, null);
 
 								if (obCustomProperty.ToString() == "WBS_ID")
 								{
-									obCustomProperty = moCellVals.GetType().InvokeMember("Value",
+									obCustomProperty = oItem.GetType().InvokeMember("Value",
 																						 System.Reflection.BindingFlags.SetProperty,
-																						 null, moCellVals, oInstanceArgsValue);
+																						 null, oItem, oInstanceArgsValue);
 									bNameExists = true;
 									break;
 								}
@@ -420,9 +420,11 @@ namespace ImportWizard
 							// The list formula runs from the last row written up to 65536. For
 							// example, a table with 3 rows fills rows 65536, 65535 and 65534,
 							// leaves iRows at 65533, and gives rows 65534 to 65536. The formula
-							// uses the table name as its column reference.
-							StrValidation[TCols] = "=$" + dt.TableName + "$" +
-													Convert.ToInt32(iRows + 1) + ":$" + dt.TableName + "$" + 65536;
+							// refers to the column the values went to (IP for table 0), whose
+							// letters the table names match only up to table 15.
+							string sLovColumn = ((char)('A' + (iCols - 1) / 26 - 1)).ToString() + (char)('A' + (iCols - 1) % 26);
+							StrValidation[TCols] = "=$" + sLovColumn + "$" +
+													Convert.ToInt32(iRows + 1) + ":$" + sLovColumn + "$" + 65536;
 						}
 						else
 						{
@@ -474,7 +476,7 @@ namespace ImportWizard
 									strResult = "AC";
 									break;
 								case "Area Description":
-									sLovName = StrValidation[17];
+									sLovName = StrValidation[18];
 									break;
 								case "Part Genealogy":
 									sLovName = StrValidation[14];
@@ -501,7 +503,7 @@ namespace ImportWizard
 									sLovName = StrValidation[3];
 									break;
 								case "System Description":
-									sLovName = StrValidation[16];
+									sLovName = StrValidation[17];
 									break;
 								case "Task Level":
 									break;

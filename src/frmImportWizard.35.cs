@@ -67,9 +67,10 @@ namespace ImportWizard
                         DataTable dtout = Rows.CopyToDataTable<DataRow>();
                         oDsTasksToImport.Tables["WRENCH_EXCEL_TASK"].Merge(dtout);
                     }
-                    // Stops only when no clean rows are left and at least one row carries an
-                    // error. An input that was empty from the start goes on to the later steps.
-                    if ((oDsTasksToImport == null) || oDsTasksToImport.Tables.Count == 0 || oDsTasksToImport.Tables[0].Rows.Count == 0)
+                    // Stops only when no clean rows are left (oDsTasksToImport then still holds the
+                    // flagged rows) and at least one row carries an error. An input that was empty
+                    // from the start goes on to the later steps.
+                    if (Rows == null || Rows.Length == 0)
                     {
                         if (dt != null && dt.Rows.Count > 0 && dt.Select("IS_ERROR <>''  ").Length > 0)
                             return -1;
@@ -586,7 +587,6 @@ namespace ImportWizard
                 if (oDsNucleus_Data != null && oDsNucleus_Data.Tables.Count > 0 && oDsNucleus_Data.Tables.Contains("INPUT_MAIN") && oDsNucleus_Data.Tables["INPUT_MAIN"].Rows.Count > 0)
                 {
 
-                    int GENO_KEY = 0;
                     ErrorMessage = string.Empty;
 
                     if (oDsImportSuccess != null && oDsImportSuccess.Tables.Count > 0 && oDsImportSuccess.Tables[0].Rows.Count > 0)
@@ -626,22 +626,15 @@ namespace ImportWizard
                     vProgressChange(70);
                     wpComplition.AllowCancel = false;
 
-                    // The first row of the first task table supplies the TASK_ID and GENO_KEY for
-                    // every row being sent.
+                    // The first row of the first task table supplies the TASK_ID of the WBS's
+                    // first task. Each row keeps its own SLNO and GENO_KEY.
                     TaskId = System.Convert.ToInt32(dsAfterImport.Tables[0].Rows[0]["TASK_ID"].ToString());
 
-                    GENO_KEY = (System.Convert.ToInt32(dsAfterImport.Tables[0].Rows[0]["GENO_KEY"].ToString()));
-                    for (int i = 0; i < oDsNucleus_Data.Tables[0].Rows.Count; i++)
-                    {
-                        // Every SLNO is lowered by one before sending. For example, SLNO 41 is
-                        // sent as 40.
-                        oDsNucleus_Data.Tables[0].Rows[i]["SLNO"] = (System.Convert.ToInt32(oDsNucleus_Data.Tables[0].Rows[i]["SLNO"].ToString()) - 1);
-                        oDsNucleus_Data.Tables[0].Rows[i]["GENO_KEY"] = GENO_KEY;
-                    }
-                    // Without package-based progress, the first new row is placed under the first
-                    // task. A value of -1 means the project lookup found nothing, and the first
+                    // Without package-based progress, the first new row, when it has no parent,
+                    // is placed under the WBS's first existing task (not under itself in an empty
+                    // WBS). A value of -1 means the project lookup found nothing, and the first
                     // row keeps its parent.
-                    if (IsPackageBasedprogress == 0)
+                    if (IsPackageBasedprogress == 0 && oDsNucleus_Data.Tables[0].Rows[0]["PARENT_ID"] == DBNull.Value && dsAfterImport.Tables[0].Rows[0]["ROW_STATUS"].ToString() != "A")
                         oDsNucleus_Data.Tables[0].Rows[0]["PARENT_ID"] = TaskId;
                     oDsNucleus_Data.AcceptChanges();
 

@@ -11,14 +11,10 @@ using DevExpress.XtraWizard;
 using WMsg;
 using DevExpress.XtraGrid.Columns;
 
-using Info = ImportWizard.InfoClass;
-using MsgReader = WMsg.MsgReader;
 using MsgMgr = WMsg.MsgManager;
 using Shared;
 using Utilities;
-using GridTools;
 using SpreadsheetGear;
-using LangInterface;
 
 namespace ImportWizard
 {

@@ -39,7 +39,7 @@ namespace ImportWizard
             string sDate = oWBSTools.GetDate();
             string[] gArrsSql = new string[1];
             Boolean bStructureCol = false, bAreaCodeCol = false;
-            WBSTools oTool = null;
+            WorkBreakdown.Tools oTool = null;
             Workflow.cWorkFlow workflow;
             Utilities.OrderTools orderTools;
             DataRow oDrNewRow = null, oDrTaskDetails = null, oResRow = null;
@@ -181,6 +181,7 @@ namespace ImportWizard
                                 iDocWfTeamId = System.Convert.ToInt32(oDsImportFromExcel.Tables["TASKS"].Rows[iCnt]["DOC_WF_TEAM_ID"].ToString());
 
                             //save resources of the tasks
+                            bIsCompleted = false;
                             oWBSTools.AddResourcesFromWorkflowBasedOnNuclues(iTaskID, iOrderId, iWfTeamId, iStructureId, iAreaCodeId, oDsImportFromExcel.Tables["TASKS"].Rows[iCnt], ref dBudgetedQty, ref bIsCompleted,
                                 ref oDsNucleusInfo);
 
@@ -295,6 +296,17 @@ namespace ImportWizard
                     }
                 }
                
+                // The request's rows were merged from the tasks before this method ran, so the
+                // budget, cost and cleared team worked out above are written into them, by
+                // PROCESS_ID (the task's provisional id).
+                foreach (DataRow oDrMain in oDsNucleusInfo.Tables["INPUT_MAIN"].Rows)
+                {
+                    oDrSel = oDsImportFromExcel.Tables["TASKS"].Select("ROW_STATUS='U' AND TASK_ID=" + oDrMain["PROCESS_ID"]);
+                    if (oDrSel.Length == 0) continue;
+                    oDrMain["CONTRIBUTION_TO_PROJECT"] = oDrSel[0]["CONTRIBUTION_TO_PROJECT"];
+                    oDrMain["BUDGETED_COST"] = oDrSel[0]["BUDGETED_COST"];
+                    oDrMain["WF_TEAM_ID"] = oDrSel[0]["WF_TEAM_ID"];
+                }
                 // Counts every row left in "U", whichever branch set it.
                 oDrSel = oDsImportFromExcel.Tables["TASKS"].Select("ROW_STATUS='U'");
                 iValidRows += oDrSel.Length;

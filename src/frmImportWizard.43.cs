@@ -29,6 +29,16 @@ namespace ImportWizard
 		/// </summary>
 		public class CProgressBarManager
 		{
+			/// <summary>
+			/// The steps SetLevel takes, named after the checklist of the progress panel: Parent is
+			/// the initialization, Level1 the levels, Level2 the tasks, Level3 the documents,
+			/// Level4 and Level5 the task and document custom properties (one step, 4), Level6
+			/// the population of errors, the last step (5).
+			/// </summary>
+			public static class ELevels
+			{
+				public const int Parent = 0, Level1 = 1, Level2 = 2, Level4 = 4, Level6 = 5;
+			}
 			public CProgressBarManager(frmImportWizard roTaskEditDlg, Shared.Tools roTools)
 			{
 				this.oTaskEditDlg = roTaskEditDlg;

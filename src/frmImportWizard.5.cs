@@ -222,6 +222,40 @@ namespace ImportWizard
         }
         #endregion
 
+        /// <summary>
+        /// Opens the column mapping of the update file (frmTaskLinking) on the sheet read on page
+        /// 4, as the task linking form does, and takes its mapping, data, file and sheets only when
+        /// the user confirms with OK.
+        /// </summary>
+        private void ImportColMappingforUpdate()
+        {
+            try
+            {
+                frmTaskLinking oTaskLinking = new frmTaskLinking(oDsWrenchFields, oDSExelClone, oDsExcel, txtFilePath4.Text, sSheets, ref oTools);
+                oTaskLinking.IMaxRowNumber = IMaxRowNumber;
+                oTaskLinking.ShowDialog();
+                if (oTaskLinking.bOk)
+                {
+                    if (oTaskLinking.oDsWrenchFieldsPub != null)
+                        oDsWrenchFields = oTaskLinking.oDsWrenchFieldsPub;
+                    if (oTaskLinking.oDsExcelClonePub != null)
+                        oDSExelClone = oTaskLinking.oDsExcelClonePub;
+                    if (oTaskLinking.oDsExcelpub != null)
+                        oDsExcel = oTaskLinking.oDsExcelpub;
+                    txtFilePath4.Text = oTaskLinking.sFilePathpub;
+                    sSheets = oTaskLinking.sSheetsPub;
+                }
+            }
+            catch (Exception ex)
+            {
+                try
+                {
+                    oTools.ErrorLog(ex.ToString(), ex.Message, "ImportColMappingforUpdate", this.Name, "ImportWizard");
+                }
+                catch { }
+            }
+        }
+
         #region ValidateImport
         /// <summary>
         /// Acts as a start/stop toggle. If no validation thread is running it prepares the data and

@@ -644,7 +644,7 @@ namespace ImportWizard
                                     "                            SYS_PART_GENEALOGY_STRING, HAS_DOCUMENT, WF_TEAM_NAME, APR_REQ_DESC,  \r\n" +
                                     "                            DOC_ORG_DESC,  GENO_KEY, GENEALOGY_STRING, DOC_GENO_KEY,  DOC_GENEALOGY_STRING,     \r\n" +
                                     "                            PART_GENO_KEY,PART_GENEALOGY_STRING, AREACODE_ID, AREA_CODE, AREA_DESCRIPTION, NEXT_MAND_DATE,  \r\n" +
-                                    "                            HAS_LINKED_TASK, PREDECESSORS, PRED_TASK_IDS, PRED_DETAILS,CAN_VIEW,CAN_EDIT,CANT_VIEW_ALL_CHILD,CLIENT_CODE,RULE_SET_NAME,PROGRESS_VALUE_TYPE,BUDGETED_QUANTITY,ALPHA_VALUE,BETA_VALUE,BETA_INTERVAL,BETA_DISTRIBUTION_TYPE,WEIGHTAGE,CONVERSION_FACTOR,AS_BUILT_QUANTITY,TASK_UOM,CONTRIBUTION_TOWARDS";
+                                    "                            HAS_LINKED_TASK, PREDECESSORS, PRED_TASK_IDS, PRED_DETAILS,CAN_VIEW,CAN_EDIT,CANT_VIEW_ALL_CHILD,CLIENT_CODE,RULE_SET_NAME,PROGRESS_VALUE_TYPE,BUDGETED_QUANTITY,ALPHA_VALUE,BETA_VALUE,BETA_INTERVAL,BETA_DISTRIBUTION_TYPE,WEIGHTAGE,CONVERSION_FACTOR,AS_BUILT_QUANTITY,TASK_UOM,CONTRIBUTION_TOWARDS,SCH_START_DATE,SCH_FINISH_DATE,CONTRIBUTION_TO_PARENT";
                     //' edit 06 feb' 15 asd PROGRESS_VALUE_TYPE,BUDGETED_QUANTITY based progress 
                     if (oWbs.GetTaskList(WbsId, sStr.Split(",".ToCharArray()), bIfForCurrentVersion, ref oDsTasks, ref oDsTemp1, ref sErrMsg) !=  Shared.NucleusEnumerators.ReturnCode_Nucleus.SUCCESS)
                             throw (new Exception(sErrMsg));
@@ -668,7 +668,7 @@ namespace ImportWizard
                                     "                            SYS_PART_GENEALOGY_STRING, HAS_DOCUMENT, WF_TEAM_NAME, APR_REQ_DESC,  \r\n"+
                                     "                            DOC_ORG_DESC,  GENO_KEY, GENEALOGY_STRING, DOC_GENO_KEY,  DOC_GENEALOGY_STRING,     \r\n"+
                                     "                            PART_GENO_KEY,PART_GENEALOGY_STRING, AREACODE_ID, AREA_CODE, AREA_DESCRIPTION, NEXT_MAND_DATE,  \r\n"+
-                                  "                            HAS_LINKED_TASK, PREDECESSORS, PRED_TASK_IDS, PRED_DETAILS,CAN_VIEW,CAN_EDIT,CANT_VIEW_ALL_CHILD,CLIENT_CODE,RULE_SET_NAME,PROGRESS_VALUE_TYPE,ALPHA_VALUE,BETA_VALUE,BETA_INTERVAL,BETA_DISTRIBUTION_TYPE,BUDGETED_QUANTITY,WEIGHTAGE,CONVERSION_FACTOR,AS_BUILT_QUANTITY,TASK_UOM,CONTRIBUTION_TOWARDS";
+                                  "                            HAS_LINKED_TASK, PREDECESSORS, PRED_TASK_IDS, PRED_DETAILS,CAN_VIEW,CAN_EDIT,CANT_VIEW_ALL_CHILD,CLIENT_CODE,RULE_SET_NAME,PROGRESS_VALUE_TYPE,ALPHA_VALUE,BETA_VALUE,BETA_INTERVAL,BETA_DISTRIBUTION_TYPE,BUDGETED_QUANTITY,WEIGHTAGE,CONVERSION_FACTOR,AS_BUILT_QUANTITY,TASK_UOM,CONTRIBUTION_TOWARDS,SCH_START_DATE,SCH_FINISH_DATE,CONTRIBUTION_TO_PARENT";
                     //' edit 06 feb' 15 asd PROGRESS_VALUE_TYPE,BUDGETED_QUANTITY based progress 
 
                     if (oWbs.GetTaskList(WbsId, sStr.Split(",".ToCharArray()), bIfForCurrentVersion, ref oDsTasks, ref oDsTemp1, ref sErrMsg) != Shared.NucleusEnumerators.ReturnCode_Nucleus.SUCCESS)

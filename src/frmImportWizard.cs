@@ -101,7 +101,34 @@ namespace ImportWizard
             BulkUpdateStructure = 3,
             BulkImportingTasks = 4,
             BulkUpdateTasks = 5,
-            Documents = 6
+            Documents = 6,
+            // The names the page router gives the same modes (frmImportWizard.3.cs).
+            Import = TaskInitial,
+            Export = TasksExportFromWrench,
+            Iupdate = BulkUpdateContents,
+            Iupdate3 = BulkUpdateStructure,
+            ImportSubTask = BulkImportingTasks
+        }
+
+        /// <summary>
+        /// The modes of eOperation under the names the page loader (frmImportWizard.4.cs) and the
+        /// error review (frmImportWizard.29.cs) give them.
+        /// </summary>
+        private enum ImportExportTypes
+        {
+            ImportWithCustomField = (int)EOperation.TaskInitial,
+            ExportWithCustomField = (int)EOperation.TasksExportFromWrench,
+            UpdateWithCustomField = (int)EOperation.BulkUpdateContents,
+            MsProjectBulkUpdate = (int)EOperation.BulkUpdateStructure,
+            MsProjectBulkImport = (int)EOperation.BulkImportingTasks
+        }
+
+        private enum ImportTypes
+        {
+            ImportExcel = (int)EOperation.TaskInitial,
+            UpdateExcel = (int)EOperation.BulkUpdateContents,
+            CheckList = (int)EOperation.BulkUpdateStructure,
+            SubTaskImport = (int)EOperation.BulkImportingTasks
         }
 
         /// <summary>
@@ -123,6 +150,36 @@ namespace ImportWizard
         /// </summary>
         public int eFrom = (int)EOrderOfInvoking.HomeProject;
 
+        /// <summary>
+        /// eFrom under the names of the page router: Manual, the caller hands in the file or the
+        /// tasks (HomeWFNode); Browse, the user picks them in the wizard (HomeProject).
+        /// </summary>
+        private enum EFrom
+        {
+            Manual = (int)EOrderOfInvoking.HomeWFNode,
+            Browse = (int)EOrderOfInvoking.HomeProject
+        }
+
+        private enum ImportFrom
+        {
+            Wrench = (int)EOrderOfInvoking.HomeProject,
+            Excel = (int)EOrderOfInvoking.ExcelAppLink
+        }
+
+        /// <summary>
+        /// Where the import reads the WBS's current tasks from (frmImportWizard.35.cs): from the
+        /// server when the user browsed for the file, from the tasks already loaded when the
+        /// caller handed the file in.
+        /// </summary>
+        private static class WBSEnumerators
+        {
+            public static class WorkBreakDownDetailsFrom
+            {
+                public const int NUCLEUS = (int)EFrom.Browse;
+                public const int MICROSOFTEXCEL = (int)EFrom.Manual;
+            }
+        }
+
         private enum EObject
         {
             WBS = 0,
@@ -133,6 +190,11 @@ namespace ImportWizard
         /// Holds an EObject value as int.
         /// </summary>
         public int eObject = (int)EObject.WBS;
+
+        private enum ImportExportObjects
+        {
+            Tasks = (int)EObject.Task
+        }
 
         public int WbsId = 0;
         public int iParentTaskIdForSubTasks = 0;
@@ -616,6 +678,8 @@ namespace ImportWizard
                 // already be assigned; a null oTools lands in the outer catch, which itself calls
                 // oTools.ErrorLog and is swallowed.
                 oWBSTools = new WBSTools(ref oTools);
+                // The session's number keys this wizard's rows in WBS_BULK_UPDATE_TASKIDS.
+                sLoginId = oTools.sLogin_ID;
                 // Called after WBSTools exists and before the progress manager is replaced.
                 ChangeMainPage();
                 oProgressManager = new CProgressBarManager(this, oTools);
@@ -719,6 +783,15 @@ namespace ImportWizard
                     if (MessageBox.Show(WMsg.MsgManager.GetMessage("M_729"), oTools.ApplicationName, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No) e.Cancel = true;
                 }
             }
+        }
+
+        /// <summary>
+        /// Frees the memory of the large data sets a validation step has let go.
+        /// </summary>
+        private void CallGarbageCollector()
+        {
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
         }
 
    }

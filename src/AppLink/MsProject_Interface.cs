@@ -112,8 +112,8 @@ namespace AppLink
         /// own without the last part), TASK_LEVEL the outline level (1 at the top), TASK_ID the
         /// task's ID (its row number, by which PREDECESSORS names it), ID its unique ID, TASK_NAME,
         /// SCH_START_DATE and SCH_FINISH_DATE, ACT_START_DATE and ACT_FINISH_DATE (empty until
-        /// reached), dates as text "yyyy-MM-dd HH:mm:ss"; DURATION and BUDGETED_DURATION the
-        /// duration in working days, PERCENT_COMPLETED 0 to 100, IS_SUMMARY 1 or 0, IS_MILESTONE
+        /// reached), dates as text "yyyy-MM-dd HH:mm:ss"; DURATION the duration in working minutes
+        /// (its readers divide by 60), BUDGETED_DURATION in working days, PERCENT_COMPLETED 0 to 100, IS_SUMMARY 1 or 0, IS_MILESTONE
         /// true or false, RES_NAME the resource names and PREDECESSORS the predecessors as MS
         /// Project writes them, both separated by commas ("2,3SS+2 days").
         /// </summary>
@@ -143,7 +143,7 @@ namespace AppLink
                 oTable.Rows.Add(oTask.OutlineNumber, oTask.OutlineLevel, oTask.ID, oTask.UniqueID, oTask.Name,
                     oTask.Start.ToString(DATE_FORMAT, CultureInfo.InvariantCulture),
                     oTask.Finish.ToString(DATE_FORMAT, CultureInfo.InvariantCulture),
-                    DateText(oTask.ActualStart), DateText(oTask.ActualFinish), dDays, dDays,
+                    DateText(oTask.ActualStart), DateText(oTask.ActualFinish), Math.Round((decimal)oTask.Duration), dDays,
                     oTask.PercentComplete, oTask.Summary ? 1 : 0, oTask.Milestone, oTask.ResourceNames, oTask.Predecessors);
             }
             oTable.AcceptChanges();

@@ -662,7 +662,7 @@ namespace Nucleus_GateWay
                 "RULE_COLUMNS,SELECT * FROM WBS_TASK_RULES WHERE 1 = 0",
                 "CUSTOM_COLUMNS,SELECT * FROM CUSTOM_TASK_CHAR_DETAILS WHERE 1 = 0",
                 "WBS,SELECT WBS_ID FROM WBS_HEADER WHERE WBS_ID = " + Number(viWbsId),
-                "TASKS,SELECT TASK_ID, WBS_ID, TASK_REVNO FROM WBS_DETAILS WHERE ISNULL(IS_DELETED, 0) = 0 AND WBS_ID IN (" + sWbsOfTasks + ")",
+                "TASKS,SELECT TASK_ID, WBS_ID, TASK_REVNO, TASK_LEVEL FROM WBS_DETAILS WHERE ISNULL(IS_DELETED, 0) = 0 AND WBS_ID IN (" + sWbsOfTasks + ")",
                 "GENEALOGY,SELECT GENO_KEY, OBJECT FROM GENEALOGY",
                 "TEAMS,SELECT WF_TEAM_ID FROM WF_TEAM_MST",
                 "SYSTEMS,SELECT ORD_SYS_ID FROM ORDER_SYSTEM",
@@ -757,6 +757,16 @@ namespace Nucleus_GateWay
             }
             else if (vbImport)
                 oValues["PARENT_ID"] = viParentTaskId > 0 ? (object)viParentTaskId : DBNull.Value;
+
+            // A new task sent without a level (the module sends one only from MS Project,
+            // frmImportWizard.38.cs:690-708) is one level below its parent, 1 at the top.
+            if (vbImport && (!oValues.ContainsKey("TASK_LEVEL") || oValues["TASK_LEVEL"] == DBNull.Value))
+            {
+                DataRow[] oParentTask = oValues.ContainsKey("PARENT_ID") && TryInt(oValues["PARENT_ID"], out iParent) ? voDsRef.Tables["TASKS"].Select("TASK_ID = " + Number(iParent)) : new DataRow[0];
+                oValues["TASK_LEVEL"] = (voParentRow != null && voWritten.ContainsKey(voParentRow) ? voWritten[voParentRow]["TASK_LEVEL"]
+                    : oParentTask.Length > 0 ? ToInt(oParentTask[0]["TASK_LEVEL"]) : 0) + 1;
+            }
+            if (vbImport) oTask["TASK_LEVEL"] = ToInt(oValues["TASK_LEVEL"]);
 
             Dictionary<string, string> oLiterals = Literals(oValues, voDsRef.Tables["TASK_COLUMNS"], voErrors);
             if (voErrors.Count > 0) return null;

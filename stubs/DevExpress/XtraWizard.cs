@@ -167,7 +167,7 @@ namespace DevExpress.XtraWizard
         }
     }
 
-    public class WizardControl : Control
+    public class WizardControl : Control, ISupportInitialize
     {
         private readonly Panel oHeader = new Panel { Dock = DockStyle.Top, Height = 64, BackColor = SystemColors.Window };
         private readonly Label lblTitle = new Label { Location = new Point(12, 10), AutoSize = false, Height = 20, Font = new Font(SystemFonts.DefaultFont, FontStyle.Bold) };
@@ -316,6 +316,9 @@ namespace DevExpress.XtraWizard
             Form oForm = FindForm();
             if (oForm != null && UseCancelButton) oForm.CancelButton = btnCancel;
         }
+
+        public void BeginInit() { }
+        public void EndInit() { }
 
         private void PlaceButtons()
         {

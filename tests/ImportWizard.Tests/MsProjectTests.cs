@@ -42,7 +42,7 @@ namespace ImportWizard.Tests
             Assert.Equal(new[] { "False", "False", "False", "True" }, Column(oTasks, "IS_MILESTONE").Select(v => v.ToString()));
             Assert.Equal(new object[] { "", "", "2FS+2 days", "" }, Column(oTasks, "PREDECESSORS"));
             Assert.Equal(new object[] { "", "Digger crew", "Concrete gang,Digger crew", "" }, Column(oTasks, "RES_NAME"));
-            Assert.Equal(new object[] { 5m, 2m, 1m, 0m }, Column(oTasks, "DURATION"));
+            Assert.Equal(new object[] { 2400m, 960m, 480m, 0m }, Column(oTasks, "DURATION"));
             Assert.Equal(new object[] { 67, 100, 0, 0 }, Column(oTasks, "PERCENT_COMPLETED"));
 
             DataRow oExcavation = oTasks.Rows[1], oPour = oTasks.Rows[2];

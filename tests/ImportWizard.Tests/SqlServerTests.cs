@@ -96,7 +96,7 @@ namespace ImportWizard.Tests
                 "INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, GENO_KEY) VALUES (9041, 904, 12), (9042, 904, 11), (9043, 904, 12)");
             // frmImportWizard.17.cs:694 with a custom property, .8.cs:721, .20.cs:1853 (TOP).
             DataTable oIf = Query(" IF (SELECT MAX(TABLE_ID) FROM CUSTOM_CHAR_MSTR) >0  SELECT * FROM CUSTOM_TASK_CHAR_DETAILS WHERE  OBJECT_TYPE=1 AND  OBJECT_ID IN (SELECT TASK_ID FROM WBS_DETAILS  WHERE  WBS_ID=904) ELSE SELECT 1");
-            Assert.Equal(new object[] { 1, 9041, 0 }, oIf.Rows[0].ItemArray);
+            Assert.Equal(new object[] { 1, 9041, 0 }, oIf.Rows[0].ItemArray.Take(3));
             string sIds = Query("SELECT STUFF((SELECT (',' +CONVERT(NVARCHAR, GENO_KEY)) FROM (SELECT DISTINCT GENO_KEY FROM WBS_DETAILS WHERE WBS_ID=904)as T2 FOR XML PATH('')), 1,1, '') As OBJ_TYPE_ID").Rows[0]["OBJ_TYPE_ID"].ToString();
             Assert.Equal(new[] { "11", "12" }, sIds.Split(',').OrderBy(s => s));
             DataTable oTop = Query("   SELECT TOP 1 TASK_ID FROM WBS_DETAILS WHERE WBS_ID=904 ORDER BY GENO_KEY ASC");

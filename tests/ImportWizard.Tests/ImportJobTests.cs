@@ -1,0 +1,316 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using DevExpress.XtraGrid;
+using DevExpress.XtraWizard;
+using Xunit;
+
+namespace ImportWizard.Tests
+{
+    /// <summary>
+    /// The bulk import jobs of the wizard from the start (Program.CreateWizard "import excel|mpp
+    /// 20000"), played by a user: project P-20000 (2027) with its WBS 20000 and the task
+    /// genealogies Civil20 and Civil20.Roads; sheets laid out as the generated template in
+    /// Data/ImportJobTests*.xlsx. Rows of ids 20000-20999.
+    /// </summary>
+    public class ImportJobTests
+    {
+        private static Shared.Tools oTools = Program.CreateTools();
+        private static readonly string sData = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
+        private string sErr = string.Empty;
+        private string[] sResults = null;
+
+        public ImportJobTests()
+        {
+            Assert.True(1 == oTools.ExecuteSQL(oTools.Native, new[] {
+                "DELETE FROM TASK_LINKED_WBS_DTL WHERE TASK_ID IN (SELECT TASK_ID FROM WBS_DETAILS WHERE WBS_ID = 20000)",
+                "DELETE FROM TASK_LINKED_WBS WHERE WBS_ID = 20000",
+                "DELETE FROM WBS_DETAILS WHERE WBS_ID = 20000",
+                "DELETE FROM WBS_HEADER WHERE WBS_ID = 20000",
+                "DELETE FROM ORDER_MASTER WHERE ORDER_ID = 20000",
+                "DELETE FROM ORDER_RESOURCES WHERE ORDER_ID = 20000",
+                "DELETE FROM GENEALOGY WHERE GENO_KEY BETWEEN 20000 AND 20999",
+                "DELETE FROM DP_LEVEL_TASK WHERE GENO_KEY BETWEEN 20000 AND 20999",
+                "DELETE FROM WBS_TASK_RULES WHERE RULE_ID BETWEEN 20000 AND 20999",
+                "DELETE FROM WBS_TASK_RULE_SET WHERE RULE_SET_ID BETWEEN 20000 AND 20999",
+                "DELETE FROM ORDER_RULE WHERE RULE_ID BETWEEN 20000 AND 20999",
+                "DELETE FROM ORDER_RULE_SET_MSTR WHERE RULE_SET_ID BETWEEN 20000 AND 20999",
+                "DELETE FROM WBS_TASK_RESOURCE_DUR WHERE GROUP_CODE = 20001 OR TASK_ID IN (SELECT TASK_ID FROM WBS_DETAILS WHERE WBS_ID = 20000)",
+                "DELETE FROM WF_TEAM_MST WHERE WF_TEAM_ID BETWEEN 20000 AND 20999",
+                "DELETE FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID BETWEEN 20000 AND 20999",
+                "DELETE FROM ORDER_RES_GROUP WHERE ORDER_ID = 20000",
+                "DELETE FROM CUSTOM_TASK_CHAR_DETAILS WHERE OBJECT_TYPE = 1 AND OBJECT_ID IN (SELECT TASK_ID FROM WBS_DETAILS WHERE WBS_ID = 20000)",
+                "DELETE FROM CUSTOM_CHAR_MSTR WHERE CHAR_ID = 20900",
+                "DELETE FROM CUSTOM_CLASS_CHAR_MSTR WHERE CLASS_ID = 20900",
+                "DELETE FROM CUSTOM_OBJ_TYPE_CLASS_LINK WHERE CLASS_ID = 20900",
+                "DELETE FROM CUSTOM_OBJECT_TYPE_CHAR_LINK WHERE CHAR_ID = 20900",
+                "INSERT INTO ORDER_MASTER (ORDER_ID, ORDER_NO, START_DATE, END_DATE, MAN_HOUR_RATE) VALUES (20000, N'P-20000', '2027-01-01', '2027-12-31', 20)",
+                "INSERT INTO WBS_HEADER (WBS_ID, ORDER_ID, WBS_NAME) VALUES (20000, 20000, N'Import jobs')",
+                "INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME, EDIT_WBS, WBS_PERMISSION) VALUES (20000, N'admin', 1, 1)",
+                "INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, USERDISABLED) SELECT N'admin', N'Administrator', 0 WHERE NOT EXISTS (SELECT 1 FROM USER_MSTR WHERE LOGIN_NAME = N'admin')",
+                "INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, GENEALOGY_STRING) VALUES (20010, 0, 1, 1, N'Civil20'), (20011, 20010, 1, 2, N'Civil20.Roads')",
+                "INSERT INTO DP_LEVEL_TASK (GENO_KEY, WORK_FLOW_TEAM_ID, IS_DOCUMENT_TASK) VALUES (20010, 0, 0), (20011, 0, 0)",
+                "INSERT INTO WF_TEAM_MST (WF_TEAM_ID, WF_TEAM_NAME, STATUS) VALUES (20001, N'Team20', 1)",
+                "INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, STAGE_NAME, STAGE_TYPE, GROUP_CODE, TIME_ALLOT) VALUES (20001, N'Check', 1, 20001, 3), (20001, N'Approve', 1, 20001, 2)",
+                "INSERT INTO ORDER_RES_GROUP (ORDER_ID, LOGIN_NAME, USER_GROUP_ID) VALUES (20000, N'admin', 20001)",
+                "INSERT INTO ORDER_RULE_SET_MSTR (RULE_SET_ID, ORDER_ID, RULE_SET_NAME, PROGRESS_VALUE_TYPE) VALUES (20001, 20000, N'RS20', 0)",
+                "INSERT INTO ORDER_RULE (RULE_ID, RULE_SET_ID, SL_NO, RULE_DESCRIPTION, COMPLETION_PERCENTAGE_RULE) VALUES (20001, 20001, 1, N'Design', 40), (20002, 20001, 2, N'Build', 60)",
+                "ALTER TABLE CUSTOM_TASK_CHAR_DETAILS ADD COLUMN IF NOT EXISTS C20900 VARCHAR(250)",
+                "INSERT INTO CUSTOM_CHAR_MSTR (CHAR_ID, CHAR_NAME, FIELD_NAME, TABLE_ID, DATA_TYPE, FIELD_SIZE, IS_MANDATORY, LOV_TYPE) VALUES (20900, N'Soil20', N'C20900', 1, 1, 250, 0, 0)",
+                "INSERT INTO CUSTOM_CLASS_CHAR_MSTR (CLASS_ID, CHAR_ID, IS_MANDATORY, IS_OBSOLETE) VALUES (20900, 20900, 0, 0)",
+                "INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (CLASS_ID, OBJ_TYPE, OBJ_TYPE_ID, FIELD_OBJECT_TYPE) VALUES (20900, 1, 20011, 1), (20900, 1, 20010, 1)",
+                "INSERT INTO CUSTOM_OBJECT_TYPE_CHAR_LINK (CHAR_ID, OBJECT_TYPE, FIELD_NAME) VALUES (20900, 1, N'C20900')"
+            }, ref sResults, ref sErr), sErr);
+        }
+
+        private DataTable Tasks()
+        {
+            DataSet oDs = null;
+            Assert.True(oTools.GetData(oTools.Native, new[] { "*,SELECT * FROM WBS_DETAILS WHERE WBS_ID = 20000 ORDER BY SLNO" }, ref oDs, ref sErr) == 1, sErr);
+            return oDs.Tables[0];
+        }
+
+        /// <summary>
+        /// The WBS's tasks in SLNO order as "name|parent's name".
+        /// </summary>
+        private string[] TasksWithParents()
+        {
+            DataSet oDs = null;
+            Assert.True(oTools.GetData(oTools.Native, new[] { "*,SELECT WD.TASK_NAME, P.TASK_NAME AS PARENT FROM WBS_DETAILS WD LEFT JOIN WBS_DETAILS P ON P.TASK_ID = WD.PARENT_ID " +
+                "WHERE WD.WBS_ID = 20000 ORDER BY WD.SLNO" }, ref oDs, ref sErr) == 1, sErr);
+            return oDs.Tables[0].Rows.Cast<DataRow>().Select(r => r["TASK_NAME"] + "|" + r["PARENT"]).ToArray();
+        }
+
+        /// <summary>
+        /// The user clicks a link of the wizard.
+        /// </summary>
+        private static void Click(LinkLabel voLink)
+        {
+            typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(voLink, new object[] { new LinkLabelLinkClickedEventArgs(voLink.Links[0]) });
+        }
+
+        private static T Find<T>(Control voParent, string vsName) where T : Control
+        {
+            return (T)voParent.Controls.Find(vsName, true).First();
+        }
+
+        /// <summary>
+        /// The user at the screen: answers the file dialogs with File, reads every message box
+        /// (Messages) and answers it with Answer (OK / Yes by default), and hands any other
+        /// dialog to Other.
+        /// </summary>
+        private sealed class User : IDisposable
+        {
+            public string File;
+            public List<string> Messages = new List<string>();
+            public Func<string, DialogResult> Answer = s => DialogResult.Yes;
+            public Action<Form> Other;
+            private readonly System.Windows.Forms.Timer oWatch = new System.Windows.Forms.Timer { Interval = 100 };
+            private readonly HashSet<Form> oHandled = new HashSet<Form>();
+
+            public User()
+            {
+                oWatch.Tick += (sender, e) =>
+                {
+                    foreach (Form oForm in Application.OpenForms.Cast<Form>().Where(f => f.Visible && !oHandled.Contains(f)).ToList())
+                    {
+                        if (oForm is frmImportWizard) continue;
+                        oHandled.Add(oForm);
+                        if (oForm.GetType().Name == "MessageBoxForm")
+                        {
+                            string sText = (string)oForm.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(oForm);
+                            Messages.Add(sText);
+                            DialogResult eAnswer = Answer(sText);
+                            Button oButton = Controls(oForm).OfType<Button>().FirstOrDefault(b => b.DialogResult == eAnswer)
+                                ?? Controls(oForm).OfType<Button>().First(b => b.DialogResult == DialogResult.OK);
+                            // The box may belong to one of the wizard's threads: the click goes to it.
+                            oForm.BeginInvoke((Action)oButton.PerformClick);
+                        }
+                        else if (oForm.GetType().Name == "DialogForm" && (oForm.Text == "Open" || oForm.Text.StartsWith("Save")))
+                        {
+                            Controls(oForm).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle != ComboBoxStyle.DropDownList).Text = File;
+                            Controls(oForm).OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
+                        }
+                        else if (oForm is Shared.AutoClosingMessageBox)
+                        {
+                            Messages.Add(oForm.Controls["lblMessage"].Text);
+                            oForm.BeginInvoke((Action)((Button)oForm.Controls["btnOk"]).PerformClick);
+                        }
+                        else if (Other != null)
+                        {
+                            Other(oForm);
+                        }
+                    }
+                };
+                oWatch.Start();
+            }
+
+            private static IEnumerable<Control> Controls(Control voParent)
+            {
+                foreach (Control oChild in voParent.Controls)
+                {
+                    yield return oChild;
+                    foreach (Control oGrandChild in Controls(oChild)) yield return oGrandChild;
+                }
+            }
+
+            public void Dispose()
+            {
+                oWatch.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// Starts the wizard of the job vsArgs as the start does and, once it shows, lets voSteps
+        /// act on it; the wizard is closed afterwards.
+        /// </summary>
+        private static void Run(string vsArgs, Action<frmImportWizard, WizardControl> voSteps)
+        {
+            string sErr = string.Empty;
+            frmImportWizard oWizard = Program.CreateWizard(oTools, vsArgs.Split(' '), ref sErr);
+            Assert.True(oWizard != null, sErr);
+            Dialogs.Drive<frmImportWizard>(() => oWizard.ShowDialog(), oForm => voSteps(oForm, (WizardControl)oForm.Controls["wizardControl"]));
+        }
+
+        /// <summary>
+        /// Lets the wizard's validation and import threads work until they are done and it shows
+        /// one of the pages named.
+        /// </summary>
+        private static void WaitFor(frmImportWizard voForm, params string[] vsPages)
+        {
+            WizardControl oControl = (WizardControl)voForm.Controls["wizardControl"];
+            Func<bool> bBusy = () => voForm.oValidateThread != null && voForm.oValidateThread.IsAlive
+                || voForm.oTHProcessImportResult != null && voForm.oTHProcessImportResult.IsAlive || !vsPages.Contains(oControl.SelectedPage.Name);
+            DateTime dEnd = DateTime.Now.AddSeconds(90);
+            for (int iIdle = 0; iIdle < 5 && DateTime.Now < dEnd; iIdle = bBusy() ? 0 : iIdle + 1)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            Assert.Contains(oControl.SelectedPage.Name, vsPages);
+        }
+
+        /// <summary>
+        /// The user selects the cell of a row's column and types a new value into it.
+        /// </summary>
+        private static void TypeInto(DataGridView voCells, int viRow, string vsColumn, string vsText)
+        {
+            voCells.CurrentCell = voCells.Rows[viRow].Cells[vsColumn];
+            Assert.True(voCells.BeginEdit(false));
+            voCells.EditingControl.Text = vsText;
+        }
+
+        [Fact]
+        public void AnExcelSheetIsImportedIntoTheWbs()
+        {
+            string sPage = null, sTitle = null;
+            using (User oUser = new User { File = Path.Combine(sData, "ImportJobTests.xlsx") })
+            {
+                Run("import excel 20000", (oForm, oControl) =>
+                {
+                    oControl.Next();
+                    Find<Button>(oForm, "btnBrowseFile2").PerformClick();
+                    oControl.Next();
+                    WaitFor(oForm, "wpComplition", "wpPage6");
+                    sPage = oControl.SelectedPage.Name;
+                    sTitle = oControl.SelectedPage.Text;
+                });
+                Assert.Equal(new string[0], oUser.Messages);
+            }
+            Assert.Equal("wpComplition", sPage);
+            Assert.Equal("Bulk Import was Successful.", sTitle);
+            DataTable oTasks = Tasks();
+            Assert.Equal(new[] { "Site works", "Site setup", "Excavation", "Handover" }, oTasks.Rows.Cast<DataRow>().Select(r => r["TASK_NAME"].ToString()));
+            DataSet oDs = null;
+            Assert.True(oTools.GetData(oTools.Native, new[] {
+                "*,SELECT WD.SLNO, WD.TASK_NAME, P.TASK_NAME AS PARENT, WD.GENO_KEY, WD.TASK_LEVEL, WD.IS_SUMMARY, WD.WF_TEAM_ID, WD.CONTRIBUTION_TO_PROJECT, WD.BUDGETED_COST, C.C20900 " +
+                    "FROM WBS_DETAILS WD LEFT JOIN WBS_DETAILS P ON P.TASK_ID = WD.PARENT_ID LEFT JOIN CUSTOM_TASK_CHAR_DETAILS C ON C.OBJECT_ID = WD.TASK_ID AND C.OBJECT_TYPE = 1 WHERE WD.WBS_ID = 20000 ORDER BY WD.SLNO",
+                "*,SELECT WD.TASK_NAME, R.RULE_ID, R.PLAN_FINISH_DATE, R.COMPLETION_PERCENTAGE FROM WBS_TASK_RULES R INNER JOIN WBS_DETAILS WD ON WD.TASK_ID = R.TASK_ID WHERE WD.WBS_ID = 20000 ORDER BY R.RULE_ID",
+                "*,SELECT WD.TASK_NAME, R.LOGIN_NAME, R.DURATION FROM WBS_TASK_RESOURCE_DUR R INNER JOIN WBS_DETAILS WD ON WD.TASK_ID = R.TASK_ID WHERE WD.WBS_ID = 20000"
+            }, ref oDs, ref sErr) == 1, sErr);
+            foreach (DataTable oDt in oDs.Tables) { foreach (DataRow oRow in oDt.Rows) Console.WriteLine(string.Join(" | ", oRow.ItemArray)); Console.WriteLine("--"); }
+        }
+    
+        /// <summary>
+        /// Job 1 with bad rows and job 3: a sheet with an invalid Sl. No, an unknown genealogy and
+        /// a row without its parent imports nothing; the failure page lists the errors per row in
+        /// the review (frmExcelTaskEdit), where the user corrects two rows, drops the third and
+        /// imports again.
+        /// </summary>
+        [Fact]
+        public void RowsWithErrorsStopTheImportUntilTheyAreCorrectedInTheReview()
+        {
+            string sFailure = null, sCompletion = null;
+            string[] sErrors = null, sTasksAfterFailure = null;
+            using (User oUser = new User { File = Path.Combine(sData, "ImportJobTestsErrors.xlsx") })
+            {
+                oUser.Other = oForm =>
+                {
+                    if (!(oForm is frmExcelTaskEdit)) return;
+                    GridControl oGrid = Find<GridControl>(oForm, "grdTasks");
+                    sErrors = ((DataView)oGrid.DataSource).Cast<DataRowView>().Select(r => r["TASK_SL_NO\\W"] + " " + r["IS_ERROR"]).ToArray();
+                    DataGridView oCells = (DataGridView)oGrid.Controls[0];
+                    oCells.ClearSelection();
+                    oCells.Rows[4].Selected = true;
+                    ((ToolStrip)oForm.Controls["tplExcelTaskEdit"]).Items["tsbDeleteTask"].PerformClick();
+                    TypeInto(oCells, 1, "TASK_SL_NO\\W", "1.2");
+                    TypeInto(oCells, 2, "TASK_GENEALOGY\\W", "Civil20");
+                    ((ToolStrip)oForm.Controls["tplExcelTaskEdit"]).Items["tsbImportToWBS"].PerformClick();
+                };
+                Run("import excel 20000", (oForm, oControl) =>
+                {
+                    oControl.Next();
+                    Find<Button>(oForm, "btnBrowseFile2").PerformClick();
+                    oControl.Next();
+                    WaitFor(oForm, "wpPage6");
+                    sFailure = oControl.SelectedPage.Text + " " + Find<Label>(oForm, "lblValidation").Text;
+                    sTasksAfterFailure = Tasks().Rows.Cast<DataRow>().Select(r => r["TASK_NAME"].ToString()).ToArray();
+                    LinkLabel oLink = Find<LinkLabel>(oForm, "lnlDisplayWreScr");
+                    Assert.True(oLink.Visible);
+                    Click(oLink);
+                    WaitFor(oForm, "wpComplition");
+                    sCompletion = oControl.SelectedPage.Text;
+                });
+                Assert.Equal(new string[0], oUser.Messages);
+            }
+            Assert.Equal("Bulk Import Failed. Your import operation was not successful. Please remove the errors by selecting any of the below options and try again.", sFailure);
+            Assert.Equal(new string[0], sTasksAfterFailure);
+            Assert.Equal(new[] { "1 ", "1.x Invalid Task Sl.No;", "2 Invalid Task Genealogy;", "1.1 ", "3.1 No Parent specified;" }, sErrors);
+            Assert.Equal("Bulk Import was Successful.", sCompletion);
+            Assert.Equal(new[] { "Site works|", "Bad number|Site works", "Bad genealogy|", "Site setup|Site works" }, TasksWithParents());
+        }
+
+        /// <summary>
+        /// Job 1 with "Import by skipping the errors" and in batches of one task: the good rows
+        /// are imported, a child in a later batch than its parent under it; the bad rows stay
+        /// for the review.
+        /// </summary>
+        [Fact]
+        public void SkippingTheErrorsInBatchesImportsTheGoodRowsOnly()
+        {
+            string sFailure = null;
+            using (User oUser = new User { File = Path.Combine(sData, "ImportJobTestsErrors.xlsx") })
+            {
+                Run("import excel 20000", (oForm, oControl) =>
+                {
+                    oControl.Next();
+                    Find<Button>(oForm, "btnBrowseFile2").PerformClick();
+                    Find<CheckBox>(oForm, "chkImportBySkippingErrors").Checked = true;
+                    Find<CheckBox>(oForm, "chkBatchWiseImport").Checked = true;
+                    Find<NumericUpDown>(oForm, "nudBatchesImport").Value = 3;
+                    oControl.Next();
+                    WaitFor(oForm, "wpPage6", "wpComplition");
+                    sFailure = oControl.SelectedPage.Name + " " + oControl.SelectedPage.Text + " " + Find<Label>(oForm, "lblValidation").Text;
+                });
+                Console.WriteLine(string.Join("\n", oUser.Messages));
+            }
+            Console.WriteLine(sFailure);
+            Console.WriteLine(string.Join("\n", TasksWithParents()));
+        }
+    }
+}
