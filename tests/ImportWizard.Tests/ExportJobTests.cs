@@ -9,6 +9,7 @@ using DevExpress.XtraWizard;
 using OfficeOpenXml;
 using OfficeOpenXml.DataValidation.Contracts;
 using Xunit;
+using static ImportWizard.Tests.Dialogs;
 
 namespace ImportWizard.Tests
 {
@@ -79,20 +80,6 @@ namespace ImportWizard.Tests
             return oDs.Tables[0];
         }
 
-        private static T Find<T>(Control voParent, string vsName) where T : Control
-        {
-            return (T)voParent.Controls.Find(vsName, true).Single();
-        }
-
-        private static IEnumerable<Control> All(Control voParent)
-        {
-            foreach (Control oChild in voParent.Controls)
-            {
-                yield return oChild;
-                foreach (Control oGrandChild in All(oChild)) yield return oGrandChild;
-            }
-        }
-
         /// <summary>
         /// Selects, in the column grid vsGrid of page 8, the rows of the captions vsFields.
         /// </summary>
@@ -153,56 +140,17 @@ namespace ImportWizard.Tests
         }
 
         /// <summary>
-        /// The user at the screen beside the wizard: answers each message box with the next of
-        /// Answers (the first button when none is left) and keeps its text in Messages, answers
-        /// the file dialogs with File and picks the project Order in the project search.
+        /// Picks the project vsOrder in the project search voForm once its rows show.
         /// </summary>
-        private sealed class User : IDisposable
+        private static bool PickOrder(Form voForm, string vsOrder)
         {
-            public string File, Order;
-            public Queue<string> Answers = new Queue<string>();
-            public List<string> Messages = new List<string>();
-            private readonly Timer oWatch = new Timer { Interval = 100 };
-            private readonly HashSet<Form> oHandled = new HashSet<Form>();
-
-            public User()
-            {
-                oWatch.Tick += (sender, e) =>
-                {
-                    foreach (Form oForm in Application.OpenForms.Cast<Form>().Where(f => f.Visible && !oHandled.Contains(f)).ToList())
-                    {
-                        if (oForm.GetType().Name == "MessageBoxForm")
-                        {
-                            oHandled.Add(oForm);
-                            Messages.Add((string)oForm.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(oForm));
-                            string sAnswer = Answers.Count > 0 ? Answers.Dequeue() : null;
-                            All(oForm).OfType<Button>().First(b => sAnswer == null || b.Text.Replace("&", "") == sAnswer).PerformClick();
-                        }
-                        else if (oForm.GetType().Name == "DialogForm")
-                        {
-                            oHandled.Add(oForm);
-                            All(oForm).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle != ComboBoxStyle.DropDownList).Text = File;
-                            All(oForm).OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
-                        }
-                        else if (oForm is Search.frmOrderSearch)
-                        {
-                            // The rows may show a moment after the dialog: then the next tick picks.
-                            DataGridView oOrders = All(oForm).OfType<DataGridView>().Single();
-                            DataGridViewRow oOrder = oOrders.Rows.Cast<DataGridViewRow>().FirstOrDefault(r => ((DataRowView)r.DataBoundItem)["ORDER_NO"].ToString() == Order);
-                            if (oOrder == null) continue;
-                            oHandled.Add(oForm);
-                            oOrders.CurrentCell = oOrder.Cells[0];
-                            Find<Button>(oForm, "btnOk").PerformClick();
-                        }
-                    }
-                };
-                oWatch.Start();
-            }
-
-            public void Dispose()
-            {
-                oWatch.Dispose();
-            }
+            if (!(voForm is Search.frmOrderSearch)) return false;
+            DataGridView oOrders = All(voForm).OfType<DataGridView>().Single();
+            DataGridViewRow oOrder = oOrders.Rows.Cast<DataGridViewRow>().FirstOrDefault(r => ((DataRowView)r.DataBoundItem)["ORDER_NO"].ToString() == vsOrder);
+            if (oOrder == null) return false;
+            oOrders.CurrentCell = oOrder.Cells[0];
+            Find<Button>(voForm, "btnOk").PerformClick();
+            return true;
         }
 
         [Fact]
@@ -237,11 +185,11 @@ namespace ImportWizard.Tests
                         oControl.Next();
                         Assert.Equal("wpPage9", oControl.SelectedPage.Name);
                         Find<TextBox>(oForm, "txtFilePath9").Text = sFile;
-                        oUser.Answers.Enqueue("No");
+                        oUser.Answers.Enqueue(DialogResult.No);
                         oControl.Next();
                         Assert.Equal("wpPage9", oControl.SelectedPage.Name);
                         Assert.Equal("an earlier export", File.ReadAllText(sFile));
-                        oUser.Answers.Enqueue("Yes");
+                        oUser.Answers.Enqueue(DialogResult.Yes);
                         oControl.Next();
                         Assert.Equal("Bulk Exported Successfully.", oControl.SelectedPage.Text);
                         oControl.Next();
@@ -287,7 +235,7 @@ namespace ImportWizard.Tests
                     Find<ComboBox>(oForm, "cbTemplate").SelectedIndex = 0;
                     oControl.Next();
                     Find<TextBox>(oForm, "txtFilePath9").Text = sFile;
-                    oUser.Answers.Enqueue("Yes");
+                    oUser.Answers.Enqueue(DialogResult.Yes);
                     oControl.Next();
                     Assert.Equal("Bulk Exported Successfully.", oControl.SelectedPage.Text);
                 });
@@ -301,7 +249,7 @@ namespace ImportWizard.Tests
         public void PickedTasksGoToTheRunningExcelWithTheirChildrenListsAndWbsProperty()
         {
             frmImportWizard oWizard;
-            using (User oUser = new User { Order = "P-22100" })
+            using (User oUser = new User { Other = f => PickOrder(f, "P-22100") })
             {
                 oWizard = Run("export-tasks", (oForm, oControl) =>
                 {

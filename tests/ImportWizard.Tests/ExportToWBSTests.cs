@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraTreeList;
 using Xunit;
+using static ImportWizard.Tests.Dialogs;
 
 namespace ImportWizard.Tests
 {
@@ -110,76 +111,6 @@ namespace ImportWizard.Tests
             string sFile = Path.Combine(Path.GetTempPath(), vsName);
             Assert.True(new AppLink.ExcelInterface(ref oTools).WriteToExcelBasedonTextFile(sFile, oExport, null, null, new DataSet(), null, false, ref sErr) == 1, sErr);
             return sFile;
-        }
-
-        private static T Find<T>(Control voParent, string vsName) where T : Control
-        {
-            return (T)voParent.Controls.Find(vsName, true).Single();
-        }
-
-        /// <summary>
-        /// The user at the screen: answers the file dialog with File, reads and closes every
-        /// message box (Messages), and hands the advanced options dialog, once it shows its
-        /// fields, to TaskLinking.
-        /// </summary>
-        private sealed class User : IDisposable
-        {
-            public string File;
-            public List<string> Messages = new List<string>();
-            public Action<frmTaskLinking> TaskLinking;
-            public Exception Failure;
-            private readonly Timer oWatch = new Timer { Interval = 100 };
-            private readonly HashSet<Form> oHandled = new HashSet<Form>();
-
-            public User()
-            {
-                oWatch.Tick += (sender, e) =>
-                {
-                    foreach (Form oForm in Application.OpenForms.Cast<Form>().Where(f => f.Visible && !oHandled.Contains(f)).ToList())
-                    {
-                        if (oForm.GetType().Name == "MessageBoxForm")
-                        {
-                            oHandled.Add(oForm);
-                            Messages.Add((string)oForm.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(oForm));
-                            oForm.Close();
-                        }
-                        else if (oForm.GetType().Name == "DialogForm" && oForm.Text == "Open")
-                        {
-                            oHandled.Add(oForm);
-                            Controls(oForm).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle != ComboBoxStyle.DropDownList).Text = File;
-                            Controls(oForm).OfType<Button>().First(b => b.Text == "Open").PerformClick();
-                        }
-                        else if (oForm is frmTaskLinking && Find<ListView>(oForm, "lvwFields").Items.Count > 0)
-                        {
-                            oHandled.Add(oForm);
-                            try
-                            {
-                                TaskLinking((frmTaskLinking)oForm);
-                            }
-                            catch (Exception ex)
-                            {
-                                Failure = Failure ?? ex;
-                            }
-                            if (oForm.Visible) oForm.Close();
-                        }
-                    }
-                };
-                oWatch.Start();
-            }
-
-            private static IEnumerable<Control> Controls(Control voParent)
-            {
-                foreach (Control oChild in voParent.Controls)
-                {
-                    yield return oChild;
-                    foreach (Control oGrandChild in Controls(oChild)) yield return oGrandChild;
-                }
-            }
-
-            public void Dispose()
-            {
-                oWatch.Dispose();
-            }
         }
 
         /// <summary>
@@ -348,8 +279,9 @@ namespace ImportWizard.Tests
             using (User oUser = new User { File = sFile })
             {
                 bool bUnlinkParent = true;
-                oUser.TaskLinking = oDialog =>
+                oUser.Other = oDialog =>
                 {
+                    if (!(oDialog is frmTaskLinking) || Find<ListView>(oDialog, "lvwFields").Items.Count == 0) return false;
                     ListViewItem oParent = Find<ListView>(oDialog, "lvwFields").Items.Cast<ListViewItem>().Single(i => i.Text == "Parent Task Identifier");
                     // The form cleared the links before it opened the dialog.
                     Assert.Equal("", oParent.SubItems[1].Text);
@@ -372,6 +304,7 @@ namespace ImportWizard.Tests
                         Assert.Equal("Task Name", oFields.Items.Cast<ListViewItem>().Single(i => i.Text == "Task Name").SubItems[1].Text);
                     }
                     Find<Button>(oDialog, "btnOk").PerformClick();
+                    return true;
                 };
                 Link("xlsx", oForm =>
                 {

@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using DevExpress.XtraGrid;
 using DevExpress.XtraWizard;
 using Xunit;
+using static ImportWizard.Tests.Dialogs;
 
 namespace ImportWizard.Tests
 {
@@ -92,77 +93,6 @@ namespace ImportWizard.Tests
         private static void Click(LinkLabel voLink)
         {
             typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(voLink, new object[] { new LinkLabelLinkClickedEventArgs(voLink.Links[0]) });
-        }
-
-        private static T Find<T>(Control voParent, string vsName) where T : Control
-        {
-            return (T)voParent.Controls.Find(vsName, true).First();
-        }
-
-        /// <summary>
-        /// The user at the screen: answers the file dialogs with File, reads every message box
-        /// (Messages) and answers it with Answer (OK / Yes by default), and hands any other
-        /// dialog to Other.
-        /// </summary>
-        private sealed class User : IDisposable
-        {
-            public string File;
-            public List<string> Messages = new List<string>();
-            public Func<string, DialogResult> Answer = s => DialogResult.Yes;
-            public Action<Form> Other;
-            private readonly System.Windows.Forms.Timer oWatch = new System.Windows.Forms.Timer { Interval = 100 };
-            private readonly HashSet<Form> oHandled = new HashSet<Form>();
-
-            public User()
-            {
-                oWatch.Tick += (sender, e) =>
-                {
-                    foreach (Form oForm in Application.OpenForms.Cast<Form>().Where(f => f.Visible && !oHandled.Contains(f)).ToList())
-                    {
-                        if (oForm is frmImportWizard) continue;
-                        oHandled.Add(oForm);
-                        if (oForm.GetType().Name == "MessageBoxForm")
-                        {
-                            string sText = (string)oForm.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(oForm);
-                            Messages.Add(sText);
-                            DialogResult eAnswer = Answer(sText);
-                            Button oButton = Controls(oForm).OfType<Button>().FirstOrDefault(b => b.DialogResult == eAnswer)
-                                ?? Controls(oForm).OfType<Button>().First(b => b.DialogResult == DialogResult.OK);
-                            // The box may belong to one of the wizard's threads: the click goes to it.
-                            oForm.BeginInvoke((Action)oButton.PerformClick);
-                        }
-                        else if (oForm.GetType().Name == "DialogForm" && (oForm.Text == "Open" || oForm.Text.StartsWith("Save")))
-                        {
-                            Controls(oForm).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle != ComboBoxStyle.DropDownList).Text = File;
-                            Controls(oForm).OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
-                        }
-                        else if (oForm is Shared.AutoClosingMessageBox)
-                        {
-                            Messages.Add(oForm.Controls["lblMessage"].Text);
-                            oForm.BeginInvoke((Action)((Button)oForm.Controls["btnOk"]).PerformClick);
-                        }
-                        else if (Other != null)
-                        {
-                            Other(oForm);
-                        }
-                    }
-                };
-                oWatch.Start();
-            }
-
-            private static IEnumerable<Control> Controls(Control voParent)
-            {
-                foreach (Control oChild in voParent.Controls)
-                {
-                    yield return oChild;
-                    foreach (Control oGrandChild in Controls(oChild)) yield return oGrandChild;
-                }
-            }
-
-            public void Dispose()
-            {
-                oWatch.Dispose();
-            }
         }
 
         /// <summary>
@@ -251,7 +181,7 @@ namespace ImportWizard.Tests
             {
                 oUser.Other = oForm =>
                 {
-                    if (!(oForm is frmExcelTaskEdit)) return;
+                    if (!(oForm is frmExcelTaskEdit)) return false;
                     GridControl oGrid = Find<GridControl>(oForm, "grdTasks");
                     sErrors = ((DataView)oGrid.DataSource).Cast<DataRowView>().Select(r => r["TASK_SL_NO\\W"] + " " + r["IS_ERROR"]).ToArray();
                     DataGridView oCells = (DataGridView)oGrid.Controls[0];
@@ -261,6 +191,7 @@ namespace ImportWizard.Tests
                     TypeInto(oCells, 1, "TASK_SL_NO\\W", "1.2");
                     TypeInto(oCells, 2, "TASK_GENEALOGY\\W", "Civil20");
                     ((ToolStrip)oForm.Controls["tplExcelTaskEdit"]).Items["tsbImportToWBS"].PerformClick();
+                    return true;
                 };
                 Run("import excel 20000", (oForm, oControl) =>
                 {

@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraWizard;
 using Xunit;
+using static ImportWizard.Tests.Dialogs;
 
 namespace ImportWizard.Tests
 {
@@ -121,67 +122,6 @@ namespace ImportWizard.Tests
             string sFile = Path.Combine(Path.GetTempPath(), vsName);
             Assert.True(new AppLink.ExcelInterface(ref oTools).WriteToExcelBasedonTextFile(sFile, oExport, null, null, new DataSet(), null, false, ref sErr) == 1, sErr);
             return sFile;
-        }
-
-        private static T Find<T>(Control voParent, string vsName) where T : Control
-        {
-            return (T)voParent.Controls.Find(vsName, true).Single();
-        }
-
-        /// <summary>
-        /// The user at the screen: answers the file dialogs with File, reads and closes every
-        /// message box (Messages), and hands any other dialog to Dialog.
-        /// </summary>
-        private sealed class User : IDisposable
-        {
-            public string File;
-            public List<string> Messages = new List<string>();
-            public Action<Form> Dialog;
-            private readonly Timer oWatch = new Timer { Interval = 100 };
-            private readonly HashSet<Form> oHandled = new HashSet<Form>();
-
-            public User()
-            {
-                oWatch.Tick += (sender, e) =>
-                {
-                    foreach (Form oForm in Application.OpenForms.Cast<Form>().Where(f => f.Visible && !oHandled.Contains(f)).ToList())
-                    {
-                        if (oForm.GetType().Name == "MessageBoxForm")
-                        {
-                            oHandled.Add(oForm);
-                            Messages.Add((string)oForm.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(oForm));
-                            oForm.Close();
-                        }
-                        else if (oForm.GetType().Name == "DialogForm" && (oForm.Text == "Open" || oForm.Text == "Save As"))
-                        {
-                            oHandled.Add(oForm);
-                            Controls(oForm).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle != ComboBoxStyle.DropDownList).Text = File;
-                            Controls(oForm).OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
-                        }
-                        else if (!(oForm is frmImportWizard) && Dialog != null)
-                        {
-                            oHandled.Add(oForm);
-                            Dialog(oForm);
-                            if (oForm.Visible) oForm.Close();
-                        }
-                    }
-                };
-                oWatch.Start();
-            }
-
-            private static IEnumerable<Control> Controls(Control voParent)
-            {
-                foreach (Control oChild in voParent.Controls)
-                {
-                    yield return oChild;
-                    foreach (Control oGrandChild in Controls(oChild)) yield return oGrandChild;
-                }
-            }
-
-            public void Dispose()
-            {
-                oWatch.Dispose();
-            }
         }
 
         /// <summary>
@@ -350,10 +290,11 @@ namespace ImportWizard.Tests
             using (User oUser = new User { File = sFile })
             {
                 // The prompt between batches is answered with OK.
-                oUser.Dialog = f =>
+                oUser.Other = f =>
                 {
                     oPrompts.Add(Find<Label>(f, "lblMessage").Text);
                     Find<Button>(f, "btnOk").PerformClick();
+                    return true;
                 };
                 Update("excel", oUser, oForm =>
                 {
@@ -415,7 +356,7 @@ namespace ImportWizard.Tests
             string[] sReview = null;
             using (User oUser = new User { File = sFile })
             {
-                oUser.Dialog = f => sReview = Review(f);
+                oUser.Other = f => (sReview = Review(f)) != null;
                 Update("excel", oUser, oForm => Find<CheckBox>(oForm, "chkAcceptalldatefromExcel").Checked = true, oForm =>
                 {
                     Assert.Equal("wpPage6|Update operation Failed.|Your update operation was not successful. Please remove the errors by selecting any of the below options and try again.|True,True", Outcome(oForm));
@@ -449,12 +390,13 @@ namespace ImportWizard.Tests
             string[] sBlocked = null, sSkipped = null;
             using (User oUser = new User { File = sFile })
             {
-                oUser.Dialog = f =>
+                oUser.Other = f =>
                 {
                     sReview = Review(f);
                     DataGridView oGrid = Find<Control>(f, "grdTasks").Controls.OfType<DataGridView>().Single();
                     oGrid.Rows[0].Cells[oGrid.Columns.Cast<DataGridViewColumn>().Single(c => c.HeaderText == "Task Genealogy").Index].Value = "Civil works";
                     f.Controls.OfType<ToolStrip>().First().Items["tsbImportToWBS"].PerformClick();
+                    return true;
                 };
                 Update("excel", oUser, oForm => Find<CheckBox>(oForm, "chkUpdTaskName4").Checked = true, oForm =>
                 {
@@ -506,7 +448,7 @@ namespace ImportWizard.Tests
             });
             using (User oUser = new User { File = sDuplicated })
             {
-                oUser.Dialog = f => sReview = Review(f);
+                oUser.Other = f => (sReview = Review(f)) != null;
                 Update("excel", oUser, oForm => Find<CheckBox>(oForm, "chkUpdTaskName4").Checked = true, oForm =>
                 {
                     Assert.Equal("wpPage6|Update operation Failed.|Errors in validation, Please remove the errors by selecting the \u2018Display in Wrench Screen\u2019 option and try again.|True,True", Outcome(oForm));
