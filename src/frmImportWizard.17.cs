@@ -253,6 +253,9 @@ namespace ImportWizard
                     lnlWriteExcel.Visible = label14.Visible = bHasErrors && oImportFileType != ImportFileTypes.MsProject;
                 }
                 wpPage6.DescriptionText = "";
+                // The checks are over; an update writes no file for the completion page to open.
+                lblStatus.Text = string.Empty;
+                chkOpenfile.Visible = false;
             }
             catch (Exception ex)
             {

@@ -15,7 +15,7 @@ namespace ImportWizard.Tests
     /// The bulk update jobs from the start ("update excel|mpp 21000"), played by a user: the work
     /// breakdown 21000 (project 21000, 2026) with 21001 Site works, the summary of 21002
     /// Excavation, 21003 Pour concrete and 21004 Backfill, and 21005 Handover; the rule set
-    /// "Civil" (rules Design and Build, by percentage) on 21002 and the custom property
+    /// "Civil" (rules Design and Build, by percentage) and the privileged user admin on 21002, the custom property
     /// "Soil class" of the genealogy "Civil works"; a file exported from it in the layout of the
     /// wizard's export, changed, browsed on page 4 and sent on page 6.
     /// </summary>
@@ -40,6 +40,7 @@ namespace ImportWizard.Tests
                 "DELETE FROM WBS_BULK_UPDATE_TASKIDS WHERE WBS_ID = 21000 OR TASK_ID BETWEEN 21000 AND 21999",
                 "DELETE FROM WBS_TASK_RULES WHERE TASK_ID BETWEEN 21000 AND 21999",
                 "DELETE FROM WBS_TASK_RULE_SET WHERE TASK_ID BETWEEN 21000 AND 21999",
+                "DELETE FROM WBS_TASK_USERS WHERE TASK_ID BETWEEN 21000 AND 21999",
                 "DELETE FROM CUSTOM_TASK_CHAR_DETAILS WHERE OBJECT_ID BETWEEN 21000 AND 21999",
                 "DELETE FROM CUSTOM_OBJ_TYPE_CLASS_LINK WHERE CLASS_ID = 21000",
                 "DELETE FROM CUSTOM_CLASS_CHAR_MSTR WHERE CLASS_ID = 21000",
@@ -61,6 +62,7 @@ namespace ImportWizard.Tests
                 "INSERT INTO ORDER_RULE_SET_MSTR (RULE_SET_ID, ORDER_ID, RULE_SET_NAME, PROGRESS_VALUE_TYPE) VALUES (21000, 21000, 'Civil', 0)",
                 "INSERT INTO ORDER_RULE (RULE_ID, RULE_SET_ID, SL_NO, RULE_DESCRIPTION, COMPLETION_PERCENTAGE_RULE) VALUES (21001, 21000, 1, 'Design', 40), (21002, 21000, 2, 'Build', 60)",
                 "INSERT INTO WBS_TASK_RULE_SET (TASK_ID, TASK_REV_NO, RULE_SET_ID) VALUES (21002, 0, 21000)",
+                "INSERT INTO WBS_TASK_USERS (TASK_ID, TASK_REVNO, LOGIN_NAME) VALUES (21002, 0, 'admin')",
                 "INSERT INTO WBS_TASK_RULES (TASK_ID, TASK_REV_NO, RULE_ID, RULE_TYPE, SL_NO, RULE_DESCRIPTION, COMPLETION_PERCENTAGE, PLAN_FINISH_DATE) VALUES " +
                     "(21002, 0, 21001, 0, 1, 'Design', 40, '2026-03-02 17:00'), (21002, 0, 21002, 0, 2, 'Build', 60, '2026-03-03 17:00')",
                 "ALTER TABLE CUSTOM_TASK_CHAR_DETAILS ADD COLUMN IF NOT EXISTS C21000 VARCHAR(250)",
@@ -250,6 +252,10 @@ namespace ImportWizard.Tests
                 t.Select("TASK_ID = 21004")[0]["PERCENT_COMPLETED"] = "50";
                 t.Select("TASK_ID = 21004")[0]["FORECAST_FINISH_DATE"] = new DateTime(2026, 3, 12, 17, 0, 0);
                 t.Select("TASK_ID = 21004")[0]["REMARKS"] = DBNull.Value;
+                // 21002 keeps its privileged user, 21003 gets the same one.
+                t.Columns.Add("TASK_RES", typeof(string)).Caption = "Privileged Task Resources";
+                t.Select("TASK_ID = 21002")[0]["TASK_RES"] = "admin";
+                t.Select("TASK_ID = 21003")[0]["TASK_RES"] = "admin";
             });
             string sPage6 = null, sCompletion = null;
             using (User oUser = new User { File = sFile })
@@ -273,6 +279,10 @@ namespace ImportWizard.Tests
                 "21003:BUILD_PERCENTAGE=60.0000", "21003:DESIGN_PLANNED=2026-03-05 17:00", "21003:FORECAST_FINISH_DATE=2026-03-05 17:00", "21003:FORECAST_START_DATE=2026-03-05 08:00",
                 "21004:FORECAST_FINISH_DATE=2026-03-12 17:00", "21004:PERCENT_COMPLETED=50.0000"
             }, Changes(oBefore));
+            string sErr = string.Empty;
+            DataSet oDsUsers = null;
+            Assert.True(oTools.GetData(oTools.Native, new[] { "*,SELECT TASK_ID, LOGIN_NAME FROM WBS_TASK_USERS WHERE TASK_ID BETWEEN 21000 AND 21999 ORDER BY TASK_ID" }, ref oDsUsers, ref sErr) == 1, sErr);
+            Assert.Equal(new[] { "21002:admin", "21003:admin" }, oDsUsers.Tables[0].Rows.Cast<DataRow>().Select(r => r["TASK_ID"] + ":" + r["LOGIN_NAME"].ToString().ToLower()).ToArray());
         }
 
         [Fact]
