@@ -273,6 +273,9 @@ namespace AppLink
                 }
 
                 DataTable oDtValues = voDsCustom.Tables[1];
+                // Without custom property tables the wizard's value query gives "SELECT 1"
+                // (frmImportWizard.8.cs): there are no values to copy.
+                if (!oDtValues.Columns.Contains("OBJECT_ID")) return 1;
                 foreach (DataRow oTask in roDtData.Rows)
                 {
                     DataRow[] oTaskRows = voDtTasks.Select("TASK_ID=" + oTask["TASK_ID"]);
