@@ -268,6 +268,16 @@ namespace ImportWizard
                 || oWbs.GetTaskList(viWbsId, sColumns, false, ref oDsTasks, ref oDsFilter, ref rsErr) != Shared.NucleusEnumerators.ReturnCode_Nucleus.SUCCESS)
                 return -1;
             roDtTasks = oDsTasks.Tables[0];
+            // The area column is shown as its list shows it, "description(code)" (WBSTools.2.cs:99,
+            // read back by WBSTools.5.cs:1165); the task list gives code and description apart.
+            DataTable oDtArea = null;
+            if (oWbs.GetTaskList(viWbsId, new[] { "TASK_ID", "AREA_CODE", "AREA_DESCRIPTION" }, false, ref oDsTasks, ref oDsFilter, ref rsErr) != Shared.NucleusEnumerators.ReturnCode_Nucleus.SUCCESS)
+                return -1;
+            oDtArea = oDsTasks.Tables[0];
+            roDtTasks.Columns.Add("AREA_DESCRIPTION(AREA_CODE)", typeof(string));
+            foreach (DataRow oArea in oDtArea.Select("AREA_CODE IS NOT NULL"))
+                foreach (DataRow oTask in roDtTasks.Select("TASK_ID = " + oArea["TASK_ID"]))
+                    oTask["AREA_DESCRIPTION(AREA_CODE)"] = oArea["AREA_DESCRIPTION"] + "(" + oArea["AREA_CODE"] + ")";
             return 1;
         }
     }

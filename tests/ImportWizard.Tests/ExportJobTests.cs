@@ -39,6 +39,7 @@ namespace ImportWizard.Tests
                 "DELETE FROM EXPORT_TEMPLATE_WBS_LINK WHERE TEMPLATE_ID = 22100",
                 "DELETE FROM EXPORT_TEMPLATE_MST WHERE TEMPLATE_ID = 22100",
                 "DELETE FROM ORDER_SYSTEM WHERE ORD_SYS_ID = 22100",
+                "DELETE FROM ORDER_AREA WHERE ORD_AREA_ID = 22100",
                 "DELETE FROM PART_GROUP_MSTR WHERE GROUP_CODE = N'G22100'",
                 "DELETE FROM UOM_MSTR WHERE UOM_CODE = N'U22100'",
                 "DELETE FROM LEVEL_MASTER WHERE OBJECT = 1 AND LEVEL_NUMBER = 22100",
@@ -50,6 +51,7 @@ namespace ImportWizard.Tests
                 "INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, GENEALOGY_STRING) VALUES (22100, 0, 1, 22100, N'Piers22100')",
                 "INSERT INTO DP_LEVEL_TASK (GENO_KEY, IS_DOCUMENT_TASK) VALUES (22100, 0)",
                 "INSERT INTO ORDER_SYSTEM (ORD_SYS_ID, ORDER_ID, SYSTEM_CODE, DESCRIPTION) VALUES (22100, 22100, N'G22100', N'Main system')",
+                "INSERT INTO ORDER_AREA (ORD_AREA_ID, ORDER_ID, AREA_CODE, AREA_DESCRIPTION) VALUES (22100, 22100, N'A22100', N'North yard')",
                 "INSERT INTO PART_GROUP_MSTR (GROUP_CODE, GROUP_DESC) VALUES (N'G22100', N'Structural steel 22100')",
                 "INSERT INTO UOM_MSTR (UOM_CODE, UOM) VALUES (N'U22100', N'm3-22100')",
                 "INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, PARENT_ID, SLNO, TASK_REVNO, TASK_LEVEL, TASK_NAME, TASK_CODE, STATUS, EDIT_ACTUAL, IS_SUMMARY, PRIORITY, " +
@@ -58,6 +60,7 @@ namespace ImportWizard.Tests
                     "(22102, 22100, 22101, 2, 0, 2, N'Excavation', N'F.1', 2, 1, 0, 2, 0, 0, 22100, 22100, 20, 1, '2026-02-01', N'dig'), " +
                     "(22103, 22100, 22101, 3, 0, 2, N'Concrete', N'F.2', 0, 0, 0, 0, 0, 0, 22100, 22100, 0, 1, '2026-03-01', NULL), " +
                     "(22104, 22100, 0, 4, 0, 1, N'Handover', N'H', 0, 0, 0, 1, 1, 0, 22100, NULL, 0, 1, '2026-04-01', NULL)",
+                "UPDATE WBS_DETAILS SET AREACODE_ID = 22100 WHERE TASK_ID = 22102",
                 "INSERT INTO EXPORT_TEMPLATE_MST (TEMPLATE_ID, TEMPLATE_NAME, TEMP_TYPE) VALUES (22100, N'Progress sheet 22100', 0)",
                 "INSERT INTO EXPORT_TEMPLATE_WBS_LINK (TEMPLATE_ID, WBS_ID) VALUES (22100, 22100)",
                 "INSERT INTO EXPORT_TEMPLATE_MAPPING_FIELDS (TEMPLATE_ID, FIELD_NAME, FIELD_DESC, SL_NO, IS_RULE_CUSTOM, IS_HIDDEN) VALUES " +
@@ -224,8 +227,10 @@ namespace ImportWizard.Tests
                 });
                 List<string[]> oRows = Rows(sFile);
                 int iName = Array.IndexOf(oRows[0], "Task Name"), iStatus = Array.IndexOf(oRows[0], "Task Status"), iSystem = Array.IndexOf(oRows[0], "System Description");
-                Assert.Equal(new[] { "Foundations|Work In Progress|", "Excavation|Work In Progress|Structural steel 22100", "Concrete|UnScheduled|Structural steel 22100", "Handover|UnScheduled|" },
-                    oRows.Skip(1).Select(r => r[iName] + "|" + r[iStatus] + "|" + r[iSystem]));
+                int iArea = Array.IndexOf(oRows[0], "Area Description(Area Code)");
+                Assert.Equal(new[] { "Foundations|Work In Progress||", "Excavation|Work In Progress|Structural steel 22100|North yard(A22100)", "Concrete|UnScheduled|Structural steel 22100|", "Handover|UnScheduled||" },
+                    oRows.Skip(1).Select(r => r[iName] + "|" + r[iStatus] + "|" + r[iSystem] + "|" + r[iArea]));
+                Assert.Equal(new[] { "North yard(A22100)" }, List(sFile, "Area Description(Area Code)"));
 
                 Run("export 22100", (oForm, oControl) =>
                 {
