@@ -236,9 +236,10 @@ namespace ImportWizard
             // The MS Project file linked to the task is the one its subtasks were imported from:
             // they, not the task, carry the file's link (frmImportWizard.34.cs:348); an update
             // takes only a file of that name (frmImportWizard.33.cs:641-661).
-            if (sJob == "subtasks") int.TryParse(oDs.Tables[2].Rows[0]["EXTERNAL_APPLINK_ID"].ToString(), out oWizard.iMPPID);
+            // An update changes the subtasks of that file in place (MsProject_Interface.UpdateWrenchWBS).
             if (sJob == "subtasks" && sKind == "update")
             {
+                int.TryParse(oDs.Tables[2].Rows[0]["EXTERNAL_APPLINK_ID"].ToString(), out oWizard.iMPPID);
                 oWizard.CallForUpdate = 1;
                 oWizard.ExtApplinkID = oWizard.iMPPID;
             }

@@ -273,8 +273,9 @@ namespace AppLink
 
         /// <summary>
         /// Writes the tasks voDtTasks (IMPORT_TASKS of PrepareImportData, as the user left them)
-        /// as new tasks of the work breakdown under the task given to the constructor, in one
-        /// bulk import of the gateway: each with its outline parent (a row of voDtTasks, or the
+        /// to the work breakdown under the task given to the constructor: those of the linked file
+        /// (EXTERNAL_APLNIK_ID) that an earlier import brought in are changed in one bulk update,
+        /// the others become new tasks in one bulk import of the gateway: each with its outline parent (a row of voDtTasks, or the
         /// chosen task for a row without one), its level below the chosen task, the default task
         /// genealogy (which the wizard made sure of before reading the file,
         /// frmImportWizard.33.cs:675, and which the MS Project bulk import gives every task,
@@ -301,72 +302,101 @@ namespace AppLink
                 if (oLevelTools.GetDefaultTaskGenealogy(ref iGenoKey, ref sErr) != 1) throw new Exception(sErr);
                 if (iGenoKey <= 0) throw new Exception(WMsg.MsgManager.GetMessage("M_6549"));
 
-                cWorkBreakdownStructure oWorkBreakdownStructure = new cWorkBreakdownStructure(ref oTools);
-                DataSet oDsRequest = null;
-                if (oWorkBreakdownStructure.GetSchemaBulkOperation(ref oDsRequest, ref sErr) != NucleusEnumerators.ReturnCode_Nucleus.Success)
-                    throw new Exception(sErr);
-                DataTable oDtMain = oDsRequest.Tables["INPUT_MAIN"];
-                DataTable oDtLinks = oDsRequest.Tables["INPUT_TASK_LINKED_WBS"];
-                oDtMain.Columns.Add("PARENT_ID", typeof(int));
-                oDtMain.Columns.Add("TASK_LEVEL", typeof(int));
-                oDtMain.Columns.Add("GENO_KEY", typeof(int));
-                oDtMain.Columns.Add("TASK_NAME", typeof(string));
-                oDtMain.Columns.Add("TASK_CODE", typeof(string));
-                oDtMain.Columns.Add("SCH_START_DATE", typeof(DateTime));
-                oDtMain.Columns.Add("SCH_FINISH_DATE", typeof(DateTime));
-                oDtMain.Columns.Add("ACT_START_DATE", typeof(DateTime));
-                oDtMain.Columns.Add("ACT_FINISH_DATE", typeof(DateTime));
-                oDtMain.Columns.Add("BUDGETED_DURATION", typeof(decimal));
-                oDtMain.Columns.Add("PERCENT_COMPLETED", typeof(decimal));
-                oDtMain.Columns.Add("CUST_WEIGHTAGE", typeof(decimal));
-                oDtMain.Columns.Add("IS_MILESTONE", typeof(int));
-                oDtMain.Columns.Add("REMARKS", typeof(string));
-                oDtMain.Columns.Add("EXTERNAL_APPLINK_ID", typeof(string));
-
-                // The request names a row's task by minus its ID in the file, so that a parent or
-                // predecessor missing from the rows can never be taken for an existing task.
+                // The subtasks an earlier import brought in from the linked file (their
+                // EXTERNAL_APPLINK_ID, TASK_CODE "<link>_<the row's TASK_CODE>",
+                // frmImportWizard.34.cs:335-348) are changed in place, keyed here by the row's
+                // TASK_ID; the other rows become new tasks.
+                Dictionary<int, int> oExisting = new Dictionary<int, int>();
                 List<DataRow> oRows = voDtTasks.Rows.Cast<DataRow>().Where(r => r.RowState != DataRowState.Deleted).ToList();
+                int iLink;
+                if (oRows.Count > 0 && int.TryParse(oRows[0]["EXTERNAL_APLNIK_ID"].ToString(), out iLink) && iLink > 0)
+                {
+                    DataSet oDsLinked = null;
+                    sSql[0] = "*,SELECT TASK_ID, TASK_CODE FROM WBS_DETAILS WHERE WBS_ID = " + iWbsId.ToString(CultureInfo.InvariantCulture) +
+                        " AND EXTERNAL_APPLINK_ID = " + iLink.ToString(CultureInfo.InvariantCulture) + " AND ISNULL(IS_DELETED, 0) = 0";
+                    if (oTools.GetData(oTools.Native, sSql, ref oDsLinked, ref sErr) != 1) throw new Exception(sErr);
+                    foreach (DataRow oLinked in oDsLinked.Tables[0].Rows)
+                        foreach (DataRow oTask in oRows.Where(r => iLink + "_" + r["TASK_CODE"] == oLinked["TASK_CODE"].ToString()))
+                            oExisting[Convert.ToInt32(oTask["TASK_ID"])] = Convert.ToInt32(oLinked["TASK_ID"]);
+                }
+
+                cWorkBreakdownStructure oWorkBreakdownStructure = new cWorkBreakdownStructure(ref oTools);
+                DataSet oDsRequest = null, oDsChange = null;
+                if (oWorkBreakdownStructure.GetSchemaBulkOperation(ref oDsRequest, ref sErr) != NucleusEnumerators.ReturnCode_Nucleus.Success
+                    || oWorkBreakdownStructure.GetSchemaBulkOperation(ref oDsChange, ref sErr) != NucleusEnumerators.ReturnCode_Nucleus.Success)
+                    throw new Exception(sErr);
+                foreach (DataTable oDtMain in new[] { oDsRequest.Tables["INPUT_MAIN"], oDsChange.Tables["INPUT_MAIN"] })
+                {
+                    oDtMain.Columns.Add("PARENT_ID", typeof(int));
+                    oDtMain.Columns.Add("TASK_LEVEL", typeof(int));
+                    oDtMain.Columns.Add("GENO_KEY", typeof(int));
+                    oDtMain.Columns.Add("TASK_NAME", typeof(string));
+                    oDtMain.Columns.Add("TASK_CODE", typeof(string));
+                    oDtMain.Columns.Add("SCH_START_DATE", typeof(DateTime));
+                    oDtMain.Columns.Add("SCH_FINISH_DATE", typeof(DateTime));
+                    oDtMain.Columns.Add("ACT_START_DATE", typeof(DateTime));
+                    oDtMain.Columns.Add("ACT_FINISH_DATE", typeof(DateTime));
+                    oDtMain.Columns.Add("BUDGETED_DURATION", typeof(decimal));
+                    oDtMain.Columns.Add("PERCENT_COMPLETED", typeof(decimal));
+                    oDtMain.Columns.Add("CUST_WEIGHTAGE", typeof(decimal));
+                    oDtMain.Columns.Add("IS_MILESTONE", typeof(int));
+                    oDtMain.Columns.Add("REMARKS", typeof(string));
+                    oDtMain.Columns.Add("EXTERNAL_APPLINK_ID", typeof(string));
+                }
+
+                // A new row names its task by minus its ID in the file, so that a parent or
+                // predecessor missing from the rows can never be taken for an existing task; a
+                // task of the file already in the work breakdown is named by its TASK_ID.
                 HashSet<int> oIds = new HashSet<int>(oRows.Select(r => Convert.ToInt32(r["TASK_ID"])));
+                Func<int, int> TaskOf = i => oExisting.ContainsKey(i) ? oExisting[i] : -i;
                 foreach (DataRow oTask in oRows)
                 {
                     int iId = Convert.ToInt32(oTask["TASK_ID"]);
-                    DataRow oRow = oDtMain.NewRow();
+                    bool bExisting = oExisting.ContainsKey(iId);
+                    DataSet oDsTarget = bExisting ? oDsChange : oDsRequest;
+                    DataRow oRow = oDsTarget.Tables["INPUT_MAIN"].NewRow();
                     oRow["PROCESS_ID"] = iId;
-                    oRow["TASK_ID"] = -iId;
-                    if (oTask["PARENT_ID"] != DBNull.Value) oRow["PARENT_ID"] = -Convert.ToInt32(oTask["PARENT_ID"]);
+                    oRow["TASK_ID"] = TaskOf(iId);
+                    if (oTask["PARENT_ID"] != DBNull.Value) oRow["PARENT_ID"] = TaskOf(Convert.ToInt32(oTask["PARENT_ID"]));
                     oRow["TASK_LEVEL"] = iParentLevel + Convert.ToInt32(oTask["TASK_LEVEL"]);
-                    oRow["GENO_KEY"] = iGenoKey;
+                    if (!bExisting) oRow["GENO_KEY"] = iGenoKey;
                     foreach (string sColumn in new[] { "TASK_NAME", "TASK_CODE", "SCH_START_DATE", "SCH_FINISH_DATE", "ACT_START_DATE",
                         "ACT_FINISH_DATE", "BUDGETED_DURATION", "CUST_WEIGHTAGE", "IS_MILESTONE", "REMARKS" })
                         oRow[sColumn] = oTask[sColumn];
                     oRow["PERCENT_COMPLETED"] = oTask["WORK_PERCENT"];
                     oRow["EXTERNAL_APPLINK_ID"] = oTask["EXTERNAL_APLNIK_ID"];
-                    oDtMain.Rows.Add(oRow);
+                    oDsTarget.Tables["INPUT_MAIN"].Rows.Add(oRow);
 
                     // "3", "3SS", "3FS+2 days": the predecessor's ID, the link type, the lag in days.
                     foreach (string sLink in oTask["PREDECESSORS"].ToString().Split(','))
                     {
                         Match oLink = Regex.Match(sLink.Trim(), @"^(\d+)(FS|SS|FF|SF)?([+-]\d+(?:\.\d+)?)?", RegexOptions.IgnoreCase);
                         int iPredecessor;
-                        if (!oLink.Success || !int.TryParse(oLink.Groups[1].Value, out iPredecessor) || !oIds.Contains(iPredecessor)) continue;
-                        DataRow oLinkRow = oDtLinks.NewRow();
+                        if (!oLink.Success || !int.TryParse(oLink.Groups[1].Value, out iPredecessor) || !oIds.Contains(iPredecessor)
+                            || bExisting && !oExisting.ContainsKey(iPredecessor)) continue;
+                        DataRow oLinkRow = oDsTarget.Tables["INPUT_TASK_LINKED_WBS"].NewRow();
                         oLinkRow["PROCESS_ID"] = iId;
-                        oLinkRow["TASK_ID"] = -iId;
-                        oLinkRow["PRE_TASK_ID"] = -iPredecessor;
+                        oLinkRow["TASK_ID"] = TaskOf(iId);
+                        oLinkRow["PRE_TASK_ID"] = TaskOf(iPredecessor);
                         oLinkRow["TYPE"] = oLink.Groups[2].Success ? oLink.Groups[2].Value.ToUpperInvariant() : "FS";
                         oLinkRow["LAG"] = oLink.Groups[3].Value;
-                        oDtLinks.Rows.Add(oLinkRow);
+                        oDsTarget.Tables["INPUT_TASK_LINKED_WBS"].Rows.Add(oLinkRow);
                     }
+                    if (bExisting) oDsChange.Tables["INPUT_MAIN"].Rows[oDsChange.Tables["INPUT_MAIN"].Rows.Count - 1]["CAN_UPDATE_PRED_DETAILS"] = 1;
                 }
 
-                if (oWorkBreakdownStructure.BulkImport(ref oDsRequest, iWbsId, iTaskId, ref sErr) != NucleusEnumerators.ReturnCode_Nucleus.Success)
+                if (oDsChange.Tables["INPUT_MAIN"].Rows.Count > 0
+                    && oWorkBreakdownStructure.BulkUpdate(ref oDsChange, ref sErr) != NucleusEnumerators.ReturnCode_Nucleus.Success)
+                    throw new Exception(sErr);
+                if (oDsRequest.Tables["INPUT_MAIN"].Rows.Count > 0
+                    && oWorkBreakdownStructure.BulkImport(ref oDsRequest, iWbsId, iTaskId, ref sErr) != NucleusEnumerators.ReturnCode_Nucleus.Success)
                     throw new Exception(sErr);
 
                 DataSet oDsUpdated = new DataSet();
                 DataTable oDtUpdated = oDsUpdated.Tables.Add("IMPORTED_TASKS");
                 oDtUpdated.Columns.Add("TASK_ID", typeof(int));
                 oDtUpdated.Columns.Add("TASK_CODE", typeof(string));
-                foreach (DataRow oResult in oDsRequest.Tables["INPUT_MAIN"].Rows)
+                foreach (DataRow oResult in oDsChange.Tables["INPUT_MAIN"].Rows.Cast<DataRow>().Concat(oDsRequest.Tables["INPUT_MAIN"].Rows.Cast<DataRow>()))
                 {
                     DataRow oTask = oRows.First(r => Convert.ToInt32(r["TASK_ID"]) == Convert.ToInt32(oResult["PROCESS_ID"]));
                     int iStatus = Convert.ToInt32(oResult["_PROCESS_STATUS_"]);

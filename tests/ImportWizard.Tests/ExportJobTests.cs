@@ -291,8 +291,10 @@ namespace ImportWizard.Tests
         [Fact]
         public void SubtasksComeUnderTheTaskFromItsLinkedFileOnly()
         {
-            string sOther = Path.Combine(Path.GetTempPath(), "Piling.mpp");
+            string sOther = Path.Combine(Path.GetTempPath(), "Piling.mpp"), sChanged = Path.Combine(Path.GetTempPath(), "ExportJobTests", "ExportJobTests.mpp");
             File.Copy(Path.Combine(sData, "ExportJobTests.mpp"), sOther, true);
+            Directory.CreateDirectory(Path.GetDirectoryName(sChanged));
+            File.WriteAllText(sChanged, File.ReadAllText(sOther).Replace("<Name>Cap piles</Name>", "<Name>Cap piles and beams</Name>"));
             Execute("INSERT INTO LEVEL_MASTER (OBJECT, LEVEL_NUMBER) VALUES (1, 22100)");
             try
             {
@@ -325,12 +327,22 @@ namespace ImportWizard.Tests
                         oControl.Next();
                         Find<Button>(oForm, "btnBrowseFile2").PerformClick();
                         Assert.False(oControl.SelectedPage.AllowNext);
-                        oUser.File = Path.Combine(sData, "ExportJobTests.mpp");
+                        oUser.File = sChanged;
                         Find<Button>(oForm, "btnBrowseFile2").PerformClick();
                         Assert.True(oControl.SelectedPage.AllowNext);
+                        oControl.Next();
+                        oControl.Next();
+                        Assert.Equal("Update successfully", oControl.SelectedPage.Text);
                     });
                     Assert.Equal(new[] { "M_2770", "M_3923" }, oUser.Messages);
                 }
+                DataTable oUpdated = Query("SELECT D.TASK_ID, D.TASK_NAME, D.TASK_CODE, D.EXTERNAL_APPLINK_ID, L.MPP_FILE_NAME FROM WBS_DETAILS D " +
+                    "LEFT JOIN WXX_MSP_PROJECT_LINKS L ON L.EXTERNAL_APPLINK_ID = D.EXTERNAL_APPLINK_ID WHERE D.WBS_ID = 22100 AND D.TASK_ID > 22104 ORDER BY D.SLNO");
+                object oNewLink = oUpdated.Rows[0]["EXTERNAL_APPLINK_ID"];
+                Assert.NotEqual(oLink, oNewLink);
+                Assert.Equal(oTasks.Rows.Cast<DataRow>().Select(r => r["TASK_ID"] + "|" + r["TASK_NAME"].ToString().Replace("Cap piles", "Cap piles and beams") + "|" +
+                        r["TASK_CODE"].ToString().Replace(oLink + "_", oNewLink + "_") + "|" + oNewLink + "|ExportJobTests.mpp"),
+                    oUpdated.Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
             }
             finally
             {
