@@ -143,11 +143,17 @@ namespace Excel
         }
 
         /// <summary>
-        /// Sets the width of the block's columns to fit what their cells show.
+        /// Sets the width of the block's columns to fit what their cells show; only the sheet's
+        /// used cells are measured (EPPlus measures every cell of the block).
         /// </summary>
         public object AutoFit()
         {
-            Block.AutoFitColumns();
+            ExcelAddressBase oUsed = Block.Worksheet.Dimension;
+            if (oUsed == null) return true;
+            int iFromRow = Math.Max(Block.Start.Row, oUsed.Start.Row), iToRow = Math.Min(Block.End.Row, oUsed.End.Row);
+            int iFromColumn = Math.Max(Block.Start.Column, oUsed.Start.Column), iToColumn = Math.Min(Block.End.Column, oUsed.End.Column);
+            if (iFromRow <= iToRow && iFromColumn <= iToColumn)
+                Block.Worksheet.Cells[iFromRow, iFromColumn, iToRow, iToColumn].AutoFitColumns();
             return true;
         }
 
