@@ -256,6 +256,15 @@ namespace ImportWizard
                             if (e.PrevPage == this.wpWelcome)
                             {
                                 e.Page = this.wpPage3;
+                                // As on the file page, a known project fills and locks the
+                                // project box; its Tag is what lets Next go on (.2.cs:138).
+                                if (iOrderId > 0)
+                                {
+                                    txtProject3.Text = sOrderNoForImport;
+                                    txtProject3.Tag = iOrderId;
+                                    txtProject3.Enabled = false;
+                                    btnProject3.Enabled = false;
+                                }
                             }
                             else if (e.PrevPage == this.wpPage3)
                             {

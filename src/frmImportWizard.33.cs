@@ -91,8 +91,7 @@ namespace ImportWizard
                 // without it (SL_NO, IS_ERROR, PARENT_TASK_SLNO and the id columns) are internal
                 // bookkeeping columns.
                 oTaskTable.Columns.Add("TASK_SL_NO\\W", typeof(string)).Caption = "Task Sl No:*";
-                // This column is named DOC_GENO_KEY without the "\W" suffix, so the
-                // "DOC_GENO_KEY\W" case in the row loop never matches it and it stays empty.
+                // DOC_GENO_KEY is an id column without the "\W" suffix, like GENO_KEY.
                 oTaskTable.Columns.Add("DOC_GENO_KEY", typeof(string)).Caption = "Document Genealogy Id:*";
                 oTaskTable.Columns.Add("TASK_GENEALOGY\\W", typeof(string)).Caption = "Task Genealogy:*";
                 oTaskTable.Columns.Add("TASK_NAME\\W", typeof(string)).Caption = "Task Name:*";
@@ -172,21 +171,14 @@ namespace ImportWizard
                 oDocTable.Columns.Add("SPEC_FILE_PATH\\W", typeof(string)).Caption = "Specter File Path";
 
                 oProjectTable = oDsExcel.Tables["PROJECT_FILE"];
-                // AcceptChanges is called first so the overwrites below stay on the current rows
-                // of PROJECT_FILE and none of them is reported as a pending change.
+                // AcceptChanges is called first so no row of PROJECT_FILE is reported as a
+                // pending change.
                 oProjectTable.AcceptChanges();
                 // sDocST is the fallback creation date for rows when PROJECT_FILE has no
                 // CREATED_ON column.
                 iReturn = oTools.GetDate(ref sDocST, ref sError);
                 foreach (System.Data.DataRow odrProj in oDsExcel.Tables["PROJECT_FILE"].Rows)
                 {
-                    // The actual dates and percent complete are cleared on every source row before
-                    // it is read, so the status, actual start, scheduled-by and completed-by logic
-                    // below always sees DBNull here. DBNull turns into an empty string, which
-                    // gives every leaf row the status "Unscheduled".
-                    odrProj["ACT_START_DATE"] = DBNull.Value;
-                    odrProj["ACT_FINISH_DATE"] = DBNull.Value;
-                    odrProj["PERCENT_COMPLETED"] = DBNull.Value;
                     oDataRow = oTaskTable.NewRow();
 
 
@@ -288,9 +280,7 @@ namespace ImportWizard
                                     if (Convert.ToInt32(odrProj["IS_SUMMARY"]) == 0)
                                         oDataRow[Col.ColumnName] = istaskdoc==1?"Y":"N";
                                     break;
-                                // This case never matches, because the column was added as
-                                // "DOC_GENO_KEY" without the suffix.
-                                case "DOC_GENO_KEY\\W":
+                                case "DOC_GENO_KEY":
                                     oDataRow[Col.ColumnName] = docgenokey;
                                     break;
 

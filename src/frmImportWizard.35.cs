@@ -245,6 +245,10 @@ namespace ImportWizard
                 {
                     TaskID_ = Sltask - 1;
                 }
+                // A later batch's rows keep their sheet numbers (RecordCount, .10.cs), which count
+                // the rows of the earlier batches that are already among the existing SLNOs.
+                if (oDsTasksToImport.Tables["WRENCH_EXCEL_TASK"].Columns.Contains("RecordCount") && oDsTasksToImport.Tables["WRENCH_EXCEL_TASK"].Rows.Count > 0)
+                    TaskID_ -= Convert.ToInt32(oDsTasksToImport.Tables["WRENCH_EXCEL_TASK"].Compute("MIN(RecordCount)", "")) - 1;
                 if (dsAfterImport.Tables["TASKS"].Columns.Contains("HAS_ATTACHMENTS") == false)
                     dsAfterImport.Tables["TASKS"].Columns.Add("HAS_ATTACHMENTS", typeof(int));
 
@@ -788,8 +792,10 @@ namespace ImportWizard
                             iImportStatus = 0;
                         }
                         oDsWrenchVsExcel.AcceptChanges();
-                        // Rows rejected before sending also make the whole import count as failed.
+                        // Rows rejected before sending also make the whole import count as failed;
+                        // with rows imported beside them, it is the partial failure.
                         if (dt != null && dt.Rows.Count > 0 && dt.Select("IS_ERROR <>''") .Length > 0) bFailure = true;
+                        if (bFailure && oDsNucleus_Data.Tables["INPUT_MAIN"].Select("_PROCESS_STATUS_= 1 OR _PROCESS_STATUS_= 2").Length > 0) bImportOperationSuccessWithAnyTask = true;
                         // Work columns are removed so that oDsWrenchVsExcel goes back to the
                         // spreadsheet layout for display.
                         if (oDsWrenchVsExcel.Tables["WRENCH_EXCEL_TASK"].Columns.Contains("TASK_ID")) oDsWrenchVsExcel.Tables["WRENCH_EXCEL_TASK"].Columns.Remove("TASK_ID");
@@ -910,9 +916,8 @@ namespace ImportWizard
 
 
                 }
-                // The cursor, the status text and the file path are always reset, so a later run
-                // starts clean.
-                sFilePath = null;
+                // The cursor and the status text are always reset; the file path stays for the
+                // next batch, whose tasks are linked to the same MS Project file.
 
                 oTools.Msg();
                 Cursor.Current = Cursors.Default;

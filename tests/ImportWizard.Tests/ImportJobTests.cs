@@ -17,7 +17,7 @@ namespace ImportWizard.Tests
     /// The bulk import jobs of the wizard from the start (Program.CreateWizard "import excel|mpp
     /// 20000"), played by a user: project P-20000 (2027) with its WBS 20000 and the task
     /// genealogies Civil20 and Civil20.Roads; sheets laid out as the generated template in
-    /// Data/ImportJobTests*.xlsx. Rows of ids 20000-20999.
+    /// Data/ImportJobTests*.xlsx, a schedule in Data/ImportJobTests.mpp. Rows of ids 20000-20999.
     /// </summary>
     public class ImportJobTests
     {
@@ -135,6 +135,11 @@ namespace ImportWizard.Tests
             voCells.EditingControl.Text = vsText;
         }
 
+        /// <summary>
+        /// Job 1: a sheet laid out as the template is imported whole: hierarchy by Sl. No, each
+        /// row its own genealogy and SLNO, the rules, resources, budget and contribution worked
+        /// out for the request, and the custom property.
+        /// </summary>
         [Fact]
         public void AnExcelSheetIsImportedIntoTheWbs()
         {
@@ -163,9 +168,12 @@ namespace ImportWizard.Tests
                 "*,SELECT WD.TASK_NAME, R.RULE_ID, R.PLAN_FINISH_DATE, R.COMPLETION_PERCENTAGE FROM WBS_TASK_RULES R INNER JOIN WBS_DETAILS WD ON WD.TASK_ID = R.TASK_ID WHERE WD.WBS_ID = 20000 ORDER BY R.RULE_ID",
                 "*,SELECT WD.TASK_NAME, R.LOGIN_NAME, R.DURATION FROM WBS_TASK_RESOURCE_DUR R INNER JOIN WBS_DETAILS WD ON WD.TASK_ID = R.TASK_ID WHERE WD.WBS_ID = 20000"
             }, ref oDs, ref sErr) == 1, sErr);
-            foreach (DataTable oDt in oDs.Tables) { foreach (DataRow oRow in oDt.Rows) Console.WriteLine(string.Join(" | ", oRow.ItemArray)); Console.WriteLine("--"); }
+            Func<DataTable, string[]> Lines = oDt => oDt.Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray.Select(o => o is decimal ? ((decimal)o).ToString("0.##") : o is DateTime ? ((DateTime)o).ToString("yyyy-MM-dd HH:mm") : o.ToString()))).ToArray();
+            Assert.Equal(new[] { "1|Site works||20010|1|1||||", "2|Site setup|Site works|20011|2|0|20001|5|100|Clay", "3|Excavation|Site works|20011|2|0||||", "4|Handover||20010|1|0||||Sand" }, Lines(oDs.Tables[0]));
+            Assert.Equal(new[] { "Site setup|20001|2027-02-15 23:59|40", "Site setup|20002||60" }, Lines(oDs.Tables[1]));
+            Assert.Equal(new[] { "Site setup|admin|5" }, Lines(oDs.Tables[2]));
         }
-    
+
         /// <summary>
         /// Job 1 with bad rows and job 3: a sheet with an invalid Sl. No, an unknown genealogy and
         /// a row without its parent imports nothing; the failure page lists the errors per row in
@@ -224,7 +232,7 @@ namespace ImportWizard.Tests
         [Fact]
         public void SkippingTheErrorsInBatchesImportsTheGoodRowsOnly()
         {
-            string sFailure = null;
+            string sFailure = null, sCompletion = null;
             using (User oUser = new User { File = Path.Combine(sData, "ImportJobTestsErrors.xlsx") })
             {
                 Run("import excel 20000", (oForm, oControl) =>
@@ -235,13 +243,53 @@ namespace ImportWizard.Tests
                     Find<CheckBox>(oForm, "chkBatchWiseImport").Checked = true;
                     Find<NumericUpDown>(oForm, "nudBatchesImport").Value = 3;
                     oControl.Next();
-                    WaitFor(oForm, "wpPage6", "wpComplition");
-                    sFailure = oControl.SelectedPage.Name + " " + oControl.SelectedPage.Text + " " + Find<Label>(oForm, "lblValidation").Text;
+                    WaitFor(oForm, "wpPage6");
+                    sFailure = oControl.SelectedPage.Text;
+                    oControl.Next();
+                    sCompletion = oControl.SelectedPage.Text;
                 });
-                Console.WriteLine(string.Join("\n", oUser.Messages));
+                Assert.Equal(new[] { "3/5 tasks has been processed. Continuing with further updates.\n Click cancel to stop the process." }, oUser.Messages);
             }
-            Console.WriteLine(sFailure);
-            Console.WriteLine(string.Join("\n", TasksWithParents()));
+            Assert.Equal("Some of the tasks failed to import.", sFailure);
+            Assert.Equal("Some of the tasks failed to import.", sCompletion);
+            Assert.Equal(new[] { "Site works|", "Site setup|Site works" }, TasksWithParents());
+        }
+
+        /// <summary>
+        /// Job 2: an MS Project file on the same pages, in batches of two tasks: its outline becomes the hierarchy, its
+        /// predecessor link a task link, a started task keeps its actual start (read before it
+        /// was cleared, .33.cs) and every task of every batch is linked to the file stored as a
+        /// document (the path was cleared after the first batch, .35.cs).
+        /// </summary>
+        [Fact]
+        public void AnMsProjectFileIsImportedIntoTheWbs()
+        {
+            string sTitle = null;
+            using (User oUser = new User { File = Path.Combine(sData, "ImportJobTests.mpp") })
+            {
+                Run("import mpp 20000", (oForm, oControl) =>
+                {
+                    oControl.Next();
+                    Find<Button>(oForm, "btnBrowseFile2").PerformClick();
+                    Find<CheckBox>(oForm, "chkBatchWiseImport").Checked = true;
+                    Find<NumericUpDown>(oForm, "nudBatchesImport").Value = 2;
+                    oControl.Next();
+                    WaitFor(oForm, "wpComplition", "wpPage6");
+                    sTitle = oControl.SelectedPage.Text;
+                });
+                Assert.Equal(new[] { "2/4 tasks has been processed. Continuing with further updates.\n Click cancel to stop the process." }, oUser.Messages);
+            }
+            Assert.Equal("Bulk Import was Successful.", sTitle);
+            Assert.Equal(new[] { "Road works|", "Clearing|Road works", "Paving|Road works", "Opening|" }, TasksWithParents());
+            DataSet oDs = null;
+            Assert.True(oTools.GetData(oTools.Native, new[] {
+                "*,SELECT WD.TASK_NAME, WD.ACT_START_DATE, WD.EXTERNAL_APPLINK_ID FROM WBS_DETAILS WD WHERE WD.WBS_ID = 20000 ORDER BY WD.SLNO",
+                "*,SELECT P.TASK_NAME AS PRED, S.TASK_NAME AS SUC FROM TASK_LINKED_WBS TL INNER JOIN WBS_DETAILS P ON CAST(P.TASK_ID AS VARCHAR(50)) = TL.PRE_TASKS INNER JOIN WBS_DETAILS S ON S.TASK_ID = TL.TASK_ID WHERE TL.WBS_ID = 20000"
+            }, ref oDs, ref sErr) == 1, sErr);
+            Assert.Equal(new DateTime(2027, 3, 1, 8, 0, 0), oDs.Tables[0].Rows[1]["ACT_START_DATE"]);
+            Assert.Equal(DBNull.Value, oDs.Tables[0].Rows[2]["ACT_START_DATE"]);
+            Assert.Equal(4, oDs.Tables[0].Select("EXTERNAL_APPLINK_ID > 0").Length);
+            Assert.Equal("Clearing>Paving", string.Join(",", oDs.Tables[1].Rows.Cast<DataRow>().Select(r => r["PRED"] + ">" + r["SUC"])));
         }
     }
 }
