@@ -98,7 +98,7 @@ namespace ImportWizard
                     // ValueMember.
                     if (cbTemplate.SelectedIndex != -1)
                     {
-                        sSql[0] = "*, SELECT FIELD_NAME,FIELD_DESC,SL_NO,IS_RULE_CUSTOM,IS_HIDDEN FROM EXPORT_TEMPLATE_MAPPING_FIELDS WHERE TEMPLATE_ID=" + cbTemplate.SelectedValue.ToString();
+                        sSql[0] = "*, SELECT TEMPLATE_ID,FIELD_NAME,FIELD_DESC,SL_NO,IS_RULE_CUSTOM,IS_HIDDEN FROM EXPORT_TEMPLATE_MAPPING_FIELDS WHERE TEMPLATE_ID=" + cbTemplate.SelectedValue.ToString();
                         iReturn = oTools.GetData(oTools.Native, sSql, ref oDsTemplateFiels, ref sMessage);
                         // A return of -1 is turned into an exception, which skips Close, so the
                         // dialog stays open and shows the message.

@@ -355,7 +355,6 @@ namespace ImportWizard
             this.lnlGenerateTemp2.Name = "lnlGenerateTemp2";
             this.lnlGenerateTemp2.TabStop = true;
             this.lnlGenerateTemp2.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.lnlGenerateTemp2_LinkClicked);
-            this.lnlGenerateTemp2.Click += new System.EventHandler(this.lnlGenerateTemp2_Click);
             // 
             // lnlAdvance2
             // 

@@ -291,5 +291,73 @@ namespace ImportWizard.Tests
             Assert.Equal(4, oDs.Tables[0].Select("EXTERNAL_APPLINK_ID > 0").Length);
             Assert.Equal("Clearing>Paving", string.Join(",", oDs.Tables[1].Rows.Cast<DataRow>().Select(r => r["PRED"] + ">" + r["SUC"])));
         }
-    }
+    
+        /// <summary>
+        /// The header row of the sheet of a file.
+        /// </summary>
+        private static string[] Captions(string vsFile)
+        {
+            using (OfficeOpenXml.ExcelPackage oPackage = new OfficeOpenXml.ExcelPackage(new FileInfo(vsFile)))
+            {
+                OfficeOpenXml.ExcelWorksheet oSheet = oPackage.Workbook.Worksheets[1];
+                return Enumerable.Range(1, oSheet.Dimension.End.Column).Select(c => oSheet.Cells[1, c].Text).ToArray();
+            }
+        }
+
+        /// <summary>
+        /// Job 4: a click on the page-2 link (Click and LinkClicked, as a mouse gives them) opens
+        /// the layout dialog once; the basic layout and a saved template of the WBS are written
+        /// with the captions the import reads, and the copy-complete dialog names the file.
+        /// </summary>
+        [Fact]
+        public void TheTemplateLinkWritesTheChosenLayout()
+        {
+            Assert.True(1 == oTools.ExecuteSQL(oTools.Native, new[] {
+                "DELETE FROM EXPORT_TEMPLATE_MAPPING_FIELDS WHERE TEMPLATE_ID = 20950",
+                "DELETE FROM EXPORT_TEMPLATE_WBS_LINK WHERE TEMPLATE_ID = 20950",
+                "DELETE FROM EXPORT_TEMPLATE_MST WHERE TEMPLATE_ID = 20950",
+                "INSERT INTO EXPORT_TEMPLATE_MST (TEMPLATE_ID, TEMPLATE_NAME, GENO_KEY, TEMP_TYPE) VALUES (20950, N'Roads20', 20011, 1)",
+                "INSERT INTO EXPORT_TEMPLATE_WBS_LINK VALUES (20950, 20000)",
+                "INSERT INTO EXPORT_TEMPLATE_MAPPING_FIELDS VALUES (20950, N'TASK_SL_NO', N'Sl. No:*', 1, 0, 0), (20950, N'TASK_GENEALOGY', N'Task Genealogy:*', 2, 0, 0), (20950, N'TASK_NAME', N'Task Name:*', 3, 0, 0), (20950, N'REMARKS', N'Remarks', 4, 0, 0)"
+            }, ref sResults, ref sErr), sErr);
+            List<string> oFiles = new List<string>();
+            List<string[]> oCaptions = new List<string[]>();
+            string sLayout = "rdbBasic";
+            int iLayoutDialogs = 0;
+            using (User oUser = new User())
+            {
+                oUser.Other = oForm =>
+                {
+                    if (oForm is frmGenerateTemplate)
+                    {
+                        iLayoutDialogs++;
+                        ((RadioButton)oForm.Controls[sLayout]).Checked = true;
+                        ComboBox cbTemplate = (ComboBox)oForm.Controls["cbTemplate"];
+                        if (sLayout == "rdbSelectTemp") cbTemplate.SelectedIndex = cbTemplate.Items.Cast<DataRowView>().ToList().FindIndex(r => r["TEMPLATE_NAME"].ToString() == "Roads20");
+                        ((Button)oForm.Controls["btnOk"]).PerformClick();
+                        return true;
+                    }
+                    if (!(oForm is Utilities.frmCopyComplete)) return false;
+                    oFiles.Add(Find<TextBox>(oForm, "txtFilePath").Text);
+                    oCaptions.Add(Captions(oFiles.Last()));
+                    Find<Button>(oForm, "btnClose").PerformClick();
+                    return true;
+                };
+                Run("import excel 20000", (oForm, oControl) =>
+                {
+                    oControl.Next();
+                    LinkLabel oLink = Find<LinkLabel>(oForm, "lnlGenerateTemp2");
+                    typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(oLink, new object[] { EventArgs.Empty });
+                    Click(oLink);
+                    sLayout = "rdbSelectTemp";
+                    Click(oLink);
+                });
+                Assert.Equal(new string[0], oUser.Messages);
+            }
+            Assert.Equal(2, iLayoutDialogs);
+            Assert.Equal(2, oFiles.Count);
+            Assert.Equal(new[] { "Sl. No:*", "Task Genealogy:*", "Task Name:*", "Forecasted Start", "Forecasted Finish" }, oCaptions[0].Take(5));
+            Assert.Equal(new[] { "Sl. No:*", "Task Genealogy:*", "Task Name:*", "Remarks" }, oCaptions[1]);
+        }
+}
 }
