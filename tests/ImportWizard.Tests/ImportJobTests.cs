@@ -359,5 +359,5 @@ namespace ImportWizard.Tests
             Assert.Equal(new[] { "Sl. No:*", "Task Genealogy:*", "Task Name:*", "Forecasted Start", "Forecasted Finish" }, oCaptions[0].Take(5));
             Assert.Equal(new[] { "Sl. No:*", "Task Genealogy:*", "Task Name:*", "Remarks" }, oCaptions[1]);
         }
-}
+    }
 }
