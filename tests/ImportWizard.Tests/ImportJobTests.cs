@@ -56,6 +56,10 @@ namespace ImportWizard.Tests
                 "INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, USERDISABLED) SELECT N'admin', N'Administrator', 0 WHERE NOT EXISTS (SELECT 1 FROM USER_MSTR WHERE LOGIN_NAME = N'admin')",
                 "INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, GENEALOGY_STRING) VALUES (20010, 0, 1, 1, N'Civil20'), (20011, 20010, 1, 2, N'Civil20.Roads')",
                 "INSERT INTO DP_LEVEL_TASK (GENO_KEY, WORK_FLOW_TEAM_ID, IS_DOCUMENT_TASK) VALUES (20010, 0, 0), (20011, 0, 0)",
+                // The task levels of the genealogies: an MS Project file's tasks take the default
+                // task genealogy, the first of the last level (LevelTools.GetDefaultTaskGenealogy).
+                "DELETE FROM LEVEL_MASTER WHERE OBJECT = 1 AND LEVEL_NUMBER IN (1, 2)",
+                "INSERT INTO LEVEL_MASTER (OBJECT, LEVEL_NUMBER) VALUES (1, 1), (1, 2)",
                 "INSERT INTO WF_TEAM_MST (WF_TEAM_ID, WF_TEAM_NAME, STATUS) VALUES (20001, N'Team20', 1)",
                 "INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, STAGE_NAME, STAGE_TYPE, GROUP_CODE, TIME_ALLOT) VALUES (20001, N'Check', 1, 20001, 3), (20001, N'Approve', 1, 20001, 2)",
                 "INSERT INTO ORDER_RES_GROUP (ORDER_ID, LOGIN_NAME, USER_GROUP_ID) VALUES (20000, N'admin', 20001)",
