@@ -359,5 +359,64 @@ namespace ImportWizard.Tests
             Assert.Equal(new[] { "Sl. No:*", "Task Genealogy:*", "Task Name:*", "Forecasted Start", "Forecasted Finish" }, oCaptions[0].Take(5));
             Assert.Equal(new[] { "Sl. No:*", "Task Genealogy:*", "Task Name:*", "Remarks" }, oCaptions[1]);
         }
+
+        /// <summary>
+        /// Job 3: after a failed import, "Write to Excel" on the failure page writes the sheet's
+        /// rows with their TASK ERRORS and TASK WARNINGS columns to a workbook.
+        /// </summary>
+        [Fact]
+        public void WriteToExcelWritesTheRowsWithTheirErrors()
+        {
+            string sFile = Path.Combine(Path.GetTempPath(), "WBS Errors.xlsx");
+            if (File.Exists(sFile)) File.Delete(sFile);
+            using (User oUser = new User { File = Path.Combine(sData, "ImportJobTestsErrors.xlsx") })
+            {
+                Run("import excel 20000", (oForm, oControl) =>
+                {
+                    oControl.Next();
+                    Find<Button>(oForm, "btnBrowseFile2").PerformClick();
+                    oControl.Next();
+                    WaitFor(oForm, "wpPage6");
+                    Click(Find<LinkLabel>(oForm, "lnlWriteExcel"));
+                });
+            }
+            string[] sCaptions = Captions(sFile);
+            Assert.Contains("TASK ERRORS", sCaptions);
+            Assert.Contains("TASK WARNINGS", sCaptions);
+            using (OfficeOpenXml.ExcelPackage oPackage = new OfficeOpenXml.ExcelPackage(new FileInfo(sFile)))
+            {
+                OfficeOpenXml.ExcelWorksheet oSheet = oPackage.Workbook.Worksheets[1];
+                int iErrors = Array.IndexOf(sCaptions, "TASK ERRORS") + 1;
+                Assert.Equal(new[] { "", "Invalid Task Sl.No;", "Invalid Task Genealogy;", "", "No Parent specified;" },
+                    Enumerable.Range(2, 5).Select(r => oSheet.Cells[r, iErrors].Text));
+            }
+        }
+
+        /// <summary>
+        /// Job 6: the wizard's Cancel asks before it closes; a No keeps the wizard open.
+        /// </summary>
+        [Fact]
+        public void CancellingTheWizardAsksFirst()
+        {
+            bool bOpenAfterNo = false, bClosedAfterYes = false;
+            using (User oUser = new User())
+            {
+                oUser.Answers.Enqueue(DialogResult.No);
+                oUser.Answers.Enqueue(DialogResult.Yes);
+                Run("import excel 20000", (oForm, oControl) =>
+                {
+                    oControl.Next();
+                    oControl.Cancel();
+                    Application.DoEvents();
+                    bOpenAfterNo = oForm.Visible && oControl.SelectedPage.Name == "wpPage2";
+                    oControl.Cancel();
+                    Application.DoEvents();
+                    bClosedAfterYes = !oForm.Visible;
+                });
+                Assert.Equal(new[] { "M_730", "M_730" }, oUser.Messages);
+            }
+            Assert.True(bOpenAfterNo);
+            Assert.True(bClosedAfterYes);
+        }
     }
 }
