@@ -437,13 +437,7 @@ namespace AppLink
         /// </summary>
         private void Log(Exception voEx, string vsProcedure)
         {
-            try
-            {
-                if (oTools != null) oTools.ErrorLog(voEx.ToString(), voEx.Message, vsProcedure, "MsProject_Interface", "AppLink");
-            }
-            catch
-            {
-            }
+            if (oTools != null) oTools.ErrorLog(voEx.ToString(), voEx.Message, vsProcedure, "MsProject_Interface", "AppLink");
         }
     }
 

@@ -192,17 +192,11 @@ namespace CustomProperties
         }
 
         /// <summary>
-        /// Logs an error of the procedure vsProcedure; a failure to log is not reported.
+        /// Logs an error of the procedure vsProcedure.
         /// </summary>
         private void Log(Exception voEx, string vsProcedure)
         {
-            try
-            {
-                oTools.ErrorLog(voEx.ToString(), voEx.Message, vsProcedure, "Custom", "CustomProperties");
-            }
-            catch
-            {
-            }
+            oTools.ErrorLog(voEx.ToString(), voEx.Message, vsProcedure, "Custom", "CustomProperties");
         }
     }
 }

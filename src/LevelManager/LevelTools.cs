@@ -82,17 +82,11 @@ namespace LevelManager
         }
 
         /// <summary>
-        /// Logs an error of the procedure vsProcedure; a failure to log is not reported.
+        /// Logs an error of the procedure vsProcedure.
         /// </summary>
         private void Log(Exception voEx, string vsProcedure)
         {
-            try
-            {
-                oTools.ErrorLog(voEx.ToString(), voEx.Message, vsProcedure, "LevelTools", "LevelManager");
-            }
-            catch
-            {
-            }
+            oTools.ErrorLog(voEx.ToString(), voEx.Message, vsProcedure, "LevelTools", "LevelManager");
         }
     }
 }

@@ -316,12 +316,19 @@ namespace Shared
         }
 
         /// <summary>
-        /// Appends an error, with where it happened, to the error log file.
+        /// Appends an error, with where it happened, to the error log file; it is called from
+        /// the callers' catch blocks, so a failure to write the log is not reported.
         /// </summary>
         public void ErrorLog(string vsDetail, string vsMessage, string vsProcedure, string vsForm, string vsModule)
         {
-            File.AppendAllText(sErrorLogFile, string.Format("{0:yyyy-MM-dd HH:mm:ss} {1} {2}.{3}.{4}: {5}{6}{7}{6}",
-                DateTime.Now, LoginName, vsModule.Trim(), vsForm.Trim(), vsProcedure.Trim(), vsMessage, Environment.NewLine, vsDetail));
+            try
+            {
+                File.AppendAllText(sErrorLogFile, string.Format("{0:yyyy-MM-dd HH:mm:ss} {1} {2}.{3}.{4}: {5}{6}{7}{6}",
+                    DateTime.Now, LoginName, vsModule.Trim(), vsForm.Trim(), vsProcedure.Trim(), vsMessage, Environment.NewLine, vsDetail));
+            }
+            catch (Exception)
+            {
+            }
         }
 
         /// <summary>

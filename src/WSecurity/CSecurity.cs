@@ -280,17 +280,11 @@ namespace WSecurity
         }
 
         /// <summary>
-        /// Logs an error of the procedure vsProcedure; a failure to log is not reported.
+        /// Logs an error of the procedure vsProcedure.
         /// </summary>
         private void Log(Exception voEx, string vsProcedure)
         {
-            try
-            {
-                oTools.ErrorLog(voEx.ToString(), voEx.Message, vsProcedure, "CSecurity", "WSecurity");
-            }
-            catch
-            {
-            }
+            oTools.ErrorLog(voEx.ToString(), voEx.Message, vsProcedure, "CSecurity", "WSecurity");
         }
     }
 }

@@ -264,17 +264,11 @@ namespace Workflow
         }
 
         /// <summary>
-        /// Logs an error of the procedure vsProcedure; a failure to log is not reported.
+        /// Logs an error of the procedure vsProcedure.
         /// </summary>
         private void Log(Exception voEx, string vsProcedure)
         {
-            try
-            {
-                oTools.ErrorLog(voEx.ToString(), voEx.Message, vsProcedure, "cWorkFlow", "Workflow");
-            }
-            catch
-            {
-            }
+            oTools.ErrorLog(voEx.ToString(), voEx.Message, vsProcedure, "cWorkFlow", "Workflow");
         }
     }
 }
