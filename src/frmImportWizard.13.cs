@@ -681,6 +681,11 @@ namespace ImportWizard
                                 {
                                     sTemp = "Area Description(Area Code)";
                                 }
+                                // A field linked to a column (auto-linked or in the Advanced
+                                // mapping) reads that column, as the document fields below do.
+                                Link = oDsExcel.Tables["WRENCH_TASK_TABLE"].Rows[index]["LINK"];
+                                if (Link != System.DBNull.Value && oDsExcel.Tables["EXCEL_TASK_COLUMNS"].Rows.Find(Link) != null)
+                                    sTemp = oDsExcel.Tables["EXCEL_TASK_COLUMNS"].Rows.Find(Link)["EXCEL_COLUMN_NAME"].ToString().Trim();
                                 if (oDsExcel.Tables["EXCEL_SHEET"].Columns.Contains(sTemp))
                                 {
                                     try

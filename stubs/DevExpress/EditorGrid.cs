@@ -81,7 +81,7 @@ namespace DevExpress.Internal
                     oColumn = new DataGridViewCheckBoxColumn { TrueValue = oCheck.ValueChecked, FalseValue = oCheck.ValueUnchecked };
                 }
                 else
-                    oColumn = new DataGridViewColumn(new EditorCell());
+                    oColumn = new DataGridViewColumn(new EditorCell { Edit = oInfo.Edit });
                 oColumn.Name = oInfo.FieldName;
                 oColumn.HeaderText = oInfo.Caption;
                 oColumn.Width = oInfo.Width > 0 ? oInfo.Width : 100;
@@ -179,13 +179,42 @@ namespace DevExpress.Internal
     /// </summary>
     internal class EditorCell : DataGridViewTextBoxCell
     {
+        /// <summary>
+        /// The repository item of the cell's column (Mono asks the column's template cell, which
+        /// belongs to no grid, for the editor's type).
+        /// </summary>
+        public RepositoryItem Edit;
+
         public override Type EditType
         {
             get
             {
-                RepositoryItem oItem = (DataGridView as EditorGrid)?.InfoOf(ColumnIndex)?.Edit;
+                RepositoryItem oItem = Edit ?? (DataGridView as EditorGrid)?.InfoOf(ColumnIndex)?.Edit;
                 return oItem is RepositoryItemComboBox ? typeof(ComboBoxEdit) : base.EditType;
             }
+        }
+
+        /// <summary>
+        /// A combo box editor is set up here: the text box cell would put its own text box in
+        /// its place (Mono).
+        /// </summary>
+        public override void InitializeEditingControl(int viRowIndex, object voValue, DataGridViewCellStyle voStyle)
+        {
+            ComboBoxEdit oEditor = DataGridView.EditingControl as ComboBoxEdit;
+            if (oEditor == null)
+            {
+                base.InitializeEditingControl(viRowIndex, voValue, voStyle);
+                return;
+            }
+            oEditor.EditingControlDataGridView = DataGridView;
+            oEditor.Text = Convert.ToString(voValue);
+        }
+
+        public override object Clone()
+        {
+            EditorCell oCell = (EditorCell)base.Clone();
+            oCell.Edit = Edit;
+            return oCell;
         }
 
         public override Type ValueType

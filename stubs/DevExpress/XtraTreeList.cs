@@ -265,7 +265,7 @@ namespace DevExpress.XtraTreeList
         private List<TreeListNode> oShown = new List<TreeListNode>();
         private object oDataSource;
         private DataView oView;
-        private bool bInit, bShowing;
+        private bool bInit, bShowing, bStoring, bShowLater;
 
         public string KeyFieldName { get; set; } = string.Empty;
         public string ParentFieldName { get; set; } = string.Empty;
@@ -483,6 +483,12 @@ namespace DevExpress.XtraTreeList
         internal void ShowNodes()
         {
             if (bInit || bShowing) return;
+            // The grid is still committing the edited cell: its rows are shown again once it is done.
+            if (bStoring)
+            {
+                bShowLater = true;
+                return;
+            }
             bShowing = true;
             try
             {
@@ -543,10 +549,22 @@ namespace DevExpress.XtraTreeList
         {
             if (viRow >= oShown.Count) return;
             TreeListNode oNode = oShown[viRow];
-            oNode.Row.BeginEdit();
-            oNode.Row[voColumn.FieldName] = voValue;
-            oNode.Row.EndEdit();
-            CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(oNode, (TreeListColumn)voColumn.Owner, voValue));
+            bStoring = true;
+            try
+            {
+                oNode.Row.BeginEdit();
+                oNode.Row[voColumn.FieldName] = voValue;
+                oNode.Row.EndEdit();
+                CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(oNode, (TreeListColumn)voColumn.Owner, voValue));
+            }
+            finally
+            {
+                bStoring = false;
+            }
+            if (!bShowLater) return;
+            bShowLater = false;
+            if (IsHandleCreated) BeginInvoke((Action)ShowNodes);
+            else ShowNodes();
         }
 
         private int IndentOf(TreeListNode voNode)

@@ -7,6 +7,8 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using DevExpress.XtraGrid;
+using DevExpress.XtraTreeList;
+using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraWizard;
 using Xunit;
 using static ImportWizard.Tests.Dialogs;
@@ -421,6 +423,72 @@ namespace ImportWizard.Tests
             }
             Assert.True(bOpenAfterNo);
             Assert.True(bClosedAfterYes);
+        }
+
+        /// <summary>
+        /// The user links a column of the grid of fields (frmBulkImport) to a field.
+        /// </summary>
+        private static void Link(TreeList voFields, string vsField, int viColumn)
+        {
+            DataGridView oCells = (DataGridView)voFields.Controls[0];
+            int iRow = voFields.Nodes.Cast<TreeListNode>().ToList().FindIndex(n => n["FIELD_NAME"].ToString() == vsField);
+            TypeInto(oCells, iRow, "LINK", viColumn.ToString());
+            oCells.CurrentCell = oCells.Rows[iRow == 0 ? 1 : 0].Cells[0];
+            Application.DoEvents();
+        }
+
+        /// <summary>
+        /// Job 5: on page 3 of a handed-in sheet whose columns are not named as in the template,
+        /// "Advanced" opens the mapping; the user links the columns, saves the links as Map20,
+        /// spoils one, loads Map20 back, deletes it and imports with the links.
+        /// </summary>
+        [Fact]
+        public void TheColumnMappingIsSavedLoadedDeletedAndImportedWith()
+        {
+            string sLinks = "SELECT COUNT(*) FROM WBS_IMPORT_LINK_DTL D INNER JOIN WBS_IMPORT_LINK_HDR H ON H.LINK_ID = D.LINK_ID WHERE H.LINK_NAME = N'Map20'";
+            Assert.True(1 == oTools.ExecuteSQL(oTools.Native, new[] {
+                "DELETE FROM WBS_IMPORT_LINK_DTL WHERE LINK_ID IN (SELECT LINK_ID FROM WBS_IMPORT_LINK_HDR WHERE LINK_NAME = N'Map20')",
+                "DELETE FROM WBS_IMPORT_LINK_HDR WHERE LINK_NAME = N'Map20'"
+            }, ref sResults, ref sErr), sErr);
+            string sSaved = null, sLoaded = null, sDeleted = null, sTitle = null;
+            using (User oUser = new User())
+            {
+                oUser.Answers.Enqueue(DialogResult.OK);
+                oUser.Answers.Enqueue(DialogResult.Yes);
+                Run("import excel 20000 " + Path.Combine(sData, "ImportJobTestsMapped.xlsx"), (oForm, oControl) =>
+                {
+                    oControl.Next();
+                    Drive<frmBulkImport>(() => Click(Find<LinkLabel>(oForm, "lnlAdvance3")), oBulk =>
+                    {
+                        TreeList oFields = Find<TreeList>(oBulk, "xtlCustProperty");
+                        Link(oFields, "TASK_SL_NO\\W", 1);
+                        Link(oFields, "TASK_NAME\\W", 3);
+                        Link(oFields, "SCH_START_DATE\\W", 4);
+                        Link(oFields, "SCH_FINISH_DATE\\W", 5);
+                        Find<TextBox>(oBulk, "txtLinkName").Text = "Map20";
+                        Find<Button>(oBulk, "btnSaveLink").PerformClick();
+                        oTools.GetFieldValue(sLinks, ref sSaved, ref sErr);
+                        Link(oFields, "TASK_NAME\\W", 5);
+                        ComboBox oSaved = Find<ComboBox>(oBulk, "cboLinksSaved");
+                        oSaved.SelectedIndex = oSaved.Items.Cast<DataRowView>().ToList().FindIndex(r => r["LINK_NAME"].ToString() == "Map20");
+                        Find<Button>(oBulk, "btnLinkLoad").PerformClick();
+                        sLoaded = string.Join(",", oFields.Nodes.Cast<TreeListNode>().Where(n => n["LINK"] != DBNull.Value).Select(n => n["FIELD_NAME"] + "=" + n["LINK"]));
+                        Find<Button>(oBulk, "btnLinkDelete").PerformClick();
+                        oTools.GetFieldValue(sLinks, ref sDeleted, ref sErr);
+                        Find<Button>(oBulk, "btnImportToWrench").PerformClick();
+                    });
+                    oControl.Next();
+                    WaitFor(oForm, "wpComplition", "wpPage6");
+                    sTitle = oControl.SelectedPage.Text;
+                });
+                Assert.Equal(new[] { "M_1936", "M_219\n\n Link Name : Map20" }, oUser.Messages);
+            }
+            Assert.Equal("5", sSaved);
+            Assert.Equal("TASK_SL_NO\\W=1,TASK_GENEALOGY\\W=2,TASK_NAME\\W=3,SCH_START_DATE\\W=4,SCH_FINISH_DATE\\W=5", sLoaded);
+            Assert.Equal("0", sDeleted);
+            Assert.Equal("Bulk Import was Successful.", sTitle);
+            Assert.Equal(new[] { "Road base|", "Sub-base|Road base" }, TasksWithParents());
+            Assert.Equal(new DateTime(2027, 3, 5, 23, 59, 59), Tasks().Rows[1]["FORECAST_FINISH_DATE"]);
         }
     }
 }
