@@ -490,5 +490,51 @@ namespace ImportWizard.Tests
             Assert.Equal(new[] { "Road base|", "Sub-base|Road base" }, TasksWithParents());
             Assert.Equal(new DateTime(2027, 3, 5, 23, 59, 59), Tasks().Rows[1]["FORECAST_FINISH_DATE"]);
         }
+
+        /// <summary>
+        /// Job 3 for an MS Project file: a task numbered under a task the file lacks stops the
+        /// import; the review (FrmMSProjectImportSubtask) shows its error, the user numbers it
+        /// under the first task, is brought back to the file page and imports the corrected
+        /// tasks with Next.
+        /// </summary>
+        [Fact]
+        public void AnMsProjectTaskWithAnErrorIsCorrectedInTheReview()
+        {
+            string sFailure = null, sBack = null, sCompletion = null;
+            string[] sErrors = null;
+            using (User oUser = new User { File = Path.Combine(sData, "ImportJobTestsErrors.mpp") })
+            {
+                oUser.Other = oForm =>
+                {
+                    if (!(oForm is FrmMSProjectImportSubtask)) return false;
+                    DataGridView oCells = (DataGridView)Find<TreeList>(oForm, "xtlMsProjectTask").Controls[0];
+                    List<DataGridViewRow> oRows = oCells.Rows.Cast<DataGridViewRow>().ToList();
+                    sErrors = oRows.Select(r => r.Cells["TASK_NAME"].Value + " " + r.Cells["ERROR"].Value).ToArray();
+                    TypeInto(oCells, oRows.FindIndex(r => r.Cells["TASK_NAME"].Value.ToString() == "Signs"), "SLNO", "1.2");
+                    oCells.CurrentCell = oCells.Rows[0].Cells[0];
+                    ((ToolStrip)oForm.Controls["toolStrip1"]).Items["tsbImportToWBS"].PerformClick();
+                    return true;
+                };
+                Run("import mpp 20000", (oForm, oControl) =>
+                {
+                    oControl.Next();
+                    Find<Button>(oForm, "btnBrowseFile2").PerformClick();
+                    oControl.Next();
+                    WaitFor(oForm, "wpPage6");
+                    sFailure = oControl.SelectedPage.Text + " " + Find<Label>(oForm, "lblValidation").Text;
+                    Click(Find<LinkLabel>(oForm, "lnlDisplayWreScr"));
+                    sBack = oControl.SelectedPage.Name;
+                    oControl.Next();
+                    WaitFor(oForm, "wpComplition", "wpPage6");
+                    sCompletion = oControl.SelectedPage.Text;
+                });
+                Assert.Equal(new string[0], oUser.Messages);
+            }
+            Assert.Equal("Bulk Import Failed. Your import operation was not successful. Please remove the errors by selecting any of the below options and try again.", sFailure);
+            Assert.Equal(new[] { "Road works ", "Clearing ", "Signs No Parent specified;" }, sErrors);
+            Assert.Equal("wpPage2", sBack);
+            Assert.Equal("Bulk Import was Successful.", sCompletion);
+            Assert.Equal(new[] { "Road works|", "Clearing|Road works", "Signs|Road works" }, TasksWithParents());
+        }
     }
 }
