@@ -57,16 +57,17 @@ namespace ImportWizard
             /// <summary>
             /// Switches the wizard to page 6 and fills in failure or warning text according to
             /// iImportStatus, bSuccessWithFailure and bImportOperationSuccessWithAnyTask. Safe to
-            /// call from a worker thread because it marshals itself through pgrsBar1.
+            /// call from a worker thread because it marshals itself through the wizard control (pgrsBar1, on
+            /// page 6, has no handle before that page shows).
             /// </summary>
             public void SelectedPageMainFailBulkImport(bool bFailure)
             {
                 try
                 {
-                    if (pgrsBar1.InvokeRequired)
+                    if (wizardControl.InvokeRequired)
                     {
                     // Marshals to the UI thread, passing the failure flag on unchanged.
-                    pgrsBar1.Invoke(new DelSelectedPageMainFailBulkImport(SelectedPageMainFailBulkImport), new object[] { bFailure });
+                    wizardControl.Invoke(new DelSelectedPageMainFailBulkImport(SelectedPageMainFailBulkImport), new object[] { bFailure });
                     }
                     else
                     {
