@@ -57,8 +57,8 @@ namespace ImportWizard
             /// <summary>
             /// Switches the wizard to page 6 and fills in failure or warning text according to
             /// iImportStatus, bSuccessWithFailure and bImportOperationSuccessWithAnyTask. Safe to
-            /// call from a worker thread because it marshals itself through the wizard control (pgrsBar1, on
-            /// page 6, has no handle before that page shows).
+            /// call from a worker thread because it marshals itself through the wizard control
+            /// (pgrsBar1, on page 6, has no handle before that page shows).
             /// </summary>
             public void SelectedPageMainFailBulkImport(bool bFailure)
             {

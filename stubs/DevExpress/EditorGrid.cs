@@ -189,8 +189,7 @@ namespace DevExpress.Internal
         {
             get
             {
-                RepositoryItem oItem = Edit ?? (DataGridView as EditorGrid)?.InfoOf(ColumnIndex)?.Edit;
-                return oItem is RepositoryItemComboBox ? typeof(ComboBoxEdit) : base.EditType;
+                return Edit is RepositoryItemComboBox ? typeof(ComboBoxEdit) : base.EditType;
             }
         }
 
