@@ -88,6 +88,7 @@ namespace Nucleus_GateWay
             { "SYSTEM_ID", "D.STRUCTURE_ID" },
             { "GENEALOGY_STRING", "G.GENEALOGY_STRING" },
             { "DOC_GENEALOGY_STRING", "DG.GENEALOGY_STRING" },
+            { "PARENT_WBS_CODE", "(SELECT MAX(PD.WBS_CODE) FROM WBS_DETAILS PD WHERE PD.TASK_ID = D.PARENT_ID)" },
             { "WF_TEAM_NAME", "WT.WF_TEAM_NAME" },
             { "AREA_CODE", "OA.AREA_CODE" },
             { "AREA_DESCRIPTION", "OA.AREA_DESCRIPTION" },

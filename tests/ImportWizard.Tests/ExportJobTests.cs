@@ -55,11 +55,11 @@ namespace ImportWizard.Tests
                 "INSERT INTO PART_GROUP_MSTR (GROUP_CODE, GROUP_DESC) VALUES (N'G22100', N'Structural steel 22100')",
                 "INSERT INTO UOM_MSTR (UOM_CODE, UOM) VALUES (N'U22100', N'm3-22100')",
                 "INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, PARENT_ID, SLNO, TASK_REVNO, TASK_LEVEL, TASK_NAME, TASK_CODE, STATUS, EDIT_ACTUAL, IS_SUMMARY, PRIORITY, " +
-                    "IS_MILESTONE, IS_CUST_SCH, GENO_KEY, STRUCTURE_ID, PERCENT_COMPLETED, CUST_WEIGHTAGE, PLAN_START_DATE, REMARKS) VALUES " +
-                    "(22101, 22100, 0, 1, 0, 1, N'Foundations', N'F', 2, 1, 1, 1, 0, 0, 22100, NULL, 10, 1, '2026-02-01', N'Summary'), " +
-                    "(22102, 22100, 22101, 2, 0, 2, N'Excavation', N'F.1', 2, 1, 0, 2, 0, 0, 22100, 22100, 20, 1, '2026-02-01', N'dig'), " +
-                    "(22103, 22100, 22101, 3, 0, 2, N'Concrete', N'F.2', 0, 0, 0, 0, 0, 0, 22100, 22100, 0, 1, '2026-03-01', NULL), " +
-                    "(22104, 22100, 0, 4, 0, 1, N'Handover', N'H', 0, 0, 0, 1, 1, 0, 22100, NULL, 0, 1, '2026-04-01', NULL)",
+                    "IS_MILESTONE, IS_CUST_SCH, GENO_KEY, STRUCTURE_ID, PERCENT_COMPLETED, CUST_WEIGHTAGE, PLAN_START_DATE, REMARKS, WBS_CODE) VALUES " +
+                    "(22101, 22100, 0, 1, 0, 1, N'Foundations', N'F', 2, 1, 1, 1, 0, 0, 22100, NULL, 10, 1, '2026-02-01', N'Summary', N'W1'), " +
+                    "(22102, 22100, 22101, 2, 0, 2, N'Excavation', N'F.1', 2, 1, 0, 2, 0, 0, 22100, 22100, 20, 1, '2026-02-01', N'dig', N'W1.1'), " +
+                    "(22103, 22100, 22101, 3, 0, 2, N'Concrete', N'F.2', 0, 0, 0, 0, 0, 0, 22100, 22100, 0, 1, '2026-03-01', NULL, N'W1.2'), " +
+                    "(22104, 22100, 0, 4, 0, 1, N'Handover', N'H', 0, 0, 0, 1, 1, 0, 22100, NULL, 0, 1, '2026-04-01', NULL, N'W2')",
                 "UPDATE WBS_DETAILS SET AREACODE_ID = 22100 WHERE TASK_ID = 22102",
                 "INSERT INTO EXPORT_TEMPLATE_MST (TEMPLATE_ID, TEMPLATE_NAME, TEMP_TYPE) VALUES (22100, N'Progress sheet 22100', 0)",
                 "INSERT INTO EXPORT_TEMPLATE_WBS_LINK (TEMPLATE_ID, WBS_ID) VALUES (22100, 22100)",
@@ -231,6 +231,8 @@ namespace ImportWizard.Tests
                 Assert.Equal(new[] { "Foundations|Work In Progress||", "Excavation|Work In Progress|Structural steel 22100|North yard(A22100)", "Concrete|UnScheduled|Structural steel 22100|", "Handover|UnScheduled||" },
                     oRows.Skip(1).Select(r => r[iName] + "|" + r[iStatus] + "|" + r[iSystem] + "|" + r[iArea]));
                 Assert.Equal(new[] { "North yard(A22100)" }, List(sFile, "Area Description(Area Code)"));
+                int iParent = Array.IndexOf(oRows[0], "Parent WBS Level Code");
+                Assert.Equal(new[] { "", "W1", "W1", "" }, oRows.Skip(1).Select(r => r[iParent]));
 
                 Run("export 22100", (oForm, oControl) =>
                 {
