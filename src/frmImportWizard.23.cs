@@ -707,7 +707,7 @@ namespace ImportWizard
                                                 }
 
                                                 //Assign resources
-                                                else if (drCustProp["PERCENT_COMPLETED"].ToString() == "0" && drCustProp["STATUS"].ToString() == "1")
+                                                else if (Convert.ToDecimal(drCustProp["PERCENT_COMPLETED"].ToString()).Equals(decimal.Zero) && drCustProp["STATUS"].ToString() == "1")
                                                 {
 
                                                     iPercentCompletedChkBox = 1;
@@ -723,7 +723,7 @@ namespace ImportWizard
 
 
                                                 //Scheduled
-                                                else if (drCustProp["PERCENT_COMPLETED"].ToString() == "0" && drCustProp["STATUS"].ToString() == "0")
+                                                else if (Convert.ToDecimal(drCustProp["PERCENT_COMPLETED"].ToString()).Equals(decimal.Zero) && drCustProp["STATUS"].ToString() == "0")
                                                 {
 
                                                     if (oDs.Tables[0].Columns.Contains("Scheduled On"))

@@ -342,11 +342,15 @@ namespace ImportWizard.Tests
             {
                 oTools.ExecuteSQL(oTools.Native, new[] { "UPDATE CUSTOM_CHAR_MSTR SET TABLE_ID = 1 WHERE CHAR_ID = 21000" }, ref sResults, ref sErr);
             }
+            // 21003 starts (0 % to 50 %): it takes the actual start and who scheduled it.
+            string[] sChanges = Changes(oBefore);
             Assert.Equal(new[]
             {
-                "21001:PERCENT_COMPLETED=16.6667", "21002:TASK_NAME=Excavation and grading", "21003:PERCENT_COMPLETED=50.0000", "21003:STATUS=1",
-                "21004:FORECAST_START_DATE=2026-03-09 13:00"
-            }, Changes(oBefore));
+                "21001:ACT_START_DATE=2026-03-06 08:00", "21001:PERCENT_COMPLETED=16.6667", "21002:TASK_NAME=Excavation and grading",
+                "21003:ACT_START_DATE_MANUAL=2026-03-06 08:00", "21003:ACT_START_DATE=2026-03-06 08:00", "21003:APPROVED_BY=admin",
+                "21003:PERCENT_COMPLETED=50.0000", "21003:STATUS=1", "21004:FORECAST_START_DATE=2026-03-09 13:00"
+            }, sChanges.Where(s => !s.StartsWith("21003:APPROVED_ON=")));
+            Assert.Contains(sChanges, s => s.StartsWith("21003:APPROVED_ON="));
         }
 
         [Fact]
