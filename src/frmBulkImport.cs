@@ -1276,7 +1276,9 @@ namespace ImportWizard
 					// mapping tables, which would wipe the state restored from the public copy.
 					cboExcelColumns.SelectedIndexChanged -= new EventHandler(cboExcelColumns_SelectedIndexChanged);
 					cboExcelColumns.DataSource = vsExcelColums;
-					cboExcelColumns.SelectedIndex = iIndex;
+					// The wizard hands the column count for a sheet without document columns; its
+					// last column gives the same task columns, and is shown, saved and loaded.
+					cboExcelColumns.SelectedIndex = Math.Min(iIndex, vsExcelColums.Length - 1);
 				}
 			}
 			catch

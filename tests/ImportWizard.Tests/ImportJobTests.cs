@@ -439,8 +439,9 @@ namespace ImportWizard.Tests
 
         /// <summary>
         /// Job 5: on page 3 of a handed-in sheet whose columns are not named as in the template,
-        /// "Advanced" opens the mapping; the user links the columns, saves the links as Map20,
-        /// spoils one, loads Map20 back, deletes it and imports with the links.
+        /// "Advanced" opens the mapping; the user links the columns, saves the links as Map20 with
+        /// the document start the dialog opened with, picks another start, which clears the links,
+        /// loads Map20 back, deletes it and imports with the links.
         /// </summary>
         [Fact]
         public void TheColumnMappingIsSavedLoadedDeletedAndImportedWith()
@@ -468,7 +469,7 @@ namespace ImportWizard.Tests
                         Find<TextBox>(oBulk, "txtLinkName").Text = "Map20";
                         Find<Button>(oBulk, "btnSaveLink").PerformClick();
                         oTools.GetFieldValue(sLinks, ref sSaved, ref sErr);
-                        Link(oFields, "TASK_NAME\\W", 5);
+                        Find<ComboBox>(oBulk, "cboExcelColumns").SelectedIndex = 1;
                         ComboBox oSaved = Find<ComboBox>(oBulk, "cboLinksSaved");
                         oSaved.SelectedIndex = oSaved.Items.Cast<DataRowView>().ToList().FindIndex(r => r["LINK_NAME"].ToString() == "Map20");
                         Find<Button>(oBulk, "btnLinkLoad").PerformClick();
