@@ -16,7 +16,8 @@ namespace ImportWizard
         private const string USAGE = "Usage: ImportWizard.exe template <wbsId>\n" +
             "       ImportWizard.exe import excel|mpp [<wbsId> [<file>]]\n" +
             "       ImportWizard.exe update excel|mpp [<wbsId>]\n" +
-            "       ImportWizard.exe export|export-tasks [<wbsId>]\n" +
+            "       ImportWizard.exe export [<wbsId>]\n" +
+            "       ImportWizard.exe export-tasks [<wbsId> [<file>]]\n" +
             "       ImportWizard.exe subtasks import|update <wbsId> <taskId>\n" +
             "       ImportWizard.exe link <wbsId> [xlsx|mpp]";
 
@@ -173,7 +174,7 @@ namespace ImportWizard
         /// "subtasks import|update" (eOperation 4 and 3) under one task
         /// of a work breakdown, from MS Project.
         /// </summary>
-        private static int Wizard(Shared.Tools oTools, string[] vsArgs)
+        public static int Wizard(Shared.Tools oTools, string[] vsArgs)
         {
             string sErr = string.Empty;
             frmImportWizard oWizard = CreateWizard(oTools, vsArgs, ref sErr);
@@ -182,7 +183,16 @@ namespace ImportWizard
                 Console.Error.WriteLine(sErr);
                 return sErr == USAGE ? 2 : 1;
             }
+            DevExpress.XtraWizard.WizardControl oControl = (DevExpress.XtraWizard.WizardControl)oWizard.Controls["wizardControl"];
             Application.Run(oWizard);
+            // The picked tasks go to the running Excel (eFrom 0), where the user saves them; here
+            // the start does Excel's part once they are exported.
+            if (vsArgs[0].ToLowerInvariant() == "export-tasks" && oControl.SelectedPage.Text == "Bulk Exported Successfully.")
+            {
+                string sFile = System.IO.Path.GetFullPath(vsArgs.Length > 2 ? vsArgs[2] : "Tasks.xlsx");
+                oWizard.oExcel.moActiveBook.SaveAs(sFile);
+                Console.WriteLine("Saved " + sFile);
+            }
             return 0;
         }
 

@@ -642,11 +642,15 @@ namespace ImportWizard
 							if (oDs.Tables[0].Columns.Contains("Document Genealogy"))
 							{
 								// The document genealogy text is turned into a key through the
-								// sixth table of oDsDoc; when no row matches, indexing [0] throws
-								// and the whole import rolls back. Files without the column keep
-								// the stored key (ValidateMapping always adds DOC_GENO_KEY).
-								int.TryParse(oDsDoc.Tables[5].Select("GENEALOGY_STRING='" + oDr["Document Genealogy"].ToString() + "'")[0]["GENO_KEY"].ToString(), out genoKey);
-								oDr["DOC_GENO_KEY"] = genoKey;
+								// sixth table of oDsDoc; a blank cell or one that no row matches
+								// keeps the stored key, as files without the column do
+								// (ValidateMapping always adds DOC_GENO_KEY).
+								DataRow[] oDrsDocGeno = oDsDoc.Tables[5].Select("GENEALOGY_STRING='" + oDr["Document Genealogy"].ToString() + "'");
+								if (oDrsDocGeno.Length > 0)
+								{
+									int.TryParse(oDrsDocGeno[0]["GENO_KEY"].ToString(), out genoKey);
+									oDr["DOC_GENO_KEY"] = genoKey;
+								}
 								if (oDr["DOC_GENO_KEY"] != DBNull.Value && !oDr["DOC_GENO_KEY"].ToString().Trim().Equals(string.Empty))
 									oDrsTaskIds["DOC_GENO_KEY"] = oDr["DOC_GENO_KEY"];
 								else

@@ -143,17 +143,27 @@ namespace Excel
         }
 
         /// <summary>
-        /// Sets the width of the block's columns to fit what their cells show; only the sheet's
-        /// used cells are measured (EPPlus measures every cell of the block).
+        /// Sets the width of the block's columns to fit what their cells show; only the cells that
+        /// hold a value are measured (EPPlus measures every cell of the block, also those that are
+        /// only formatted or validated, which are most of a whole column).
         /// </summary>
         public object AutoFit()
         {
-            ExcelAddressBase oUsed = Block.Worksheet.Dimension;
+            ExcelWorksheet oCells = Block.Worksheet;
+            ExcelAddressBase oUsed = oCells.Dimension;
             if (oUsed == null) return true;
-            int iFromRow = Math.Max(Block.Start.Row, oUsed.Start.Row), iToRow = Math.Min(Block.End.Row, oUsed.End.Row);
-            int iFromColumn = Math.Max(Block.Start.Column, oUsed.Start.Column), iToColumn = Math.Min(Block.End.Column, oUsed.End.Column);
-            if (iFromRow <= iToRow && iFromColumn <= iToColumn)
-                Block.Worksheet.Cells[iFromRow, iFromColumn, iToRow, iToColumn].AutoFitColumns();
+            int iToRow = Math.Min(Block.End.Row, oUsed.End.Row), iToColumn = Math.Min(Block.End.Column, oUsed.End.Column);
+            for (int iColumn = Math.Max(Block.Start.Column, oUsed.Start.Column); iColumn <= iToColumn; iColumn++)
+            {
+                double dWidth = 0;
+                for (int iRow = Math.Max(Block.Start.Row, oUsed.Start.Row); iRow <= iToRow; iRow++)
+                {
+                    if (oCells.GetValue(iRow, iColumn) == null) continue;
+                    oCells.Cells[iRow, iColumn].AutoFitColumns();
+                    dWidth = Math.Max(dWidth, oCells.Column(iColumn).Width);
+                }
+                if (dWidth > 0) oCells.Column(iColumn).Width = dWidth;
+            }
             return true;
         }
 

@@ -255,11 +255,13 @@ namespace ImportWizard.Tests
         [Fact]
         public void PickedTasksGoToTheRunningExcelWithTheirChildrenListsAndWbsProperty()
         {
-            frmImportWizard oWizard;
+            frmImportWizard oWizard = null;
             using (User oUser = new User { Other = f => PickOrder(f, "P-22100") })
             {
-                oWizard = Run("export-tasks", (oForm, oControl) =>
+                Drive<frmImportWizard>(() => Assert.Equal(0, Program.Wizard(oTools, new[] { "export-tasks", "22100", sFile })), oForm =>
                 {
+                    WizardControl oControl = (WizardControl)oForm.Controls["wizardControl"];
+                    oWizard = oForm;
                     ((frmImportWizard)oForm).oExcel.moActiveSheet.CustomProperties.Add("OWNER", "planner");
                     ((frmImportWizard)oForm).oExcel.moActiveSheet.CustomProperties.Add("WBS_ID", 1);
                     Find<RadioButton>(oForm, "rbSelectedColumns").Checked = true;
@@ -280,7 +282,6 @@ namespace ImportWizard.Tests
             }
             Excel.CustomProperties oProperties = oWizard.oExcel.moActiveSheet.CustomProperties;
             Assert.Equal(new[] { "OWNER=planner", "WBS_ID=22100" }, Enumerable.Range(1, oProperties.Count).Select(i => oProperties[i].Name + "=" + oProperties[i].Value));
-            oWizard.oExcel.moActiveBook.SaveAs(sFile);
             List<string[]> oRows = Rows(sFile);
             Assert.Equal(new[] { "Task Name", "Task Genealogy", "Document Genealogy", "Document Number", "System Description", "Task UOM", "Task Identifier" }, oRows[0].Take(7));
             Assert.Equal(new[] { "Foundations||22101", "Excavation|Structural steel 22100|22102", "Concrete|Structural steel 22100|22103" },

@@ -93,20 +93,20 @@ namespace ImportWizard.Tests
 
         /// <summary>
         /// Writes the work breakdown's tasks as the wizard exports them, with the columns the user
-        /// chose (task, WBS and parent identifiers, name, level, forecast and planned dates), to
-        /// vsName in the temporary folder, after voEdit changed the rows (columns named as in
-        /// WBS_DETAILS).
+        /// chose (task, WBS and parent identifiers, name, level, forecast and planned dates, and the
+        /// document genealogy, blank for these tasks), to vsName in the temporary folder, after
+        /// voEdit changed the rows (columns named as in WBS_DETAILS).
         /// </summary>
         private static string ExportedFile(string vsName, Action<DataTable> voEdit)
         {
             string sErr = string.Empty;
-            string[] saChosen = { "TASK_ID", "WBS_ID", "PARENT_ID", "TASK_NAME", "TASK_LEVEL", "FORECAST_START_DATE", "FORECAST_FINISH_DATE", "PLAN_START_DATE", "PLAN_FINISH_DATE" };
+            string[] saChosen = { "TASK_ID", "WBS_ID", "PARENT_ID", "TASK_NAME", "TASK_LEVEL", "FORECAST_START_DATE", "FORECAST_FINISH_DATE", "PLAN_START_DATE", "PLAN_FINISH_DATE", "DOC_GENEALOGY_STRING" };
             DataTable oExport = null;
             new WBSTools(ref oTools).GetWBSExportColumnsDetails(ref oExport, new DataSet(), -1);
             foreach (DataColumn oColumn in oExport.Columns.Cast<DataColumn>().ToList())
                 if (!saChosen.Contains(oColumn.ColumnName)) oExport.Columns.Remove(oColumn);
             foreach (DataRow oTask in Tasks().Rows)
-                oExport.Rows.Add(oExport.Columns.Cast<DataColumn>().Select(c => oTask[c.ColumnName]).ToArray());
+                oExport.Rows.Add(oExport.Columns.Cast<DataColumn>().Select(c => oTask.Table.Columns.Contains(c.ColumnName) ? oTask[c.ColumnName] : DBNull.Value).ToArray());
             voEdit(oExport);
             string sFile = Path.Combine(Path.GetTempPath(), vsName);
             Assert.True(new AppLink.ExcelInterface(ref oTools).WriteToExcelBasedonTextFile(sFile, oExport, null, null, new DataSet(), null, false, ref sErr) == 1, sErr);
