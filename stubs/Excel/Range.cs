@@ -149,8 +149,8 @@ namespace Excel
         /// </summary>
         public object AutoFit()
         {
-            ExcelWorksheet oCells = Block.Worksheet;
-            ExcelAddressBase oUsed = oCells.Dimension;
+            ExcelWorksheet oWorksheet = Block.Worksheet;
+            ExcelAddressBase oUsed = oWorksheet.Dimension;
             if (oUsed == null) return true;
             int iToRow = Math.Min(Block.End.Row, oUsed.End.Row), iToColumn = Math.Min(Block.End.Column, oUsed.End.Column);
             for (int iColumn = Math.Max(Block.Start.Column, oUsed.Start.Column); iColumn <= iToColumn; iColumn++)
@@ -158,11 +158,11 @@ namespace Excel
                 double dWidth = 0;
                 for (int iRow = Math.Max(Block.Start.Row, oUsed.Start.Row); iRow <= iToRow; iRow++)
                 {
-                    if (oCells.GetValue(iRow, iColumn) == null) continue;
-                    oCells.Cells[iRow, iColumn].AutoFitColumns();
-                    dWidth = Math.Max(dWidth, oCells.Column(iColumn).Width);
+                    if (oWorksheet.GetValue(iRow, iColumn) == null) continue;
+                    oWorksheet.Cells[iRow, iColumn].AutoFitColumns();
+                    dWidth = Math.Max(dWidth, oWorksheet.Column(iColumn).Width);
                 }
-                if (dWidth > 0) oCells.Column(iColumn).Width = dWidth;
+                if (dWidth > 0) oWorksheet.Column(iColumn).Width = dWidth;
             }
             return true;
         }
