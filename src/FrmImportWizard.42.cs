@@ -312,7 +312,7 @@ namespace ImportWizard
                 {
                     // iUserResponse is always 0 here. Only this branch sets IsExportCopyOpt on the
                     // dialog.
-                    case 0: Utilities.frmCopyComplete frmCopyComplete = new Utilities.frmCopyComplete(ref oTools, iUserResponse, sTargetPath); frmCopyComplete.IsExportCopyOpt = true; frmCopyComplete.ShowDialog();
+                    case 0: Utilities.frmCopyComplete frmCopyComplete = new Utilities.frmCopyComplete(ref oTools, iUserResponse, sTargetPath); frmCopyComplete.IsExportCopyOpt = true; frmCopyComplete.ShowDialog(); frmCopyComplete.Dispose();
                         break;
                     case 1: oDocTool.OpenFile(sTargetPath, ref sErrorString);
                         break;
@@ -320,7 +320,7 @@ namespace ImportWizard
                         break;
                     case 3: //Nothing to do in this case
                         break;
-                    default: frmCopyComplete = new Utilities.frmCopyComplete(ref oTools, iUserResponse, sTargetPath); frmCopyComplete.ShowDialog();
+                    default: frmCopyComplete = new Utilities.frmCopyComplete(ref oTools, iUserResponse, sTargetPath); frmCopyComplete.ShowDialog(); frmCopyComplete.Dispose();
                         break;
                 }
             }
