@@ -180,14 +180,14 @@ namespace ImportWizard
 	
 				oDsDetails.AcceptChanges();
 						
-				// Any exception above jumps to the empty catch and skips this line and Close, so
-				// the form stays open and the flag stays 0.
+				// Any exception above jumps to the catch, which shows the message and skips this
+				// line and Close, so the form stays open and the flag stays 0.
 				iRestartImport=1;
 				this.Close();
 			}		
-			catch
+			catch ( System.Exception ex )
 			{
-				;
+				System.Windows.Forms.MessageBox.Show(ex.Message,oTools.ApplicationName,MessageBoxButtons.OK,MessageBoxIcon.Warning);
 			}
 		}
 
