@@ -50,7 +50,7 @@ namespace ImportWizard
                 if (iPackageBasedProgress == 0)
                     sSelect = new string[22];
                 else
-                    sSelect = new string[22];
+                    sSelect = new string[21];
             }
 
             try
@@ -513,7 +513,7 @@ namespace ImportWizard
                 oDtData.Columns.Add("ORIGIN_NAME", typeof(string)).Caption = "Origin Name";
                 oDtData.Columns.Add("IS_CUST_SCH", typeof(string)).Caption = "Customer Schedule";
                 oDtData.Columns.Add("WEIGHTAGE", typeof(decimal)).Caption = "Weightage";
-                oDtData.Columns.Add("WBS_LEVEL_STRING", typeof(decimal)).Caption = "Task Hierarchy";
+                oDtData.Columns.Add("WBS_LEVEL_STRING", typeof(string)).Caption = "Task Hierarchy";
             
 
                 // Only values 0 and 1 add a progress-towards column; any other value adds neither.
@@ -577,7 +577,7 @@ namespace ImportWizard
                             oDtData.Columns.Add(dr["DESCRIPTION"].ToString() + "(Late)", typeof(DateTime)).Caption = dr["DESCRIPTION"].ToString() + "(Late)";
                             oDtData.Columns.Add(dr["DESCRIPTION"].ToString() + "(Early)", typeof(DateTime)).Caption = dr["DESCRIPTION"].ToString() + "(Early)";
                             //Schedule Code
-                            oDtData.Columns.Add(dr["DESCRIPTION"].ToString() + "(Schedule_Code)", typeof(DateTime)).Caption = dr["DESCRIPTION"].ToString() + "(Schedule  Code)";
+                            oDtData.Columns.Add(dr["DESCRIPTION"].ToString() + "(Schedule_Code)", typeof(string)).Caption = dr["DESCRIPTION"].ToString() + "(Schedule  Code)";
 
                             // Progress types 0 and 3 both use the "(Percentage)" column, and types
                             // 2 and 3 both use "(New_Quantity)". Each is added only if absent so
