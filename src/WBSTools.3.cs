@@ -635,6 +635,7 @@ namespace ImportWizard
                         Utilities.frmCopyComplete oFrmCopy = new Utilities.frmCopyComplete(ref this.oTools, iReturn, sTargetPath);
                         oFrmCopy.IsExportCopyOpt = true;
                         oFrmCopy.ShowDialog();
+                        oFrmCopy.Dispose();
                         break;
                     case 1:
                         doc.OpenFile(sTargetPath, ref sErr);
@@ -647,6 +648,7 @@ namespace ImportWizard
                     default:
                         Utilities.frmCopyComplete oFrmCopy_ = new Utilities.frmCopyComplete(ref oTools, iReturn, sTargetPath);
                         oFrmCopy_.ShowDialog();
+                        oFrmCopy_.Dispose();
                         break;
                 }
             }
