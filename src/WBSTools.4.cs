@@ -345,8 +345,8 @@ namespace ImportWizard
             {
                 cWorkFlow oWF = new cWorkFlow(ref oTools);
                 // The outputs are cleared first so that an early return leaves sSql null and the
-                // budget at 0 rather than holding stale values. Any exception is swallowed below,
-                // so the outputs may be partly set.
+                // budget at 0 rather than holding stale values. Any exception is passed on to the
+                // caller, so the outputs may be partly set.
                 sSql = null;
                 iBudgettedDuration = 0;
                 // A team id of 0 or 1 assigns no resources, and the method returns with empty
@@ -468,6 +468,7 @@ namespace ImportWizard
             catch (Exception ex)
             {
                 string str = ex.ToString();
+                throw;
             }
         }
 
@@ -593,6 +594,7 @@ namespace ImportWizard
             catch (Exception ex)
             {
                 string str = ex.ToString();
+                throw;
             }
         }
     }
