@@ -1242,7 +1242,7 @@ namespace ImportWizard
                         }
                     }
                 }
-                if (oDsdata.Tables[0].Columns.Contains("AREA_DESCRIPTION(AREA_CODE)"))
+                if (oDsdata.Tables.Count > 0 && oDsdata.Tables[0].Columns.Contains("AREA_DESCRIPTION(AREA_CODE)"))
                 {
                     // The combined label is removed before staging. The table receives AREA_CODE
                     // and AREA_DESC, and the label is rebuilt after the re-read.
@@ -1307,7 +1307,7 @@ namespace ImportWizard
                 // CONFIG_WBS.
                 Sqllist.Add(" UPDATE TEMP_UPDATE_TASKS SET SET_BUD_AS_WEIGHTAGE=(SELECT SET_BUD_AS_WEIGHTAGE FROM CONFIG_WBS) WHERE LOGIN_ID=N'" + sLogidSql + "' ");
 
-                Sqllist.Add(" UPDATE TEMP_UPDATE_TASKS SET EWI=ISNULL ( EWI,'')+'Incorrect Task Identifier,Task Identifier not mapped correctly;'  WHERE LOGIN_ID=N'" + sLogidSql + "' AND TASK_ID IS NULL AND TASK_ID='' ");
+                Sqllist.Add(" UPDATE TEMP_UPDATE_TASKS SET EWI=ISNULL ( EWI,'')+'Incorrect Task Identifier,Task Identifier not mapped correctly;'  WHERE LOGIN_ID=N'" + sLogidSql + "' AND (TASK_ID IS NULL OR TASK_ID='') ");
                
 
                 Sql.Clear();
@@ -1346,8 +1346,8 @@ namespace ImportWizard
                 Sqllist.Add(" UPDATE TEMP_UPDATE_TASKS SET EWI=ISNULL ( EWI,'')  + 'Task Identifier must be a number ;',TO_DROP=1 WHERE ISNUMERIC(TASK_ID) <>1 and LOGIN_ID= N'" + sLogidSql + "'; ");
                 Sql.Clear();
                 Sql.Append(" UPDATE TEMP_UPDATE_TASKS SET EWI=ISNULL ( EWI,'')  + 'Task Identifier cannot be duplicated ;',TO_DROP=1 ");
-                Sql.Append(" from TEMP_UPDATE_TASKS TUT,(SELECT COUNT(TASK_ID ) as cnt from  TEMP_UPDATE_TASKS WHERE  LOGIN_ID=N'" + sLogidSql + "' group by TASK_ID ");
-                Sql.Append(" having COUNT(TASK_ID )>1)C where c.cnt>1 and TUT.TASK_ID<>'' and TUT.TASK_ID is not null ");
+                Sql.Append(" from TEMP_UPDATE_TASKS TUT,(SELECT TASK_ID, COUNT(TASK_ID ) as cnt from  TEMP_UPDATE_TASKS WHERE  LOGIN_ID=N'" + sLogidSql + "' group by TASK_ID ");
+                Sql.Append(" having COUNT(TASK_ID )>1)C where c.cnt>1 and C.TASK_ID=TUT.TASK_ID and TUT.TASK_ID<>'' and TUT.TASK_ID is not null ");
                 Sql.Append(" and LOGIN_ID=N'" + sLogidSql + "';");
 
                 Sqllist.Add(Sql.ToString());
@@ -1432,7 +1432,7 @@ namespace ImportWizard
 
                 Sql.Clear();
                 // Remarks are not trimmed on the client. They are only cut here, once staged.
-                Sql.Append(" UPDATE TEMP_UPDATE_TASKS SET REMARKS=SUBSTRING(REMARKS,0,2000) ");
+                Sql.Append(" UPDATE TEMP_UPDATE_TASKS SET REMARKS=SUBSTRING(REMARKS,1,2000) ");
                 Sql.Append(" WHERE LEN(REMARKS)>2000 AND LOGIN_ID=N'" + sLogidSql + "'; ");
                 Sqllist.Add(Sql.ToString());
 
@@ -1590,7 +1590,8 @@ namespace ImportWizard
                                 if (oDsUpdateData.Tables[0].Columns[i].ColumnName == "BETA_INTERVAL")
                                     continue;
 
-                                // PARENT_ID is kept only when package-based progress is on.
+                                // PARENT_ID is kept only when package-based progress is off, the
+                                // only case in which parent WBS codes are mapped to it.
                                 // Otherwise it is dropped with the other staging-only columns.
                                 if (iPackageBasedProgress == 0 && oDsUpdateData.Tables[0].Columns[i].ColumnName == "PARENT_ID")
                                     continue;
