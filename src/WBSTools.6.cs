@@ -110,6 +110,7 @@ namespace ImportWizard
                     {
                         if (exp1.Message.Contains("string was not recognized as a valid DateTime") || exp1.Message.Contains("String was not recognized as a valid DateTime"))
                             throw new Exception("An invalid date or an unrecognized date format is specified in the date fields. Please correct the date.");
+                        throw;
                     }
                     oDs.AcceptChanges();
                     oDsUpdate = null;
@@ -174,8 +175,9 @@ namespace ImportWizard
                 oDsUpdate.AcceptChanges();
                 return (iReturn);
             }
-            catch (Exception)
+            catch (Exception exp)
             {
+                sErr = exp.Message;
                 iReturn = -1;
                 return (iReturn);
             }
@@ -259,6 +261,7 @@ namespace ImportWizard
                 {
                     //Extracting Rule Set Name and RuleName from MappingStage Parameter
                     indexOfSeperator = sMappingStage[RecCounter].IndexOf("_#WRENCH_SEPERATOR#_");
+                    strRuleSetName = strRuleName = string.Empty;
                     //This case used to create RuleSet Name and RuleName where we haven't  actual mapping
                     if (indexOfSeperator > 0)
                     {
@@ -288,8 +291,8 @@ namespace ImportWizard
                     if (!dsExcel.Tables[0].Columns.Contains("USER_REV_NO")) dsExcel.Tables[0].Columns.Add("USER_REV_NO", typeof(string));
                     if (!dsExcel.Tables[0].Columns.Contains("INT_APPR_STATUS_CODE")) dsExcel.Tables[0].Columns.Add("INT_APPR_STATUS_CODE", typeof(string));
                     if (!dsExcel.Tables[0].Columns.Contains("RULE_SET_DESCRIPTION")) dsExcel.Tables[0].Columns.Add("RULE_SET_DESCRIPTION", typeof(string));
-                    if (!dsExcel.Tables[0].Columns.Contains("RULE_NAME")) dsExcel.Tables[0].Columns.Add("RULE_NAME", typeof(string), "'" + strRuleName + "'");
-                    if (!dsExcel.Tables[0].Columns.Contains("RULE_SET_NAME")) dsExcel.Tables[0].Columns.Add("RULE_SET_NAME", typeof(string), "'" + strRuleSetName + "'");
+                    if (!dsExcel.Tables[0].Columns.Contains("RULE_NAME")) dsExcel.Tables[0].Columns.Add("RULE_NAME", typeof(string), "'" + strRuleName.Replace("'", "''") + "'");
+                    if (!dsExcel.Tables[0].Columns.Contains("RULE_SET_NAME")) dsExcel.Tables[0].Columns.Add("RULE_SET_NAME", typeof(string), "'" + strRuleSetName.Replace("'", "''") + "'");
                     if (!dsExcel.Tables[0].Columns.Contains("PROJECT_ID")) { dsExcel.Tables[0].Columns.Add("PROJECT_ID", typeof(int), iOrder_id.ToString()); } //PROJECT_ID
 
                     // task ID comes from the excel sheet and Task Identifier
