@@ -511,7 +511,7 @@ namespace ImportWizard
         {
             //Declaration Section
             string strFileToBeOpened = string.Empty;
-            OpenFileDialog dlgOpen;
+            OpenFileDialog dlgOpen = null;
             try
             {
 
@@ -556,6 +556,8 @@ namespace ImportWizard
             }
             finally
             {
+                if (dlgOpen != null)
+                    dlgOpen.Dispose();
                 dlgOpen = null;
             }
         }
@@ -563,8 +565,8 @@ namespace ImportWizard
         /// <summary>
         /// Downloads the first row of the non-mapped template list into the temp folder and returns
         /// its local path. It returns an empty string when the lookup or the id parse fails.
-        /// Because the catch swallows all exceptions, an empty result set or a failed copy before
-        /// the path is assigned also yields an empty string without an error.
+        /// An exception, such as from an empty result set or a failed copy, also yields an empty
+        /// string, with its message in sErr.
         /// </summary>
         private string GetTemplate(ref string sErr)
         {
@@ -600,8 +602,10 @@ namespace ImportWizard
                     return string.Empty;
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                sErr = ex.Message;
+                return string.Empty;
             }
 
             return strExcelPath;
