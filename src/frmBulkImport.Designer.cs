@@ -149,7 +149,8 @@ namespace ImportWizard
 			this.treeListColumn5 = new DevExpress.XtraTreeList.Columns.TreeListColumn();
 			this.treeListColumn6 = new DevExpress.XtraTreeList.Columns.TreeListColumn();
 			this.btnSaveLink = new System.Windows.Forms.Button();
-			this.tlpAutoLink = new System.Windows.Forms.ToolTip();
+			this.components = new System.ComponentModel.Container();
+			this.tlpAutoLink = new System.Windows.Forms.ToolTip(this.components);
 			this.groupBox1.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)(this.xtlCustProperty)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.rpoWrenchLinkTaskCombo)).BeginInit();
