@@ -267,12 +267,15 @@ namespace ImportWizard
 					oImportWizardWBSTools = new WBSTools(ref oTools);
 
 				iRetVal = oImportWizardWBSTools.AutoLinkFields(ref oDsExcelClone, ref sErr);
+				if (iRetVal < 0)
+					throw new Exception(sErr);
 				// Auto-linked values are accepted so the dataset has no pending changes when it is
 				// saved or copied.
 				oDsExcelClone.AcceptChanges();
 			}
-			catch
+			catch (Exception ex)
 			{
+				MessageBox.Show(ex.Message, this.oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 			}
 
 			oTools.Msg();
@@ -322,11 +325,11 @@ namespace ImportWizard
 				return;
 			}
 
-			// Duplicate names are found against the mappings already in the list. The stored name
-			// is trimmed, but the typed text is compared as it is.
+			// Duplicate names are found against the mappings already in the list. Both the stored
+			// name and the typed text are trimmed before comparing.
 			foreach (DataRowView oRow in cboLinksSaved.Items)
 			{
-				if (oRow["LINK_NAME"].ToString().Trim() == txtLinkName.Text)
+				if (oRow["LINK_NAME"].ToString().Trim() == txtLinkName.Text.Trim())
 				{
 					System.Windows.Forms.MessageBox.Show(oTools.GetMessage(WMsg.MsgManager.GetMessage("M_7824"), 2100005, true), this.oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					txtLinkName.Focus();
@@ -534,8 +537,9 @@ namespace ImportWizard
 
 					oDsExcelClone.AcceptChanges();
 				}
-				catch
+				catch (Exception ex)
 				{
+					MessageBox.Show(ex.Message, this.oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				}
 				oTools.Msg();
 				Cursor.Current = Cursors.Default;
