@@ -256,19 +256,19 @@ namespace ImportWizard
                         if (oDsDetails.Tables[0].Columns.Contains("PRED_DETAILS"))
                             gvTasks.Columns["PRED_DETAILS"].Visible = false;
                         if (oDsDetails.Tables[0].Columns.Contains("Issued_BY"))
-                            gvTasks.Columns["PRED_DETAILS"].Visible = false;
+                            gvTasks.Columns["Issued_BY"].Visible = false;
                         if (oDsDetails.Tables[0].Columns.Contains("Issued_ON"))
-                            gvTasks.Columns["PRED_DETAILS"].Visible = false;
+                            gvTasks.Columns["Issued_ON"].Visible = false;
                         if (oDsDetails.Tables[0].Columns.Contains("APR_REQ_CODE"))
-                            gvTasks.Columns["PRED_DETAILS"].Visible = false;
+                            gvTasks.Columns["APR_REQ_CODE"].Visible = false;
                         if (oDsDetails.Tables[0].Columns.Contains("APR_STAT_CODE"))
-                            gvTasks.Columns["PRED_DETAILS"].Visible = false;
+                            gvTasks.Columns["APR_STAT_CODE"].Visible = false;
 
 
                         if (oDsDetails.Tables[0].Columns.Contains("RECV_BACK_DATE"))
-                            gvTasks.Columns["PRED_DETAILS"].Visible = false;
+                            gvTasks.Columns["RECV_BACK_DATE"].Visible = false;
                         if (oDsDetails.Tables[0].Columns.Contains("CLIENT_REF"))
-                            gvTasks.Columns["PRED_DETAILS"].Visible = false;
+                            gvTasks.Columns["CLIENT_REF"].Visible = false;
                         if (oDsDetails.Tables[0].Columns.Contains("Task Identifier"))
                             gvTasks.Columns["Task Identifier"].Visible = false;
                         if (oDsDetails.Tables[0].Columns.Contains("WBS Identifier"))
