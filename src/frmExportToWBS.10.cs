@@ -22,9 +22,9 @@ namespace ImportWizard
     {
         #region DS_OPERATION
         /// <summary>
-        /// Builds WRENCH_EXCEL_TASK from oDsExcel's PROJECT_FILE rows and returns true on every
-        /// path, including after an error. If the build fails after the DataSet was created, the
-        /// partly filled DataSet stays in oDsWrenchVsExcel, and later calls return it unchanged.
+        /// Builds WRENCH_EXCEL_TASK from oDsExcel's PROJECT_FILE rows. Returns false after an
+        /// error, when the partly filled DataSet is discarded so a later call builds it again;
+        /// true otherwise.
         /// </summary>
         bool FillTaskListMsProject()
         {
@@ -355,8 +355,9 @@ namespace ImportWizard
             }
             catch (Exception ex)
             {
-                // The error is shown to the user and then swallowed, so the method still returns
-                // true.
+                // The error is shown to the user and the partly built DataSet is discarded, so
+                // the method returns false and the caller stops.
+                oDsWrenchVsExcel = null;
                 MessageBox.Show(oTools.GetMessage(MsgManager.GetMessage("M_159"), 2100038, true) + "\n\n" + ex.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 try
                 {
@@ -382,7 +383,7 @@ namespace ImportWizard
             // path.
             oTools.Msg();
             Cursor.Current = Cursors.Default;
-            return true;
+            return oDsWrenchVsExcel != null;
         }
         #endregion DS_OPERATION
 
@@ -515,15 +516,14 @@ namespace ImportWizard
                         }
                         sNewPredDetails = sNewPredDetails + sPredWorkRests;
                     }
-                    else if (sLinkedTaskId.Length > 0 && sNewPredDetails.Length == 0)
+                    else if (sLinkedTaskId.Length > 0)
                     {
                         if (sNewPredDetails.Length > 0)
                         {
                             sNewPredDetails = sNewPredDetails + ",";
                         }
-                        // "FS" is added only while sNewPredDetails is still empty. For "3SS,5",
-                        // the result is "SS" alone, so the link list can be shorter than the id
-                        // list.
+                        // "FS" is the default link type for an entry without link text. For
+                        // "3SS,5", the result is "SS,FS", so the link list matches the id list.
                         sNewPredDetails = sNewPredDetails + "FS";
                     }
                 }
