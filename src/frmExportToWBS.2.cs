@@ -130,9 +130,9 @@ namespace ImportWizard
 
                     // Property definitions: type, size, decimals, mandatory flag, list type, class
                     // and obsolete flag. The inner join keeps only properties with a field link
-                    // for the class's object type, and genealogy keys are taken from every
-                    // WBS_DETAILS row. The validators read this as table 2.
-                    sSql[2] = "*, SELECT DISTINCT CM.CHAR_NAME, CM.CHAR_ID,CM.LOV_TYPE,0 AS LOV,COT.FIELD_NAME ,CM.TABLE_ID  ,CM.DATA_TYPE,CM.FIELD_SIZE,CM.DECIMAL_SIZE,CM.IS_MANDATORY,CL.OBJ_TYPE_ID,CL.CLASS_ID,CLC.IS_OBSOLETE     FROM  CUSTOM_OBJ_TYPE_CLASS_LINK CL LEFT OUTER JOIN CUSTOM_CLASS_CHAR_MSTR CLC ON CL.CLASS_ID = CLC.CLASS_ID LEFT OUTER JOIN CUSTOM_CHAR_MSTR CM ON CLC.CHAR_ID = CM.CHAR_ID INNER JOIN CUSTOM_OBJECT_TYPE_CHAR_LINK COT ON CM.CHAR_ID = COT.CHAR_ID AND COT.OBJECT_TYPE = CL.FIELD_OBJECT_TYPE WHERE   (CL.OBJ_TYPE = 1) AND (CM.FIELD_NAME IS NOT NULL) AND CL.OBJ_TYPE_ID IN (SELECT GENO_KEY AS OBJ_TYPE_ID FROM WBS_DETAILS) ORDER BY CM.CHAR_NAME";
+                    // for the class's object type, and genealogy keys are taken from the tasks of
+                    // this WBS. The validators read this as table 2.
+                    sSql[2] = "*, SELECT DISTINCT CM.CHAR_NAME, CM.CHAR_ID,CM.LOV_TYPE,0 AS LOV,COT.FIELD_NAME ,CM.TABLE_ID  ,CM.DATA_TYPE,CM.FIELD_SIZE,CM.DECIMAL_SIZE,CM.IS_MANDATORY,CL.OBJ_TYPE_ID,CL.CLASS_ID,CLC.IS_OBSOLETE     FROM  CUSTOM_OBJ_TYPE_CLASS_LINK CL LEFT OUTER JOIN CUSTOM_CLASS_CHAR_MSTR CLC ON CL.CLASS_ID = CLC.CLASS_ID LEFT OUTER JOIN CUSTOM_CHAR_MSTR CM ON CLC.CHAR_ID = CM.CHAR_ID INNER JOIN CUSTOM_OBJECT_TYPE_CHAR_LINK COT ON CM.CHAR_ID = COT.CHAR_ID AND COT.OBJECT_TYPE = CL.FIELD_OBJECT_TYPE WHERE   (CL.OBJ_TYPE = 1) AND (CM.FIELD_NAME IS NOT NULL) AND CL.OBJ_TYPE_ID IN (SELECT GENO_KEY AS OBJ_TYPE_ID FROM WBS_DETAILS WHERE WBS_ID=" + iSharedWbsId + ") ORDER BY CM.CHAR_NAME";
 
                     // Allowed list values for every custom property of object type 1, read as
                     // table 3 when a list value is checked; each row carries the LOV_ID that is
@@ -498,7 +498,8 @@ namespace ImportWizard
                         }
                         if (!IsExcelColumnFound)
                         {
-                            sInvalidColumns = sCustColumn + ",";
+                            sInvalidColumns = sInvalidColumns + sCustColumn + ",";
+                            foreach (DataRow oDrInvalid in oDSExelClone.Tables[0].Select("FIELD='" + sCustColumn.Replace("'", "''") + "'")) oDSExelClone.Tables[0].Rows.Remove(oDrInvalid);
                         }
                     }
 
@@ -713,9 +714,7 @@ namespace ImportWizard
                                     }
                                     else if (intDataType == 0 || intDataType == 2)
                                     {
-                                        decimal.TryParse(chkLovValue.Trim(), out dSelectedlovValue);
-                                        decimal.TryParse(oDrTemp["LOV_VALUE"].ToString().Trim(), out dTemplovValue);
-                                        if (dSelectedlovValue == dTemplovValue) IsInvalidValueFound = true;
+                                        if (decimal.TryParse(chkLovValue.Trim(), out dSelectedlovValue) && decimal.TryParse(oDrTemp["LOV_VALUE"].ToString().Trim(), out dTemplovValue) && dSelectedlovValue == dTemplovValue) IsInvalidValueFound = true;
                                     }
                                     else if (oDrTemp["LOV_VALUE"].ToString().Trim().Equals(chkLovValue.Trim()))
                                     {
@@ -833,7 +832,7 @@ namespace ImportWizard
                                                 // with FIELD_SIZE 5 and DECIMAL_SIZE 2, -123.4
                                                 // passes its limit of three.
                                                 iNegativehirt = Math.Abs(iNegativehirt);
-                                                if (iNegativehirt.ToString().Length > iBeforeDecimal)
+                                                if (sIntegerPart.Trim().TrimStart('-', '+').TrimStart('0').Length > iBeforeDecimal)
                                                 {
                                                     oDrTaskRow["EWI"] = oDrTaskRow["EWI"] + sCustomPropertName + ":Number of digits before the decimal point is greater than the defined length [" + iBeforeDecimal + "];";
                                                     oDrTaskRow["TO_DROP"] = 1;
