@@ -41,6 +41,7 @@ namespace ImportWizard
                             iReturnValue = 1;
                             return iReturnValue;
                         }
+                        iReturnValue = 0;
                     }
                     else
                     {
