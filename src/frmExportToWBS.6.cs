@@ -133,12 +133,12 @@ namespace ImportWizard
 
 					if (oDs.Tables[0].Columns.Contains("SCH_START_DATE") && oDs.Tables[0].Columns.Contains("SCH_FINISH_DATE"))
 					{
-						if (drRow["SCH_START_DATE"] != System.DBNull.Value || !drRow["SCH_START_DATE"].ToString().Trim().Equals(string.Empty))
+						if (drRow["SCH_START_DATE"] != System.DBNull.Value && !drRow["SCH_START_DATE"].ToString().Trim().Equals(string.Empty))
 						{
 							sSQL += "SCH_START_DATE=N'" + Convert.ToDateTime(drRow["SCH_START_DATE"].ToString()).ToString("yyyy/MM/dd HH:mm tt", System.Globalization.CultureInfo.CreateSpecificCulture("en-US")) + "',";
 						}
 
-						if (drRow["SCH_FINISH_DATE"] != System.DBNull.Value || !drRow["SCH_FINISH_DATE"].ToString().Trim().Equals(string.Empty))
+						if (drRow["SCH_FINISH_DATE"] != System.DBNull.Value && !drRow["SCH_FINISH_DATE"].ToString().Trim().Equals(string.Empty))
 						{
 							sSQL += "SCH_FINISH_DATE=N'" + Convert.ToDateTime(drRow["SCH_FINISH_DATE"].ToString()).ToString("yyyy/MM/dd HH:mm tt", System.Globalization.CultureInfo.CreateSpecificCulture("en-US")) + "',";
 						}
@@ -226,7 +226,8 @@ namespace ImportWizard
 
 							Origin_Code = Origin_Code.Replace(")", "");
 
-							iRet = GetOriginCode(drRow["Origin Type"].ToString(), ref sErr);
+							if (oDs.Tables[0].Columns.Contains("Origin Type"))
+								iRet = GetOriginCode(drRow["Origin Type"].ToString(), ref sErr);
 							if ((strName).ToString().Length > 0)
 							{
 								sSQL += "ORGIN_NAME_CODE=N'" + oTools.CompileSQL((strName).Trim()) + "',";
@@ -248,11 +249,11 @@ namespace ImportWizard
 
 							int.TryParse(drRow["WF_TEAM_ID"].ToString(), out iWorkFlowTeamId1);
 
-							DataRow[] drAchieve = oDsStatus.Tables[0].Select("TASK_ID=" + drRow["TASK_ID"].ToString());
+							DataRow[] drAchieve = oDsStatus.Tables[0].Select("TASK_ID=" + drRow["TASK_ID"].ToString() + " AND STATUS <> 4");
 							if ((drAchieve.Length != 0))
 							{
 
-								if (!(drAchieve[0]["WF_TEAM_ID"].ToString().Equals(drRow["WF_TEAM_ID"].ToString() + " AND STATUS <> 4")))
+								if (!(drAchieve[0]["WF_TEAM_ID"].ToString().Equals(drRow["WF_TEAM_ID"].ToString())))
 								{
 
 									int.TryParse(drRow["WF_TEAM_ID"].ToString(), out iWorkFlowTeamId);
@@ -271,7 +272,7 @@ namespace ImportWizard
 							DataRow[] drAchieve = oDsStatus.Tables[0].Select("TASK_ID=" + drRow["TASK_ID"].ToString() + " AND STATUS <> 4");
 							if ((drAchieve.Length != 0))
 							{
-								if (!(drAchieve[0]["WF_TEAM_ID"].ToString().Equals(System.DBNull.Value)))
+								if (!(drAchieve[0]["WF_TEAM_ID"].Equals(System.DBNull.Value)))
 								{
 									sSQL += "WF_TEAM_ID=NULL,";
 									iWorkFlowTeamId = 0;
@@ -340,18 +341,18 @@ namespace ImportWizard
 
 					if (oImportFileType == ImportFileTypes.MsProject)
 					{
-						if (oDs.Tables[0].Columns.Contains("BUDGETED_DURATION") && (drRow["BUDGETED_DURATION"] != System.DBNull.Value || !drRow["BUDGETED_DURATION"].ToString().Equals(string.Empty)))
+						if (oDs.Tables[0].Columns.Contains("BUDGETED_DURATION") && (drRow["BUDGETED_DURATION"] != System.DBNull.Value && !drRow["BUDGETED_DURATION"].ToString().Equals(string.Empty)))
 						{
 							decimal budDur = Convert.ToInt32(drRow["BUDGETED_DURATION"].ToString());
 							budDur = budDur / 60;
-							sSQL += " BUDGETED_DURATION=" + budDur + ",";
+							sSQL += " BUDGETED_DURATION=" + budDur.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
 						}
 					}
 					else
 					{
 						if (oDs.Tables[0].Columns.Contains("BUDGETED_DURATION") && (decimal.TryParse(drRow["BUDGETED_DURATION"].ToString(), out bDuration)))
 						{
-							sSQL += " BUDGETED_DURATION=" + bDuration + ",";
+							sSQL += " BUDGETED_DURATION=" + bDuration.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
 						}
 					}
 					oDrCustomChars = null;
@@ -359,7 +360,7 @@ namespace ImportWizard
 						oDrCustomChars = oDsShared.Tables[1].Select(" TASK_ID=" + drRow["TASK_ID"].ToString());
 					if (oImportFileType == ImportFileTypes.MsProject)
 					{
-						if (oDs.Tables[0].Columns.Contains("Percentage Completed"))
+						if (oDs.Tables[0].Columns.Contains("Percentage Completed") && oDrCustomChars != null && oDrCustomChars.Length > 0)
 						{
 							if (!(drRow["Percentage Completed"].ToString().Trim().Equals(string.Empty)) && !(drRow["Percentage Completed"].ToString().Trim().Equals(string.Empty)))
 							{
@@ -586,7 +587,7 @@ namespace ImportWizard
 					}
 					if (oDs.Tables[0].Columns.Contains("CUST_WEIGHTAGE") && (decimal.TryParse(drRow["CUST_WEIGHTAGE"].ToString(), out dcmlCustomWeightage)))
 					{
-						sSQL += "CUST_WEIGHTAGE=" + dcmlCustomWeightage + ",";
+						sSQL += "CUST_WEIGHTAGE=" + dcmlCustomWeightage.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
 					}
 					if (oDs.Tables[0].Columns.Contains("SLNO"))
 					{
@@ -615,20 +616,15 @@ namespace ImportWizard
 							sPrevTask = oTools.CompileSQL(drRow["PR_TASK"].ToString());
 								iTaskId = Convert.ToInt32(drRow["TASK_ID"].ToString());
 								oRow_list = oDsShared.Tables[1].Select("TASK_ID=" + iTaskId);
-								if (oRow_list.Length == 0)
+								if (oRow_list.Length != 0 && int.TryParse(oRow_list[0]["TASK_REVNO"].ToString(), out iIntRevNo))
 								{
-									continue;
-								}
-								if (!int.TryParse(oRow_list[0]["TASK_REVNO"].ToString(), out iIntRevNo))
-								{
-									continue;
-								}
 						if (oTools.CompileSQL(drRow["SUC_TASK"].ToString()).Length > 50)
 							sNextTask = oTools.CompileSQL(drRow["SUC_TASK"].ToString()).Substring(0, 50);
 						else
 							sNextTask = oTools.CompileSQL(drRow["SUC_TASK"].ToString());
 						sSQL = "INSERT INTO TASK_LINKED_WBS (TASK_ID, WBS_ID, PRE_TASKS, SUC_TASKS, CREATED_BY, CREATED_ON,TASK_REVNO) " + " VALUES " + "(" + Convert.ToInt32(drRow["TASK_ID"].ToString()) + "," + Convert.ToInt32(drRow["WBS_ID"].ToString()) + ",N'" + sPrevTask + "',N'" + sNextTask + "',N'" + oTools.CompileSQL(oTools.LoginName) + "',N'" + sCurrentDate + "'," + iIntRevNo + ")";
 						aFinal.Add(sSQL);
+								}
 					}
 				}
 			//this is to update sequence
@@ -658,7 +654,7 @@ namespace ImportWizard
 								}
 								else
 								{
-									sSQL = "UPDATE WBS_DETAILS SET SLNO=SLNO-1 " + "WHERE SLNO>= " + prvSeq + " AND SLNO < " + nxtSeq + " AND WBS_ID=" + Convert.ToInt32(drRow["WBS_ID"].ToString());
+									sSQL = "UPDATE WBS_DETAILS SET SLNO=SLNO+1 " + "WHERE SLNO>= " + nxtSeq + " AND SLNO < " + prvSeq + " AND WBS_ID=" + Convert.ToInt32(drRow["WBS_ID"].ToString());
 									aFinal.Add(sSQL);
 								}
 
@@ -750,7 +746,7 @@ namespace ImportWizard
 											sInsertvalues = sInsertvalues + " , NULL  ";
 
 										if (!oDataDR["STAGE_NAME"].Equals(System.DBNull.Value) && oDataDR["STAGE_NAME"].ToString() != string.Empty)
-											sInsertvalues = sInsertvalues + " , N'" + oDataDR["STAGE_NAME"].ToString() + "'";
+											sInsertvalues = sInsertvalues + " , N'" + oTools.CompileSQL(oDataDR["STAGE_NAME"].ToString()) + "'";
 										else
 											sInsertvalues = sInsertvalues + " , NULL  ";
 
@@ -760,7 +756,7 @@ namespace ImportWizard
 											sInsertvalues = sInsertvalues + "NULL  ";
 
 										if (!oDataDR["DESCRIPTION"].Equals(System.DBNull.Value) && oDataDR["DESCRIPTION"].ToString() != string.Empty)
-											sInsertvalues = sInsertvalues + " , N'" + oDataDR["DESCRIPTION"].ToString() + "'";
+											sInsertvalues = sInsertvalues + " , N'" + oTools.CompileSQL(oDataDR["DESCRIPTION"].ToString()) + "'";
 										else
 											sInsertvalues = sInsertvalues + " , NULL  ";
 
@@ -780,7 +776,7 @@ namespace ImportWizard
 											sInsertvalues = sInsertvalues + " , NULL  ";
 
 										if (!oDataDR["APP_STAT_CODE"].Equals(System.DBNull.Value) && oDataDR["APP_STAT_CODE"].ToString() != string.Empty)
-											sInsertvalues = sInsertvalues + " , N'" + oDataDR["APP_STAT_CODE"].ToString() + "'";
+											sInsertvalues = sInsertvalues + " , N'" + oTools.CompileSQL(oDataDR["APP_STAT_CODE"].ToString()) + "'";
 										else
 											sInsertvalues = sInsertvalues + " , NULL  ";
 
@@ -1141,7 +1137,7 @@ namespace ImportWizard
 			catch (Exception ex)
 			{
 				sErr = ex.Message;
-				return iRet;
+				return -1;
 			}
 			finally
 			{
