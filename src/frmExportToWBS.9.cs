@@ -158,7 +158,7 @@ namespace ImportWizard
                                     if (Convert.ToInt32(roRow["PARENT_ID"]) != Convert.ToInt32(rPrentTask["PARENT_ID"]))
                                     {
                                         roRow["TYPE7"] = 2;
-                                        roRow["EWI"] += roRow["EWI"] + "Difference in Parent Task Identifier=" + roRow["PARENT_ID"].ToString();
+                                        roRow["EWI"] += "Difference in Parent Task Identifier=" + roRow["PARENT_ID"].ToString();
                                     }
                                     else
                                     {
@@ -169,7 +169,7 @@ namespace ImportWizard
                                 else
                                 {
                                     roRow["TYPE7"] = 2;
-                                    roRow["EWI"] += roRow["EWI"] + "Difference in Parent Task Identifier=" + roRow["PARENT_ID"].ToString();
+                                    roRow["EWI"] += "Difference in Parent Task Identifier=" + roRow["PARENT_ID"].ToString();
                                 }
                             }
                         }
@@ -198,13 +198,13 @@ namespace ImportWizard
                                 {
                                     roRow["SCH_START_DATE"] = DBNull.Value;
                                     roRow["TYPE3"] = 0;
-                                    roRow["EWI"] += roRow["EWI"] + "Successfully mapped Forecasted Start Date=" + roRow["SCH_START_DATE"].ToString();
+                                    roRow["EWI"] += "Successfully mapped Forecasted Start Date=" + roRow["SCH_START_DATE"].ToString();
                                 }
                                 else
                                 {
                                     roRow["SCH_START_DATE"] = DBNull.Value;
                                     roRow["TYPE3"] = 2;
-                                    roRow["EWI"] += roRow["EWI"] + "Forecasted Start Date not specified";
+                                    roRow["EWI"] += "Forecasted Start Date not specified";
                                 }
                             }
                             else
@@ -217,7 +217,7 @@ namespace ImportWizard
                                     if (Convert.ToDateTime(roRow["SCH_START_DATE"]) != Convert.ToDateTime(rPrentTask["SCH_START_DATE"]))
                                     {
                                         roRow["TYPE3"] = 1;
-                                        roRow["EWI"] += roRow["EWI"] + "Difference in Forecasted Start Date=" + roRow["SCH_START_DATE"].ToString();
+                                        roRow["EWI"] += "Difference in Forecasted Start Date=" + roRow["SCH_START_DATE"].ToString();
                                         if (!Wrngflgflg)
                                         {
 
@@ -245,7 +245,7 @@ namespace ImportWizard
                                     else
                                     {
                                         roRow["TYPE3"] = 0;
-                                        roRow["EWI"] += roRow["EWI"] + "Successfully mapped Forecasted Start Date=" + roRow["SCH_START_DATE"].ToString();
+                                        roRow["EWI"] += "Successfully mapped Forecasted Start Date=" + roRow["SCH_START_DATE"].ToString();
                                     }
                                 }
                                 else
@@ -254,7 +254,7 @@ namespace ImportWizard
                                     // one, the row is marked as a difference (TYPE3 1) without any
                                     // successor warning.
                                     roRow["TYPE3"] = 1;
-                                    roRow["EWI"] += roRow["EWI"] + "Difference in Forecasted Start Date=" + roRow["SCH_START_DATE"].ToString();
+                                    roRow["EWI"] += "Difference in Forecasted Start Date=" + roRow["SCH_START_DATE"].ToString();
                                 }
                             }
                         }
@@ -285,11 +285,11 @@ namespace ImportWizard
                                 if (roRow["SCH_START_DATE"].ToString().Trim().Equals(""))
                                 {
                                     roRow["TYPE31"] = 0;
-                                    roRow["EWI"] += roRow["EWI"] + "Successfully mapped Forecasted Finish Date=" + roRow["SCH_START_DATE"].ToString();
+                                    roRow["EWI"] += "Successfully mapped Forecasted Finish Date=" + roRow["SCH_START_DATE"].ToString();
                                 }
                                 else{
                                     roRow["TYPE31"] = 2;
-                                    roRow["EWI"] += roRow["EWI"] + "Forecasted Finish Date not specified";
+                                    roRow["EWI"] += "Forecasted Finish Date not specified";
                                 }
                             }
                             else
@@ -303,7 +303,7 @@ namespace ImportWizard
                                     if (Convert.ToDateTime(roRow["SCH_FINISH_DATE"]) != Convert.ToDateTime(rPrentTask["SCH_FINISH_DATE"]))
                                     {
                                         roRow["TYPE31"] = 1;
-                                        roRow["EWI"] += roRow["EWI"] + "Difference in Forecasted Finish Date=" + roRow["SCH_FINISH_DATE"].ToString();
+                                        roRow["EWI"] += "Difference in Forecasted Finish Date=" + roRow["SCH_FINISH_DATE"].ToString();
                                         if (!Wrngflgflg)
                                         {
 
@@ -324,13 +324,13 @@ namespace ImportWizard
                                     else
                                     {
                                         roRow["TYPE31"] = 0;
-                                        roRow["EWI"] += roRow["EWI"] + "Successfully mapped Forecasted Finish Date=" + roRow["SCH_FINISH_DATE"].ToString();
+                                        roRow["EWI"] += "Successfully mapped Forecasted Finish Date=" + roRow["SCH_FINISH_DATE"].ToString();
                                     }
                                 }
                                 else
                                 {
                                     roRow["TYPE31"] = 1;
-                                    roRow["EWI"] += roRow["EWI"] + "Difference in Forecasted Finish Date=" + roRow["SCH_FINISH_DATE"].ToString();
+                                    roRow["EWI"] += "Difference in Forecasted Finish Date=" + roRow["SCH_FINISH_DATE"].ToString();
                                 }
                             }
                         }
@@ -358,12 +358,12 @@ namespace ImportWizard
                             if (oTools.CompileSQL(roRow["TASK_NAME"].ToString().Trim()) != oTools.CompileSQL(rPrentTask["TASK_NAME"].ToString()))
                             {
                                 roRow["TYPE4"] = 1;
-                                roRow["EWI"] += roRow["EWI"] + "Difference in Task Name=" + roRow["TASK_NAME"].ToString();
+                                roRow["EWI"] += "Difference in Task Name=" + roRow["TASK_NAME"].ToString();
                             }
                             else
                             {
                                 roRow["TYPE4"] = 0;
-                                roRow["EWI"] += roRow["EWI"] + "Successfully mapped Task Name=" + roRow["TASK_NAME"].ToString();
+                                roRow["EWI"] += "Successfully mapped Task Name=" + roRow["TASK_NAME"].ToString();
                             }
                         }
                         else
@@ -382,22 +382,22 @@ namespace ImportWizard
                         // imported and the existing tables, and is compared as an integer.
                         if (oDsLoc.Tables[0].Columns.Contains("Task Level Number"))
                         {
-                            if (roRow["Task Level Number"] != DBNull.Value || roRow["Task Level Number"].ToString().Trim().Equals(""))
+                            if (roRow["Task Level Number"] == DBNull.Value || roRow["Task Level Number"].ToString().Trim().Equals(""))
                             {
                                 roRow["TYPE5"] = 0;
-                                roRow["EWI"] += roRow["EWI"] + "Successfully mapped Task Level=" + roRow["Task Level Number"].ToString();
+                                roRow["EWI"] += "Successfully mapped Task Level=" + roRow["Task Level Number"].ToString();
                             }
                             else
                             {
                                 if (Convert.ToInt32(roRow["Task Level Number"]) != Convert.ToInt32(rPrentTask["Task Level Number"]))
                                 {
                                     roRow["TYPE5"] = 1;
-                                    roRow["EWI"] += roRow["EWI"] + "Difference in Task Level=" + roRow["Task Level Number"].ToString();
+                                    roRow["EWI"] += "Difference in Task Level=" + roRow["Task Level Number"].ToString();
                                 }
                                 else
                                 {
                                     roRow["TYPE5"] = 0;
-                                    roRow["EWI"] += roRow["EWI"] + "Successfully mapped Task Level=" + roRow["Task Level Number"].ToString();
+                                    roRow["EWI"] += "Successfully mapped Task Level=" + roRow["Task Level Number"].ToString();
                                 }
                             }
                         }
@@ -422,7 +422,7 @@ namespace ImportWizard
                             {
                                 roRow["PR_TASK"] = DBNull.Value;
                                 roRow["TYPE6"] = "0";
-                                roRow["EWI"] += roRow["EWI"] + "Successfully mapped Predecessor Task=" + roRow["PR_TASK"].ToString();
+                                roRow["EWI"] += "Successfully mapped Predecessor Task=" + roRow["PR_TASK"].ToString();
                             }
                             else
                             {
@@ -441,13 +441,13 @@ namespace ImportWizard
                                     if (roRow["TYPE6"] != DBNull.Value && roRow["TYPE6"].ToString() != "2")
                                     {
                                         roRow["TYPE6"] = 1;
-                                        roRow["EWI"] += roRow["EWI"] + "Difference in Predecessor Task=" + roRow["PR_TASK"].ToString();
+                                        roRow["EWI"] += "Difference in Predecessor Task=" + roRow["PR_TASK"].ToString();
                                     }
                                 }
                                 else
                                 {
                                     roRow["TYPE6"] = 0;
-                                    roRow["EWI"] += roRow["EWI"] + "Successfully mapped Predecessor Task=" + roRow["PR_TASK"].ToString();
+                                    roRow["EWI"] += "Successfully mapped Predecessor Task=" + roRow["PR_TASK"].ToString();
                                 }
                             }
                         }
@@ -472,7 +472,7 @@ namespace ImportWizard
                             {
                                 roRow["SUC_TASK"] = DBNull.Value;
                                 roRow["TYPE61"] = "0";
-                                roRow["EWI"] += roRow["EWI"] + "Successfully mapped Successor Task=" + roRow["SUC_TASK"].ToString() + "   ";
+                                roRow["EWI"] += "Successfully mapped Successor Task=" + roRow["SUC_TASK"].ToString() + "   ";
                             }
                             else
                             {
@@ -485,13 +485,13 @@ namespace ImportWizard
                                     if (roRow["TYPE61"] != DBNull.Value && roRow["TYPE61"].ToString() != "2")
                                     {
                                         roRow["TYPE61"] = 1;
-                                        roRow["EWI"] += roRow["EWI"] + "Difference in Successor Task=" + roRow["SUC_TASK"].ToString() + "   ";
+                                        roRow["EWI"] += "Difference in Successor Task=" + roRow["SUC_TASK"].ToString() + "   ";
                                     }
                                 }
                                 else
                                 {
                                     roRow["TYPE61"] = 0;
-                                    roRow["EWI"] += roRow["EWI"] + "Successfully mapped Successor Task=" + roRow["SUC_TASK"].ToString() + "    ";
+                                    roRow["EWI"] += "Successfully mapped Successor Task=" + roRow["SUC_TASK"].ToString() + "    ";
                                 }
                             }
                         }
