@@ -267,8 +267,16 @@ namespace ImportWizard
                 string sErr = string.Empty;
                 oWEIManager.Initialise(System.Reflection.Assembly.GetExecutingAssembly().ManifestModule.Name, this.Name, ref oForm, ref sErr);
             }
-            catch
+            catch (System.Exception ex)
             {
+                System.Windows.Forms.MessageBox.Show(ex.Message, oTools.ApplicationName, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
+                try
+                {
+                    oTools.ErrorLog(ex.ToString(), ex.Message, "", this.Name, "Task Linking and Sequencing");
+                }
+                catch
+                {
+                }
             }
         }
 
