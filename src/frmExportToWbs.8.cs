@@ -134,6 +134,7 @@ namespace ImportWizard
                 pgrsBar1.Value = pgrsBar1.Value + 50;
 				dsTaskData=null;
 			}
+            sTables[0] = sTables[1] = sTables[2] = sTables[3] = "";
 			
 			if (oDtWBS_TASK_ACCESS_RES != null && oDtWBS_TASK_ACCESS_RES.Rows.Count > 0)
 			{
@@ -315,7 +316,8 @@ namespace ImportWizard
 			}
 
 			//If Everything Executed Commit Transaction 
-			oTools.DBTransaction("C",ref sErr);
+			if (oTools.DBTransaction("C",ref sErr) == -1)
+				throw(new Exception(sErr));
 
 			try
         	{
@@ -365,6 +367,8 @@ namespace ImportWizard
 
                 foreach (DataRow oDr in oDsTaskDet.Tables[0].Rows)
                 {
+                    iDocGenoKey = 0;
+                    sAppCode = string.Empty;
                     // The key is read only when the column exists and is not blank. A non-numeric
                     // value makes Convert.ToInt32 throw, and the exception leaves the method
                     // through the finally block.
@@ -483,6 +487,7 @@ namespace ImportWizard
 							// budget update below.
 							oTools.oIShowObj.GetTaskWorkflowResources(iWfTeamId,iTaskId,iRevNo,bDocElement,iDocGenoKeyValue,iOrderId,iStructureId,iAreaId,1,ref decTkCost,ref decTkDur,ref decMatCost,ref oDsTeam,ref oDsTeamMember,ref oDsResults,ref sErr);
 							
+							sSql = null;
 							if (oDsTeamMember != null && oDsTeamMember.Tables.Count>0 && oDsTeamMember.Tables[0].Rows.Count > 0)
 								oTools.oIShowObj.AddResourcesToTask(iTaskId,iRevNo, oDsTeamMember, ref sSql, ref sErr);
 							if (sSql != null && sSql.Length != 0)
@@ -502,8 +507,8 @@ namespace ImportWizard
 								// only when the imported row left BUDGETED_DURATION blank.
 								if(dr["BUDGETED_DURATION"].ToString().Length==0) 
 								{
-									sSql2 = "UPDATE WBS_DETAILS SET BUDGETED_DURATION=" + decTkDur +
-											",BUDGETED_COST=" + decTkCost +
+									sSql2 = "UPDATE WBS_DETAILS SET BUDGETED_DURATION=" + decTkDur.ToString(System.Globalization.CultureInfo.InvariantCulture) +
+											",BUDGETED_COST=" + decTkCost.ToString(System.Globalization.CultureInfo.InvariantCulture) +
 											" WHERE TASK_ID=" + iTaskId + "";
 									alSqlList.Add(sSql2);
 								}
@@ -528,6 +533,7 @@ namespace ImportWizard
 			}
 			catch(Exception exp)
 			{
+				sErr = exp.Message;
 				sColumns = null;
                 sSql = null;
 				return -1;
