@@ -32,8 +32,8 @@ namespace ImportWizard
         private System.Windows.Forms.RadioButton rdbSelectTemp;
         private System.Windows.Forms.ComboBox cbTemplate;
         /// <summary>
-        /// Set to true at the start of every OK click and to false by Cancel; the caller reads it
-        /// once the dialog has closed.
+        /// Set to true only when an OK click closes the dialog and to false by Cancel; the caller
+        /// reads it once the dialog has closed.
         /// </summary>
         public bool bOk = false;
         /// <summary>
@@ -42,8 +42,8 @@ namespace ImportWizard
         /// </summary>
         public bool bBasic = true;  // Advanced - false
         /// <summary>
-        /// Set to true only by the template branch of the OK click; no shown code sets it back to
-        /// false.
+        /// Set to true only by the template branch of the OK click; cleared at the start of every
+        /// OK click.
         /// </summary>
         public bool bChooseCols = false;
         /// <summary>
@@ -77,7 +77,8 @@ namespace ImportWizard
                 string[] sSql = new string[1];
                 string sMessage = string.Empty;
                 oDsTemplateFiels = new DataSet();
-                bOk = true;
+                bOk = false;
+                bChooseCols = false;
                 // Basic and advanced are tested first, so the else branch means the third radio
                 // button, rdbSelectTemp, is checked.
                 if (rdbBasic.Checked)
@@ -105,6 +106,7 @@ namespace ImportWizard
                         if (iReturn == -1) throw (new Exception(sMessage));
                     }
                 }
+                bOk = true;
                 Close();
             }
             catch (System.Exception exc)
