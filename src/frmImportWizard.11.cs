@@ -27,17 +27,15 @@ namespace ImportWizard
                 try
                 {
 
-                    wpComplition.AllowCancel = false;
 
                     if (wizardControl.InvokeRequired)
                     {
-                        // Re-enters this method on the UI thread when called from a worker thread;
-                        // the AllowCancel assignment above runs before the thread check, on
-                        // whichever thread called.
+                        // Re-enters this method on the UI thread when called from a worker thread.
                         wizardControl.Invoke(new DelSelectedPageMainSuccessBulkImportFinally(SelectedPageMainSucessBulkImportFinally));
                     }
                     else
                     {
+                        wpComplition.AllowCancel = false;
                         wizardControl.SelectedPage.AllowNext = true;
                         wpPage5.DescriptionText = "";
                         if (wizardControl.SelectedPage == wpPage6)
@@ -75,6 +73,7 @@ namespace ImportWizard
 
                         this.Cursor = Cursors.Default;
                         pgrsBar1.Visible = false;
+                        wizardControl.SelectedPage.AllowCancel = false;
                         wizardControl.SelectedPage = wpPage6;
 
                         wizardControl.SelectedPage.AllowCancel = false;
@@ -106,10 +105,8 @@ namespace ImportWizard
 
                             if (oDsWrenchVsExcel != null && oDsWrenchVsExcel.Tables.Count > 0 && oDsWrenchVsExcel.Tables["WRENCH_EXCEL_TASK"].Rows.Count > 0)
                             {
-                                // An empty IS_ERROR string counts as no error here, but a DBNull
-                                // cell does not compare equal to string.Empty, so rows with a null
-                                // error still count as erroneous.
-                                var data = oDsWrenchVsExcel.Tables["WRENCH_EXCEL_TASK"].AsEnumerable().Where(row => row.Field<string>("IS_ERROR") != string.Empty);
+                                // An empty or null IS_ERROR counts as no error here.
+                                var data = oDsWrenchVsExcel.Tables["WRENCH_EXCEL_TASK"].AsEnumerable().Where(row => !string.IsNullOrEmpty(row.Field<string>("IS_ERROR")));
                                 // When no task row carries an error, the method returns before the
                                 // validation text, the links and the page-6 layout below are set
                                 // up; bFailure is a by-value parameter, so setting it changes
@@ -176,7 +173,6 @@ namespace ImportWizard
             {
                 try
                 {
-                    wpComplition.AllowCancel = false;
                     // As with the other page switches, this recurses once through Invoke so that
                     // every control access runs on the UI thread.
                     if (wizardControl.InvokeRequired)
@@ -185,6 +181,7 @@ namespace ImportWizard
                     }
                     else
                     {
+                        wpComplition.AllowCancel = false;
                         wizardControl.SelectedPage = wpComplition;
                         wpComplition.Text = "Bulk Import was Successful.";
                         lblErrorMessage.Visible = true;
@@ -525,13 +522,12 @@ namespace ImportWizard
                                                     else if (iMaxLen == 0 || iMaxLen == 2) // 2518
                                                     {
                                                         #region Numeric value is 0 or 2
-                                                        // A value that does not parse becomes 0, so
-                                                        // non-numeric text matches a LOV entry whose value
-                                                        // is 0 or is itself unparsable.
-                                                        decimal.TryParse(sMultiValue.Trim(), out deExcelValue);
+                                                        // A value that does not parse matches no LOV
+                                                        // entry; an unparsable LOV entry counts as 0.
+                                                        bool bExcelParsed = decimal.TryParse(sMultiValue.Trim(), out deExcelValue);
                                                         decimal.TryParse(drLov["LOV_VALUE"].ToString().Trim(), out deLovValue);
 
-                                                        if (deExcelValue == deLovValue)
+                                                        if (bExcelParsed && deExcelValue == deLovValue)
                                                             vbFound = true;
                                                         #endregion
                                                     }                                                    
@@ -949,11 +945,11 @@ namespace ImportWizard
 
 
                     oOrd = new Utilities.OrderTools(ref oTools);
-                    retval = oOrd.Get_Order_Dates(iOrderId, ref orderEndDate, ref orderStartDate, ref rsErr);
+                    int iDatesRet = oOrd.Get_Order_Dates(iOrderId, ref orderEndDate, ref orderStartDate, ref rsErr);
 
                     // If the project dates cannot be read, both date flags are cleared, so later
                     // checks must not rely on dtmOrderStartDate or dtmOrderEndDate.
-                    if (retval == -1)
+                    if (iDatesRet == -1)
                     {
                         bOrderStartValid = bOrderEndValid = false;
                     }
