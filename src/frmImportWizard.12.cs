@@ -331,7 +331,7 @@ namespace ImportWizard
                         #endregion
                         
 
-                        if (rowCurrent["PERCENT_COMPLETED\\W"] == System.DBNull.Value || !rowCurrent["PERCENT_COMPLETED\\W"].ToString().Trim().Equals(string.Empty))
+                        if (rowCurrent["PERCENT_COMPLETED\\W"] == System.DBNull.Value || rowCurrent["PERCENT_COMPLETED\\W"].ToString().Trim().Equals(string.Empty))
                             rowCurrent["PERCENT_COMPLETED\\W"] = 0.00;
                         
 
