@@ -396,9 +396,8 @@ namespace ImportWizard
                 if (sSheetNo.Length==0)//WITHOUT SHEET NO
                 {
                     drTaskRows = null;
-                    // Matches any row for the document that has a sheet number, since IS NOT NULL
-                    // OR <> '' is true for all non-null values.
-                    drTaskRows = oDtTaskDocDetails.Select("DOC_NO='" + oTools.CompileSQL(sDocNo) +" ' and (SHEET_NO IS NOT NULL OR SHEET_NO<>'')");
+                    // Matches any row for the document that has a non-empty sheet number.
+                    drTaskRows = oDtTaskDocDetails.Select("DOC_NO='" + oTools.CompileSQL(sDocNo) +" ' and (SHEET_NO IS NOT NULL AND SHEET_NO<>'')");
                     if(drTaskRows !=null && drTaskRows.Length!=0)
                     {
                         sErr  = (string)WMsg.MsgManager.GetMessage("M_7179");
@@ -657,6 +656,7 @@ namespace ImportWizard
                 lnAreaExecStatus = oTools.GetData(oTools.Native, asSQLS, ref oDsDetails, ref sErr);
                 if (lnAreaExecStatus < 0)
                 {
+                    throw new Exception(sErr);
                 }
                 for (var i = 0; i < oDsExcel.Tables["EXCEL_SHEET"].Rows.Count; i++)
                 {
@@ -827,6 +827,9 @@ namespace ImportWizard
                 if (oDsWrenchVsExcel == null || oDsWrenchVsExcel.Tables.Count == 0 ||
                     oDsWrenchVsExcel.Tables[0].Rows.Count == 0)
                 {
+                    oTools.Msg();
+                    Cursor.Current = Cursors.Default;
+                    oDsWrenchVsExcel = null;
                     MessageBox.Show(WMsg.MsgManager.GetMessage("M_4034"), oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
                     return false;
                 }
@@ -840,6 +843,10 @@ namespace ImportWizard
                     oTools.ErrorLog(Ex.ToString(), Ex.Message, " ", "", " WorkBreakdown");
                 }
                 catch { }
+                oTools.Msg();
+                Cursor.Current = Cursors.Default;
+                oDsWrenchVsExcel = null;
+                return false;
             }
             finally
             {
@@ -890,19 +897,19 @@ namespace ImportWizard
                         oTable = oDsMastersClone.Tables["DISCIPLINE_MSTR"];
                         // The filter is set on the shared DefaultView of the master table, so it
                         // stays in place for any later user of that view.
-                        oTable.DefaultView.RowFilter = "TRIM(DISPLN_CODE) = '" + roRow["DOC_ORGIN_CODE\\W"].ToString().Trim() + "'";
+                        oTable.DefaultView.RowFilter = "TRIM(DISPLN_CODE) = '" + roRow["DOC_ORGIN_CODE\\W"].ToString().Trim().Replace("'", "''") + "'";
                         break;
                     case "O":
                         oTable = oDsMastersClone.Tables["OTHUNIT_HDR_MSTR"];
-                        oTable.DefaultView.RowFilter = "TRIM(OTHER_UNIT_CODE) = '" + roRow["DOC_ORGIN_CODE\\W"].ToString().Trim() + "'";
+                        oTable.DefaultView.RowFilter = "TRIM(OTHER_UNIT_CODE) = '" + roRow["DOC_ORGIN_CODE\\W"].ToString().Trim().Replace("'", "''") + "'";
                         break;
                     case "C":
                         oTable = oDsMastersClone.Tables["CUSTOMER_MSTR"];
-                        oTable.DefaultView.RowFilter = "TRIM(CUSTOMER_CODE) = '" + roRow["DOC_ORGIN_CODE\\W"].ToString().Trim() + "'";
+                        oTable.DefaultView.RowFilter = "TRIM(CUSTOMER_CODE) = '" + roRow["DOC_ORGIN_CODE\\W"].ToString().Trim().Replace("'", "''") + "'";
                         break;
                     case "V":
                         oTable = oDsMastersClone.Tables["VENDOR_HDR_MST"];
-                        oTable.DefaultView.RowFilter = "TRIM(VENDOR_CODE) = '" + roRow["DOC_ORGIN_CODE\\W"].ToString().Trim() + "'";
+                        oTable.DefaultView.RowFilter = "TRIM(VENDOR_CODE) = '" + roRow["DOC_ORGIN_CODE\\W"].ToString().Trim().Replace("'", "''") + "'";
                         break;
                 }
             }
