@@ -338,8 +338,8 @@ namespace ImportWizard
                                     new string[]{"AREA_CODE,ORD_AREA_ID AS AREACODE_ID"},
                                     new string[]{"RS.RULE_SET_NAME +'-'+ OWF.RULE_DESCRIPTION DESCRIPTION "},
                                     new string[]{@" DISTINCT -1 PLAN_ID, -1 TASK_ID, SL_NO, RULE_DESCRIPTION, 'A' ROW_STATUS,OT.RULE_ID,
-                                        OT.RULE_SET_ID, ORSM.RULE_SET_NAME  +'-'+ OT.RULE_DESCRIPTION,ORSM.PROGRESS_VALUE_TYPE 
-                                        RULE_SET_DESCRIPTION "},
+                                        OT.RULE_SET_ID, ORSM.RULE_SET_NAME  +'-'+ OT.RULE_DESCRIPTION RULE_SET_DESCRIPTION,ORSM.PROGRESS_VALUE_TYPE 
+                                        PROGRESS_VALUE_TYPE "},
                                     new string[]{"WD.TASK_ID, WD.TASK_NAME, WD.DOC_NO,WD.SHEET_NO, WBS_NAME"},
                                     new string[]{"TASK_ID,D.DOC_NO,D.SHEET_NO"},
                                     new string[] {" DISTINCT COT.FIELD_NAME,CM.CHAR_NAME, CM.CHAR_ID, CM.DATA_TYPE, " +
