@@ -450,7 +450,7 @@ namespace ImportWizard
                 oDtTasklist.Columns.Add("Completed On", typeof(String)).Caption = "Completed On";
                 oDtTasklist.Columns.Add("PredecessorValue", typeof(String)).Caption = "PredecessorValue";
                 // Needs a "PROJECT_FILE" table in oDsExcel. If it is missing, the exception is
-                // shown as a message, yet the method still returns true.
+                // shown as a message and the method returns false.
                 oDtExcelTask = this.oDsExcel.Tables["PROJECT_FILE"];
                 oDtExcelTask.AcceptChanges();
                 // The date string fetched once here is stamped into "Scheduled On" for every
@@ -678,6 +678,10 @@ namespace ImportWizard
                     oTools.ErrorLog(e1.ToString(), e1.Message, " ", this.Name," Task Linking and Sequencing");
                 }
                 catch { }
+                this.oDsWrenchVsExcel = null;
+                oTools.Msg();
+                System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
+                return false;
             }
             finally
             {
@@ -694,8 +698,7 @@ namespace ImportWizard
 
             oTools.Msg();
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
-            // This is reached after both success and a caught failure, so the method always
-            // returns true.
+            // This is reached only after success, so the method returns true.
             return true;
         }
 
