@@ -592,10 +592,9 @@ namespace ImportWizard
                             sbColumsName.Clear();
                             sbMappingColumsName.Clear();
                             int i = 0;
-                            // arrMappingDetails[i] is paired with the i-th stage by position. This
-                            // holds only when both lists were filled one for one. A stage with
-                            // several suffixed columns adds one stage name but several column
-                            // names, so the pairing can drift.
+                            // Each stage is paired with the first column named after it. A stage
+                            // with several suffixed columns adds one stage name but several column
+                            // names, so the lists cannot be paired by position.
                             foreach (string sStage in arrStageDetails)
                             {
                                 DataRow[] arrRow;
@@ -606,7 +605,7 @@ namespace ImportWizard
                                 {
                                     arrRow = oDsDisplnameanddescription.Tables[0].Select("DESCRIPTION='" + oTools.CompileSQL(sStage) + "'");
                                     k++;
-                                    sbColumsName.Append(arrMappingDetails[i] + ",");
+                                    sbColumsName.Append(GetStageColumnName(arrMappingDetails, sStage) + ",");
                                     sbMappingColumsName.Append(arrRow[0]["MAPPING_DESCRIPTION"] + ",");
                                     arrTemp.Add(sStage);
                                     mtarlist.Add(arrRow[0]["MAPPING_DESCRIPTION"]);
@@ -692,6 +691,19 @@ namespace ImportWizard
         }
 
         /// <summary>
+        /// returns the first column named after the stage, or the stage name itself
+        /// </summary>
+        private string GetStageColumnName(string[] arrColumns, string sStage)
+        {
+            foreach (string sColumn in arrColumns)
+            {
+                if (sColumn == sStage || sColumn.StartsWith(sStage + "(", StringComparison.Ordinal))
+                    return sColumn;
+            }
+            return sStage;
+        }
+
+        /// <summary>
         /// this method get the custom properties
         /// </summary>
         /// <param name="oDsCustomChar"></param>
@@ -770,14 +782,14 @@ namespace ImportWizard
                                 {
                                     arrJoin = new string[iMaxTableId];
                                     sJoin = string.Empty;
-                                    // One join is added for each table id, but every join uses the
-                                    // same table name with no alias. Example: a highest id of 3
-                                    // gives three identical join clauses.
+                                    // Every table id names the same table, so its join is added
+                                    // once.
                                     for (int iTabCount = 1; iTabCount <= iMaxTableId; iTabCount++)
                                     {
                                         sJoin = "CUSTOM_TASK_CHAR_DETAILS";
                                         arrJoin[iTabCount - 1] = " LEFT OUTER JOIN " + sJoin + " ON WD.TASK_ID = " + sJoin + ".OBJECT_ID AND WD.TASK_REVNO = " + sJoin + ".OBJECT_REV_NO AND " + sJoin + ".OBJECT_TYPE = 1 ";
-                                        sQuery.Append(arrJoin[iTabCount - 1].ToString());
+                                        if (iTabCount == 1)
+                                            sQuery.Append(arrJoin[iTabCount - 1].ToString());
                                     }
 
                                     // The WBS filter is added only inside this branch.
@@ -823,7 +835,7 @@ namespace ImportWizard
                             "LEFT OUTER JOIN CUSTOM_CHAR_MSTR CM ON CLC.CHAR_ID = CM.CHAR_ID " +
                             "LEFT JOIN CUSTOM_OBJECT_TYPE_CHAR_LINK COT ON CM.CHAR_ID = COT.CHAR_ID AND COT.OBJECT_TYPE = CL.FIELD_OBJECT_TYPE WHERE   " +
                             "(CL.OBJ_TYPE = 1) AND (CM.FIELD_NAME IS NOT NULL) " +
-                            "AND CL.OBJ_TYPE_ID IN (SELECT GENO_KEY AS OBJ_TYPE_ID FROM WBS_DETAILS ) " +
+                            "AND CL.OBJ_TYPE_ID IN (SELECT GENO_KEY AS OBJ_TYPE_ID FROM WBS_DETAILS WHERE  WBS_ID=" + this.WbsId + ") " +
                             "ORDER BY CM.CHAR_NAME";
 
                     arrFieldDetails[3] = "*,SELECT CHAR_ID,LOV_VALUE,CLASS_ID,LOV_ID FROM CUSTOM_LOV_MSTR WHERE CHAR_ID IN " +
