@@ -259,8 +259,9 @@ namespace ImportWizard
 				}
 
 				GetTaskIDsString(oDsLoc);
-				int iQueryWbsId = 0;
-				Int32.TryParse(oDsLoc.Tables[0].Rows[0]["WBS_ID"].ToString(), out iQueryWbsId);
+				int iQueryWbsId = this.WbsId;
+				if (oDsLoc.Tables[0].Columns.Contains("WBS_ID"))
+					Int32.TryParse(oDsLoc.Tables[0].Rows[0]["WBS_ID"].ToString(), out iQueryWbsId);
 				strArrTempSP[0] = "*,SELECT TASK_ID, SLNO, WBS_ID FROM WBS_DETAILS  WHERE NOT EXISTS (SELECT 1 FROM WBS_BULK_UPDATE_TASKIDS where  LOGIN_ID=N'" + oTools.CompileSQL(sLoginId) + "' and WBS_BULK_UPDATE_TASKIDS.TASK_ID = WBS_DETAILS.TASK_ID ) AND WBS_ID=" + iQueryWbsId;
 				iRowCount = oTools.GetData(oTools.Native, strArrTempSP, ref oDsDocTypes, ref sErr);
 				if (iRowCount != 1) throw new System.Exception(sErr);
@@ -398,7 +399,7 @@ namespace ImportWizard
 									// WBS_BULK_UPDATE_TASKIDS for this login are left out of that
 									// set by the query built before the loop, so rows being
 									// reimported here do not clash with their own saved values.
-									foundRows = oDsDocTypes.Tables[7].Select("TASK_ID <> " + oDsLoc.Tables[0].Rows[iTaskCount]["TASK_ID"].ToString().Trim()
+									foundRows = oDsDocTypes.Tables[0].Select("TASK_ID <> " + oDsLoc.Tables[0].Rows[iTaskCount]["TASK_ID"].ToString().Trim()
 										+ " and  SLNO=" + oDsLoc.Tables[0].Rows[iTaskCount]["SLNO"].ToString().Trim() + " AND WBS_ID=" + WbsId);
 									if (foundRows.Length > 0)
 									{
@@ -542,12 +543,11 @@ namespace ImportWizard
 								if (oDsLoc.Tables[0].Rows[iTaskCount]["SCH_FINISH_DATE"].ToString() != oDsMastersClone.Tables["ProjectDates"].Rows[0]["END_DATE"].ToString())
 								{
 									ParseDateObject(oDsLoc.Tables[0].Rows[iTaskCount], "SCH_FINISH_DATE", ref bActStDt, ref dtSchFinDt, "Forecasted Finish Date");
+									if (bActStDt)
 									try
 									{
-										// Unlike the start date, this writes dtSchFinDt whatever
-										// the parse result was. If parsing did not set it, the
-										// server date read at the start, or the previous row's
-										// finish date, is written into this row.
+										// Like the start date, this writes dtSchFinDt only when
+										// parsing succeeded for this row.
 										oDsLoc.Tables[0].Rows[iTaskCount]["SCH_FINISH_DATE"] = Convert.ToDateTime(dtSchFinDt.ToString()).ToString("yyyy/MMM/dd HH:mm tt", System.Globalization.CultureInfo.CreateSpecificCulture("en-US"));
 									}
 									catch (Exception paddf)
