@@ -210,7 +210,7 @@ namespace ImportWizard
                                 sFullpath = sPathOnly + "\\" + sWBSRefNo + sExtensionOnly;
                                 // Collapses the doubled separator produced when the folder already
                                 // ends in a backslash, such as a drive root.
-                                sFullpath = sFullpath.Replace(@"\\", @"\");
+                                sFullpath = sFullpath.Substring(0, 2) + sFullpath.Substring(2).Replace(@"\\", @"\");
                                 txtFilePath9.Text = sFullpath;
                             }
 
@@ -252,8 +252,8 @@ namespace ImportWizard
                 {
                     wizardControl.SelectedPage = wpComplition;
                 }
-                // Leaves the wait cursor on after every page change, including the error path.
-                Cursor.Current = Cursors.WaitCursor;
+                // Restores the default cursor after every page change, including the error path.
+                Cursor.Current = Cursors.Default;
             }
         }
         /// <summary>
