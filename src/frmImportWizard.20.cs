@@ -1801,7 +1801,7 @@ namespace ImportWizard
                                     {
                                         if (sDateValue.Length > 0 && sErr.Length > 0)
                                         {
-                                            if (oDsExcelData.Tables[0].Columns.Contains("EWI"))
+                                            if (oDsExcelData.Tables[0].Columns.Contains("EWI") && !oDsExcelData.Tables[0].Rows[i]["EWI"].ToString().Contains(WMsg.MsgManager.GetMessage("M_9449")))
                                                 oDsExcelData.Tables[0].Rows[i]["EWI"] = oDsExcelData.Tables[0].Rows[i]["EWI"] + " " + WMsg.MsgManager.GetMessage("M_9449");
                                         }
                                     }
@@ -1810,7 +1810,7 @@ namespace ImportWizard
                                 {
                                     if (sDateValue.Length > 0 && sErr.Length > 0)
                                     {
-                                        if (oDsExcelData.Tables[0].Columns.Contains("EWI"))
+                                        if (oDsExcelData.Tables[0].Columns.Contains("EWI") && !oDsExcelData.Tables[0].Rows[i]["EWI"].ToString().Contains(sErr))
                                             oDsExcelData.Tables[0].Rows[i]["EWI"] = oDsExcelData.Tables[0].Rows[i]["EWI"] + " " + sErr;
                                     }
                                 }
@@ -1869,9 +1869,10 @@ namespace ImportWizard
                                         double dblDownLimitValue = 0;
 
                                         dblUpLimitValue = Convert.ToDouble(dsWorkFlowRecords.Tables[0].Rows[0]["COMPLETION_PERCENTAGE"].ToString());
-                                        // Tables[1] is read without checking for rows. A task with
-                                        // no finished stages throws here.
-                                        dblDownLimitValue = Convert.ToDouble(dsWorkFlowRecords.Tables[1].Rows[0]["COMPLETION_PERCENTAGE"].ToString());
+                                        // Tables[1] is read only when it has rows. A task with
+                                        // no finished stages keeps a lower bound of 0.
+                                        if (dsWorkFlowRecords.Tables.Count > 1 && dsWorkFlowRecords.Tables[1].Rows.Count > 0)
+                                            dblDownLimitValue = Convert.ToDouble(dsWorkFlowRecords.Tables[1].Rows[0]["COMPLETION_PERCENTAGE"].ToString());
                                         //Condition to check whether the intermidiate percentage is given greater than or equal to the upper limits.
                                         if (dblUplimit > dblUpLimitValue || dblUplimit == dblUpLimitValue)
                                         {
@@ -1881,8 +1882,8 @@ namespace ImportWizard
                                         //Condition to check whether the intermidiate percentage is given less than or equal to the lower limits.
                                         else if (dblUplimit < dblDownLimitValue || dblUplimit == dblDownLimitValue)
                                         {
-                                            dblStageCompletion = dblDownLimitValue - 0.1;
-                                            oDsExcelData.Tables[0].Rows[i]["EWI"] = oDsExcelData.Tables[0].Rows[i]["EWI"] + " The stage has attained maximum interim percentage. Maximum possible value is : " + dblStageCompletion;
+                                            dblStageCompletion = dblDownLimitValue + 0.1;
+                                            oDsExcelData.Tables[0].Rows[i]["EWI"] = oDsExcelData.Tables[0].Rows[i]["EWI"] + " The interim percentage must be greater than the completed stage percentage. Minimum possible value is : " + dblStageCompletion;
                                         }
                                         //Condition to check whether the actual finish date is greater than current system date.
                                         else if (Convert.ToDateTime(ActualFinishDate) > Convert.ToDateTime(CurrentDateTime))
@@ -1968,7 +1969,11 @@ namespace ImportWizard
                                 }
                             }
                             else
+                            {
+                                if (sMandCountWrench != "" && sMandCountWrench.Length > 0)
+                                    oDsExcelData.Tables[0].Rows[i]["EWI"] = oDsExcelData.Tables[0].Rows[i]["EWI"] + " Invalid LOV values for " + sMandCountWrench;
                                 continue;
+                            }
 
                         }
                     }
