@@ -438,6 +438,7 @@ namespace ImportWizard
                     {
                         pgrsBar1.Value = pgrsBar1.Value + 1;
                         drGeno = null;
+                        iDocGenoKeyList = 0;
                         // Tasks missing from the project's TASKS table are skipped without being
                         // flagged.
                         drTasksProject = oDsShared.Tables["TASKS"].Select("TASK_ID=" + drTasksExcel[i]["TASK_ID"]);
@@ -445,9 +446,8 @@ namespace ImportWizard
                             drGeno = drTasksProject[0];
                         else
                             continue;
-                        // Resolve the sheet's genealogy key against table 2. If lookup fails,
-                        // iDocGenoKeyList keeps its value from the previous row. It is reset to 0
-                        // only when the cell is blank.
+                        // Resolve the sheet's genealogy key against table 2. iDocGenoKeyList is
+                        // reset to 0 for each row, so it stays 0 if lookup fails or is skipped.
                         if (dsTasks.Tables.Count > 2)
                         {
                             if (drTasksExcel[i]["DOC_GENO_KEY"] != DBNull.Value && drTasksExcel[i]["DOC_GENO_KEY"].ToString().Length > 0)
@@ -498,14 +498,15 @@ namespace ImportWizard
                     // A blank or non-numeric identifier throws here. The outer catch turns that
                     // into the "seems invalid" message.
                     int iTaskId = Convert.ToInt32(drExcelRow["Task Identifier"].ToString());
+                    iIsSummary = 0;
                     if (iTaskId > 0)
                     {
                         sSummarySQL[0] = "*,SELECT IS_SUMMARY FROM WBS_DETAILS WHERE TASK_ID=" + iTaskId;
                         iResult = oTools.GetData(oTools.Native, sSummarySQL, ref dsSummary, ref sErr);
                         if (iResult == 1 && dsSummary != null && dsSummary.Tables.Count > 0 && dsSummary.Tables[0].Rows.Count > 0)
                         {
-                            // iIsSummary is not reset for each row. If the lookup fails, the row
-                            // inherits the value from the previous row.
+                            // iIsSummary is reset for each row. If the lookup fails, the row is
+                            // treated as not a summary task.
                             iIsSummary = Convert.ToInt32(dsSummary.Tables[0].Rows[0]["IS_SUMMARY"].ToString());
                         }
                     }
