@@ -249,10 +249,10 @@ namespace ImportWizard
                         }
                         sNewPredDetails = sNewPredDetails + sType;
                     }
-                    else if (sSlNo.Length > 0 && sNewPredDetails.Length == 0)
+                    else if (sSlNo.Length > 0)
                     {
-                        // Reaching this branch requires sNewPredDetails to be empty, so a default
-                        // "FS" is written only while no type has been collected yet.
+                        // "FS" is the default link type for an entry without link text, so the
+                        // link list matches the id list.
                         if (sNewPredDetails.Length > 0)
                         {
                             sNewPredDetails = sNewPredDetails + ",";
@@ -580,8 +580,8 @@ namespace ImportWizard
 
         /// <summary>
         /// Documents counts links of any object type with LINK_TYPE 0; other selections also filter
-        /// by the enum's integer value. Returns 1 when the count is positive, 0 when no row comes
-        /// back, and otherwise the GetData result.
+        /// by the enum's integer value. Returns 1 when the count is positive, 0 when the count is
+        /// zero or no row comes back, and otherwise the GetData result.
         /// </summary>
         public int Task_Has_Objects(int viTaskID, Shared.Enumerators.WorkBreakdown.SelectedItem eObjectType)
         {
@@ -609,6 +609,7 @@ namespace ImportWizard
                             iRetVal = 1;
                             return iRetVal;
                         }
+                        iRetVal = 0;
                     }
                     else
                     {
@@ -801,18 +802,21 @@ namespace ImportWizard
                         }
                         if (!blnFound)
                         {
-                            sMissingCols = dr + ",";
+                            sMissingCols = sMissingCols + dr + ",";
                         }
                     }
                     if (sMissingCols != string.Empty)
                     {
                         sMissingCols = sMissingCols.Substring(0, sMissingCols.Length - 1);
                         DataRow[] rows = null;
-                        rows = oDSExelClone.Tables[0].Select("FIELD='" + sMissingCols + "'");
-                        if (rows.Length > 0)
+                        foreach (string sCol in sMissingCols.Split(','))
                         {
-                            for (int i = 0; i < rows.Length; i++)
-                                oDSExelClone.Tables[0].Rows.Remove(rows[i]);
+                            rows = oDSExelClone.Tables[0].Select("FIELD='" + sCol + "'");
+                            if (rows.Length > 0)
+                            {
+                                for (int i = 0; i < rows.Length; i++)
+                                    oDSExelClone.Tables[0].Rows.Remove(rows[i]);
+                            }
                         }
                         rows = null;
                     }
