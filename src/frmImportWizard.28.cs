@@ -47,11 +47,13 @@ namespace ImportWizard
                 if ((dsIDoc == null) || (dsIDoc.Tables.Count == 0) || (dsIDoc.Tables[0].Rows.Count == 0))
                     return 0;
 
-                // iDocGenoKey and sAppReqCode are declared outside this loop and never reset. A
-                // row with an empty DOC_GENO_KEY or APR_REQ_CODE therefore keeps the value read
-                // from an earlier row.
+                // iDocGenoKey and sAppReqCode are declared outside this loop and reset for each
+                // row. A row with an empty DOC_GENO_KEY or APR_REQ_CODE therefore does not keep
+                // the value read from an earlier row.
                 foreach (DataRow oRow in oDsTaskDet.Tables[0].Rows)
                 {
+                    iDocGenoKey = 0;
+                    sAppReqCode = string.Empty;
                     // Convert.ToInt32 throws a FormatException on a non-numeric key. There is no
                     // catch block, so the exception reaches the caller.
                     if (oRow.Table.Columns.Contains("DOC_GENO_KEY") && (oRow["DOC_GENO_KEY"] != DBNull.Value) && oRow["DOC_GENO_KEY"].ToString().Length > 0)
@@ -185,9 +187,9 @@ namespace ImportWizard
                                                 ref oDs_TaskRes, ref oDs_ResourcesToAdd, ref oDs_ResourcesToRemove, ref sErr);
 
                             // AddResourcesToTask fills aInsRunTimeProc only when there are
-                            // resources to add. Because the array is not cleared between rows, a
-                            // task with nothing to add can pass the check below using the previous
-                            // task's statements.
+                            // resources to add. The array is cleared for each row, so a task with
+                            // nothing to add does not pass the check below.
+                            aInsRunTimeProc = null;
                             if ((oDs_ResourcesToAdd != null) && (oDs_ResourcesToAdd.Tables.Count > 0) && oDs_ResourcesToAdd.Tables[0].Rows.Count > 0)
                                 oTools.oIShowObj.AddResourcesToTask(iProcess_ID, iRevNo, oDs_ResourcesToAdd, ref aInsRunTimeProc, ref sErr);
                             
@@ -232,9 +234,9 @@ namespace ImportWizard
             }
             catch (Exception oEx)
             {
-                // The exception message is stored in a local variable only. sErr is not set, so
-                // the caller gets -1 without the reason.
+                // The exception message is stored in sErr, so the caller gets -1 with the reason.
                 sExecute = oEx.Message;
+                sErr = oEx.Message;
                 return -1;
             }
             finally
@@ -307,6 +309,7 @@ namespace ImportWizard
                                 bIsDocumentTask = false;
 
                             int.TryParse(oRow["DOC_GENO_KEY"].ToString(), out iDocGenoKey);
+                            aInsRunTimeProc = null;
                             // SYSTEM_ID and AREACODE_ID are optional here. When a column is
                             // missing, the value from an earlier row, or 0, is used.
                             if(oRow.Table.Columns.Contains("SYSTEM_ID"))
@@ -390,9 +393,10 @@ namespace ImportWizard
                     // adds those people back.
                     arrResQry[0] = "*," + @"SELECT LOGIN_NAME,TASK_ID FROM  WBS_TASK_RESOURCE_DUR
                                  WHERE TASK_ID IN(" + sUpdWhereClause + ")";
-                // The return code of this query is not checked. When the query fails, the data set
-                // stays empty and nothing is queued for removal.
+                // When the query fails, -1 is returned before anything is queued for removal.
                 iRet = oTools.GetData(oTools.Native, arrResQry, ref dsTaskResRemove, ref sErr);
+                if (iRet == -1)
+                    return -1;
                 }
 
                 //Take these existing resources and copy into the remove resource data set                
@@ -413,6 +417,7 @@ namespace ImportWizard
             catch (Exception oEx)
             {
                 sExecute = oEx.Message;
+                sErr = oEx.Message;
                 return -1;
             }
             finally
