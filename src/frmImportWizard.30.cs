@@ -373,11 +373,15 @@ namespace ImportWizard
                     {
                         //no ACE, lets see if we have the MDAC driver
                         oRK = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\JET\\4.0\\Engines\\Excel");
-                        // If neither provider key is found the connection stays as it was, and
-                        // Open below uses that earlier connection.
+                        // If neither provider key is found the Jet provider is still tried, as
+                        // when reading the registry throws.
                         if (oRK != null)
                         {
                             //We Have MDAC
+                            oOledbExcelConnection = new System.Data.OleDb.OleDbConnection("provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + vsExcelFileName + ";Extended Properties=Excel 8.0");
+                        }
+                        else
+                        {
                             oOledbExcelConnection = new System.Data.OleDb.OleDbConnection("provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + vsExcelFileName + ";Extended Properties=Excel 8.0");
                         }
                     }
@@ -493,7 +497,7 @@ namespace ImportWizard
                 foreach (DataRow oDr in oDsWrenchVsExcel.Tables["WRENCH_EXCEL_DOCS"].Rows)
                 {
                     if (oDr["PARENT_TASK_SLNO"] == DBNull.Value)
-                        if (!(AddRowToExcelFromTable(oDr, oDsWrenchVsExcel.Tables["WRENCH_EXCEL_TASK"], oDuplicateList, true)))
+                        if (!(AddRowToExcelFromTable(oDr, oDsWrenchVsExcel.Tables["WRENCH_EXCEL_DOCS"], oDuplicateList, false)))
                             bRes = false;
                 }
 
@@ -597,7 +601,7 @@ namespace ImportWizard
 
                         // Same 65 character cut-off as when the sheet was created; changing one
                         // without the other breaks the INSERT.
-                        if (strColName.Length > 65)
+                        if (strColName.Length + 3 > 65)
                         {
                             sSql = sSql + " [" + oDc.Caption + (vbIsTask ? @"\TSK" : @"\DOC") + "] ,";
                         }
