@@ -310,6 +310,7 @@ namespace ImportWizard
                                 sMessage = "You do not have Copy security permission in these task(s) genealogy.";
                                 objfrmGrid = new Utilities.frmHelpGrid(sMessage, oDsGeneSelect, "TASK_ID");
                                 objfrmGrid.ShowDialog(this);
+                                objfrmGrid.Dispose();
                             }
                             // Both the Yes and No answers stop the copy; Yes only shows which
                             // tasks are blocked first.
@@ -326,6 +327,7 @@ namespace ImportWizard
             }
             catch (Exception ex)
             {
+                MessageBox.Show(ex.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return -1;
             }
             finally
