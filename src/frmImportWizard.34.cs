@@ -359,8 +359,9 @@ namespace ImportWizard
 
                 return 1;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                sErr = ex.Message;
                 return -1;
             }
             finally
@@ -373,7 +374,7 @@ namespace ImportWizard
         {
 
             string[] sSQL = new string[1];
-            sSQL[0] = string.Format("*,select * from WBS_DETAILS where EXTERNAL_APPLINK_ID = {0}", ExtApplinkID);
+            sSQL[0] = string.Format("*,select * from WBS_DETAILS where EXTERNAL_APPLINK_ID = {0}", iExtID);
             try
             {
                 oTools.GetData(oTools.Native, sSQL, ref oDsMSPTasks, ref sErr);
@@ -385,8 +386,9 @@ namespace ImportWizard
 
                 return 1;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                sErr = ex.Message;
                 return -1;
             }
             finally
@@ -456,7 +458,7 @@ namespace ImportWizard
                 {
                     sPath = sExportFile;
                 }
-                if (sExportFile.EndsWith(".xlsx") == false && sExportFile.EndsWith(".xls") == false)
+                if (sExportFile.EndsWith(".xlsx", StringComparison.OrdinalIgnoreCase) == false && sExportFile.EndsWith(".xls", StringComparison.OrdinalIgnoreCase) == false)
                     sExportFile = sExportFile + ".xlsx";
 
                 // To show file path in the textBox
