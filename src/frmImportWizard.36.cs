@@ -149,12 +149,14 @@ namespace ImportWizard
                                 dtCharValueRows = oDsCustom.Tables[0].Select("OBJ_TYPE_ID=" + dtExcelCustomRow["GENO_KEY"] + " AND OBJ_TYPE = 1  ");
                                 if (dtCharValueRows == null || dtCharValueRows.Length == 0)
                                 {
-                                    // When GENO_KEY is empty or not positive, dtCharValueRows
-                                    // still holds the previous row's matches, or null on the first
-                                    // row. The null case throws in the inner loop.
+                                    // No characteristics are configured for this key, so the
+                                    // row is skipped.
                                     continue;
                                 }
                             }
+                            // A blank or non-positive GENO_KEY skips the row.
+                            else
+                                continue;
                             sCustomCharValue = string.Empty; sExcelValue = string.Empty;
                             sExcelFieldValue = string.Empty;
                             iIsObsolete = 0;
@@ -441,6 +443,8 @@ namespace ImportWizard
                                     if (dtCharValueRows == null || dtCharValueRows.Length == 0)
                                         continue;
                                 }
+                                else
+                                    continue;
                             }
                             else
                             {
@@ -450,10 +454,11 @@ namespace ImportWizard
                                     if (dtCharValueRows == null || dtCharValueRows.Length == 0)
                                         continue;
                                 }
+                                else
+                                    continue;
                             }
 
-                            // As in the other method, a row that finds no key reuses the previous
-                            // row's dtCharValueRows.
+                            // As in the other method, a row that finds no key is skipped.
                             sCustomCharValue = string.Empty; sExcelValue = string.Empty;
                             string sFieldName = string.Empty;
                             sCustomFieldValue = string.Empty;
@@ -496,9 +501,9 @@ namespace ImportWizard
                                             {
                                                 bGlobalList = false;
                                                 // The class is looked up through the task's GENO_KEY
-                                                // in table 0 of oDsNucleusSchema. iClassID is not
-                                                // reset between fields or rows, so a failed lookup
-                                                // keeps the previous class.
+                                                // in table 0 of oDsNucleusSchema. iClassID is reset
+                                                // for each field, so a failed lookup leaves no class.
+                                                iClassID = 0;
                                                 var dtTaskMainRow = oDsNucleusSchema.Tables[0].Select("TASK_ID=" + dtExcelCustomRow["OBJECT_ID"].ToString());
                                                 if (dtTaskMainRow.Length != 0)
                                                 {
@@ -590,8 +595,8 @@ namespace ImportWizard
                                                         // for example "2024/03/05 14:30:00". It is then
                                                         // re-parsed in the current culture. If that re-parse
                                                         // fails, the source is parsed explicitly with en-US
-                                                        // rules. Any exception leaves sCustomCharValue at
-                                                        // its last value, not the raw cell text.
+                                                        // rules. If no parse succeeds, the raw cell text
+                                                        // is kept.
                                                         sCustomCharValue = Convert.ToDateTime(sCustomValue).ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.CreateSpecificCulture("en-US"));
 
                                                         DateTime dtValidateDate;
@@ -605,6 +610,14 @@ namespace ImportWizard
                                                     }
                                                     catch
                                                     {
+                                                        try
+                                                        {
+                                                            sCustomCharValue = Convert.ToDateTime(sCustomValue, System.Globalization.CultureInfo.GetCultureInfo("en-US").DateTimeFormat).ToString("yyyy/MM/dd HH:mm:ss");
+                                                        }
+                                                        catch
+                                                        {
+                                                            sCustomCharValue = sCustomValue;
+                                                        }
                                                     }
                                                 }
                                                 else
