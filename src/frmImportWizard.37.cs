@@ -32,12 +32,14 @@ namespace ImportWizard
         private void MappingDataintoNucleus(ref DataSet oDsSource, DataTable oDtNewTasks, DataTable oDtNewDocs, ref int iSerialNo)
         {
             int iTasklevel = 0, iParntId = 0;
+            int iStartSerialNo = iSerialNo, iStartRowCount = -1;
             string strTemp = "";
             DataRow rTasksDR;
             DataRow[] rTasks = null;
             string[] strVals; string strTemp1;
             try
             {
+                iStartRowCount = oDsSource.Tables["TASKS"].Rows.Count;
                 //update the task sheet        
                 for (int i = 0; i < oDtNewTasks.Rows.Count; i++)
                 {
@@ -413,9 +415,16 @@ namespace ImportWizard
             }
             catch (Exception exp)
             {
-                // One failure stops the loop. Rows already added to TASKS stay there, and the user
-                // sees the message with the exception text.
+                // One failure stops the loop. Rows already added to TASKS are removed, the serial
+                // number is restored, the user sees the message and the exception is passed on.
+                if (iStartRowCount >= 0)
+                {
+                    while (oDsSource.Tables["TASKS"].Rows.Count > iStartRowCount)
+                        oDsSource.Tables["TASKS"].Rows.RemoveAt(oDsSource.Tables["TASKS"].Rows.Count - 1);
+                }
+                iSerialNo = iStartSerialNo;
                 MessageBox.Show(oTools.GetMessage(MsgMgr.GetMessage("M_6022"), 2100149, true) + "\n\n" + exp.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                throw;
             }
             finally
             {
