@@ -41,8 +41,8 @@ namespace ImportWizard
             // column order, and each column name picks how its value is filled. Source columns
             // whose names end in "\W" hold the mapped values from the import sheet. Plain-named
             // source columns hold values the wizard has already worked out, such as TASK_ID,
-            // GENO_KEY and HAS_ATTACHMENTS. Any exception stops the loop and shows a message. Rows
-            // added before the failure stay in TASKS, and those changes are already accepted.
+            // GENO_KEY and HAS_ATTACHMENTS. Any exception stops the loop and is passed on to the
+            // caller, which stops the import.
             Int32 iLevel = 0, iLengthIsLevel = 0;
             string sStatus = "";
             DataRow oDrNewRow;
@@ -376,11 +376,9 @@ namespace ImportWizard
                                         try
                                         {
                                             DateTime date = new DateTime();
-                                            // If TryParse fails, date is DateTime.MinValue and
-                                            // that value is stored as is. Unlike the finish-date
-                                            // cases, there is no MinValue check here.
-                                            DateTime.TryParse(oDtNewTasks.Rows[iCtrl][sKey + @"\W"].ToString(), out date);
-                                            oDrNewRow[sKey] = date;
+                                            // If TryParse fails, DBNull is stored instead of
+                                            // DateTime.MinValue.
+                                            oDrNewRow[sKey] = DateTime.TryParse(oDtNewTasks.Rows[iCtrl][sKey + @"\W"].ToString(), out date) ? (object)date : DBNull.Value;
                                         }
                                         catch
                                         {
@@ -402,8 +400,7 @@ namespace ImportWizard
                                         try
                                         {
                                             DateTime date = new DateTime();
-                                            DateTime.TryParse(oDtNewTasks.Rows[iCtrl][sKey + @"\W"].ToString(), out date);
-                                            oDrNewRow[sKey] = date;
+                                            oDrNewRow[sKey] = DateTime.TryParse(oDtNewTasks.Rows[iCtrl][sKey + @"\W"].ToString(), out date) ? (object)date : DBNull.Value;
                                         }
                                         catch
                                         {
@@ -425,8 +422,7 @@ namespace ImportWizard
                                         try
                                         {
                                             DateTime date = new DateTime();
-                                            DateTime.TryParse(oDtNewTasks.Rows[iCtrl][sKey + @"\W"].ToString(), out date);
-                                            oDrNewRow[sKey] = date;
+                                            oDrNewRow[sKey] = DateTime.TryParse(oDtNewTasks.Rows[iCtrl][sKey + @"\W"].ToString(), out date) ? (object)date : DBNull.Value;
                                         }
                                         catch
                                         {
@@ -448,8 +444,7 @@ namespace ImportWizard
                                         try
                                         {
                                             DateTime date = new DateTime();
-                                            DateTime.TryParse(oDtNewTasks.Rows[iCtrl][sKey + @"\W"].ToString(), out date);
-                                            oDrNewRow[sKey] = date;
+                                            oDrNewRow[sKey] = DateTime.TryParse(oDtNewTasks.Rows[iCtrl][sKey + @"\W"].ToString(), out date) ? (object)date : DBNull.Value;
                                         }
                                         catch
                                         {
@@ -1013,11 +1008,10 @@ namespace ImportWizard
                     #endregion
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                // The failure is only shown to the user. The caller is not told, and rows added
-                // before the error remain.
-                MessageBox.Show(oTools.GetMessage(MsgManager.GetMessage("M_6022"), 2100149, true) + "\n\n" + ex.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                // The failure is passed on to the caller, which shows it and stops the import.
+                throw;
             }
             finally
             {
