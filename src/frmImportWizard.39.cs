@@ -273,7 +273,8 @@ namespace ImportWizard
                                 {
                                     if (oDtDoc != null && oDtDoc.Rows.Count > 0)
                                     {
-                                        DataRow[] oDrsdt = oDtDoc.Select("TASK_ID=" + Convert.ToInt32(oRow["TASK_ID"]));
+                                        DataRow[] oDrsdt = oDtDoc.Select("TASK_ID=" + Convert.ToInt32(oRow["TASK_ID"]) +
+                                                                         " AND SL_NO=" + Convert.ToInt32(oRow["SL_NO"]));
                                         if (oDrsdt.Length > 0)
                                         {
                                             foreach (DataRow drn in oDrsdt)
@@ -314,7 +315,8 @@ namespace ImportWizard
                                     {
                                         if (oDtDoc != null && oDtDoc.Rows.Count > 0)
                                         {
-                                            DataRow[] oDrsdt = oDtDoc.Select("TASK_ID=" + Convert.ToInt32(oRow["TASK_ID"]));
+                                            DataRow[] oDrsdt = oDtDoc.Select("TASK_ID=" + Convert.ToInt32(oRow["TASK_ID"]) +
+                                                                             " AND SL_NO=" + Convert.ToInt32(oRow["SL_NO"]));
                                             if (oDrsdt.Length > 0)
                                             {
                                                 foreach (DataRow drn in oDrsdt)
@@ -413,7 +415,8 @@ namespace ImportWizard
                                 {
                                     if (oDtDoc != null && oDtDoc.Rows.Count > 0)
                                     {
-                                        DataRow[] oDrsdt = oDtDoc.Select("TASK_ID=" + Convert.ToInt32(oRow["TASK_ID"]));
+                                        DataRow[] oDrsdt = oDtDoc.Select("TASK_ID=" + Convert.ToInt32(oRow["TASK_ID"]) +
+                                                                         " AND SL_NO=" + Convert.ToInt32(oRow["SL_NO"]));
                                         if (oDrsdt.Length > 0)
                                         {
                                             foreach (DataRow drn in oDrsdt)
@@ -502,9 +505,10 @@ namespace ImportWizard
                     // default without raising an error.
                     if (oTools.GetData(oTools.Native, sSQL, ref oDsRevSeries, ref sErrMsg) == 1)
                     {
-                        if (iRevSeries <= 0 && oDsRevSeries.Tables[0].Rows.Count > 0)
+                        if (oDsRevSeries.Tables[0].Rows.Count > 0)
                         {
-                            Int32.TryParse(oDsRevSeries.Tables[1].Rows[0]["REV_SERIES_ID"].ToString(), out iRevSeries);
+                            if (!Int32.TryParse(oDsRevSeries.Tables[0].Rows[0]["REV_SERIES_ID"].ToString(), out iRevSeries) || iRevSeries <= 0)
+                                iRevSeries = 1;
                         }
                     }
                 }
