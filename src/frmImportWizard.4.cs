@@ -502,11 +502,13 @@ namespace ImportWizard
                 if (iRetVal < 0) throw (new Exception(sErrMsg));
                 if (oDS != null && oDS.Tables.Count > 0 && oDS.Tables[0].Rows.Count > 0)
                 {
-                    int.TryParse(oDS.Tables[0].Rows[0]["ORDER_ID"].ToString(), out iOrderID);
+                    int iParsedOrderID;
+                    int.TryParse(oDS.Tables[0].Rows[0]["ORDER_ID"].ToString(), out iParsedOrderID);
                     // A row whose ORDER_ID is missing or not a number parses to 0. The method then
                     // returns before sOrderNo and WbsId change, so the earlier project stays
                     // selected.
-                    if (iOrderID <= 0) return;
+                    if (iParsedOrderID <= 0) return;
+                    iOrderID = iParsedOrderID;
                     sOrderNo = oDS.Tables[0].Rows[0]["ORDER_NO"].ToString();                    
                     int.TryParse(oDS.Tables[0].Rows[0]["WBS_ID"].ToString(), out WbsId);
                 }
@@ -722,14 +724,21 @@ namespace ImportWizard
                                 this.txtFilePath2.Text = oOpenFileDialog.FileName;
                                 this.sFilePath = oOpenFileDialog.FileName;
                             }
+                            else return; //Cancelled
                         }
-                        // This runs even when the dialog is cancelled, so the fetch uses whatever
-                        // sFilePath was before. Any exception in this block is dropped without a
-                        // message.
+                        // This runs only after a file is chosen. Any exception in this block is
+                        // shown and logged.
                         FetchWBSFromMSProject();
                     }
-                    catch (Exception)
-                    { }
+                    catch (Exception ex)
+                    {
+                        System.Windows.Forms.MessageBox.Show(ex.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                        try
+                        {
+                            oTools.ErrorLog(ex.ToString(), ex.Message, "", this.Name, "ImportWizard");
+                        }
+                        catch { }
+                    }
                 }
                 else if (oImportFileType == ImportFileTypes.MsProject)
                 {
@@ -767,9 +776,9 @@ namespace ImportWizard
                             oTools.ErrorLog(e.ToString(), e.Message, " ", this.Name, " WorkBreakdown");
                         }
                         catch { }
-                        // The error is stored in sErr only. This branch does not show it to the
-                        // user.
+                        // The error is stored in sErr and shown to the user.
                         sErr = e.Message;
+                        System.Windows.Forms.MessageBox.Show(sErr, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
                     }
                 }
                 else
@@ -877,12 +886,11 @@ namespace ImportWizard
                         int iStart = sMsg.IndexOf("'");
                         int iEnd = sMsg.LastIndexOf("'");
 
-                        if (iStart != -1 && iEnd != -1)
+                        if (iStart != -1 && iEnd > iStart)
                         {
-                            // The substring starts at the opening quote and stops before the
-                            // closing one, so the name keeps its leading quote. For "'A'" it gives
-                            // "'A", and the message shows ''A'.
-                            sKey = sMsg.Substring(iStart, iEnd-iStart );
+                            // The substring starts after the opening quote and stops before the
+                            // closing one. For "'A'" it gives "A".
+                            sKey = sMsg.Substring(iStart + 1, iEnd - iStart - 1);
                             System.Windows.Forms.MessageBox.Show("The column '" + sKey.ToString() + "' is duplicated in the excel.", oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
                             
                         }
