@@ -250,6 +250,7 @@ namespace ImportWizard
 					sPartNo = oDsImportFromExcel.Tables["TASKS"].Rows[i]["PART_NO"].ToString(); 	
 					iAreaId=0;
 					iStrucId =0;
+					iWFTeamId =0;
 
 					// The structure id is used to filter resources only when the order's structure
 					// has FILTER_TASK_RES_SYSTEM set to 1. The area check below works the same way
@@ -289,12 +290,12 @@ namespace ImportWizard
 						}					
 					}
 
-					// These assignments run after the filter lookups and overwrite iAreaId and
-					// iStrucId whenever the columns hold a value, whatever the lookups returned.
-					if( oDsImportFromExcel.Tables["TASKS"].Rows[i]["AREACODE_ID"].ToString() != string.Empty ) iAreaId = Convert.ToInt32(oDsImportFromExcel.Tables["TASKS"].Rows[i]["AREACODE_ID"].ToString()); //Area Code
-					if( oDsImportFromExcel.Tables["TASKS"].Rows[i]["STRUCTURE_ID"].ToString() != string.Empty ) iStrucId = Convert.ToInt32(oDsImportFromExcel.Tables["TASKS"].Rows[i]["STRUCTURE_ID"].ToString()); //Structure 
-					// iWFTeamId is not reset per task, so an empty WF_TEAM_ID keeps the previous
-					// task's team.
+					// These assignments run after the filter lookups and only take effect when
+					// the lookups already allowed filtering on iAreaId and iStrucId.
+					if( iAreaId > 0 && oDsImportFromExcel.Tables["TASKS"].Rows[i]["AREACODE_ID"].ToString() != string.Empty ) iAreaId = Convert.ToInt32(oDsImportFromExcel.Tables["TASKS"].Rows[i]["AREACODE_ID"].ToString()); //Area Code
+					if( iStrucId > 0 && oDsImportFromExcel.Tables["TASKS"].Rows[i]["STRUCTURE_ID"].ToString() != string.Empty ) iStrucId = Convert.ToInt32(oDsImportFromExcel.Tables["TASKS"].Rows[i]["STRUCTURE_ID"].ToString()); //Structure 
+					// iWFTeamId is reset per task above, so an empty WF_TEAM_ID means no
+					// team.
 					if( oDsImportFromExcel.Tables["TASKS"].Rows[i]["WF_TEAM_ID"].ToString() != string.Empty ) iWFTeamId = Convert.ToInt32(oDsImportFromExcel.Tables["TASKS"].Rows[i]["WF_TEAM_ID"].ToString()); 
 
 					oWBSTools.AddResourcesFromWorkflow(iTaskId, iOrderId, iWFTeamId, iStrucId, iAreaId, oDsImportFromExcel.Tables["TASKS"].Rows[i], ref dDuration, ref sCreatorResources);
@@ -452,6 +453,7 @@ namespace ImportWizard
 
 							Utilities.frmHelpGrid oHytDetail = new Utilities.frmHelpGrid("Bulk created details", oMessageDs, "TASK_ID");
 							oHytDetail.ShowDialog();
+							oHytDetail.Dispose();
 						}
 					}
 											
@@ -599,6 +601,7 @@ namespace ImportWizard
 								// grid.
 								Utilities.frmHelpGrid oHytDetail = new Utilities.frmHelpGrid("Status of WBS Scheduling", oMessageDs, "TASK_ID");
 								oHytDetail.ShowDialog();
+								oHytDetail.Dispose();
 							}
 						}
 						else
@@ -616,6 +619,7 @@ namespace ImportWizard
 
 									Utilities.frmHelpGrid oHytDetail = new Utilities.frmHelpGrid("Bulk created details", oMessageDs, "TASK_ID");
 									oHytDetail.ShowDialog();
+									oHytDetail.Dispose();
 								}
 							}
 						}
@@ -628,6 +632,12 @@ namespace ImportWizard
 						if(sEMsg.Length > 0)
 							System.Windows.Forms.MessageBox.Show(oTools.GetMessage(WMsg.MsgManager.GetMessage("M_4464"), 2100154, true) + "\n\n" + sEMsg,
 																	oTools.ApplicationName, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
+					}
+
+					else if( iTransResult != 1 && sEMsg.Length > 0 )
+					{
+						System.Windows.Forms.MessageBox.Show(oTools.GetMessage(WMsg.MsgManager.GetMessage("M_4464"), 2100154, true) + "\n\n" + sEMsg,
+																oTools.ApplicationName, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
 					}
 				}
 				catch
@@ -659,6 +669,9 @@ namespace ImportWizard
 				oDsTask = null;
 				oDrDel1 = null;
 				oDsRes = null;
+
+				Cursor.Current = Cursors.Default;
+				oTools.Msg();
 			}
 
 			Cursor.Current = Cursors.Default;
