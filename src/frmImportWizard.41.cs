@@ -166,11 +166,12 @@ namespace ImportWizard
                                 }
                             }
 
-                            // Whenever the cell is non-empty, this value replaces whatever the
-                            // filter lookups above left in iAreaCodeId or iStructureId.
-                            if (oDsImportFromExcel.Tables["TASKS"].Rows[iCnt]["AREACODE_ID"].ToString() != string.Empty)
+                            // iAreaCodeId and iStructureId keep what the filter lookups above set; a
+                            // column the sheet did not supply was added empty above, so these lines
+                            // never replace them.
+                            if (!bAreaCodeCol && oDsImportFromExcel.Tables["TASKS"].Rows[iCnt]["AREACODE_ID"].ToString() != string.Empty)
                                 iAreaCodeId = System.Convert.ToInt32(oDsImportFromExcel.Tables["TASKS"].Rows[iCnt]["AREACODE_ID"].ToString());
-                            if (oDsImportFromExcel.Tables["TASKS"].Rows[iCnt]["STRUCTURE_ID"].ToString() != string.Empty)
+                            if (!bStructureCol && oDsImportFromExcel.Tables["TASKS"].Rows[iCnt]["STRUCTURE_ID"].ToString() != string.Empty)
                                 iStructureId = System.Convert.ToInt32(oDsImportFromExcel.Tables["TASKS"].Rows[iCnt]["STRUCTURE_ID"].ToString());
                             if (oDsImportFromExcel.Tables["TASKS"].Rows[iCnt]["WF_TEAM_ID"].ToString() != string.Empty)
                                 iWfTeamId = System.Convert.ToInt32(oDsImportFromExcel.Tables["TASKS"].Rows[iCnt]["WF_TEAM_ID"].ToString());
@@ -328,8 +329,8 @@ namespace ImportWizard
                             // at a time.
                             oDtExists = oDtHelps.Copy();
                             oDsHelpInfo.Tables.Add(oDtExists);
-                            Utilities.frmHelpGrid frmNew = new Utilities.frmHelpGrid("Bulk created details", oDsHelpInfo, "TASK_ID");
-                            frmNew.ShowDialog();
+                            using (Utilities.frmHelpGrid frmNew = new Utilities.frmHelpGrid("Bulk created details", oDsHelpInfo, "TASK_ID"))
+                                frmNew.ShowDialog();
                         }
                     }
                     return;
@@ -348,9 +349,9 @@ namespace ImportWizard
                 oDrSel = null;
                 oDsHelpInfo = null;
                 sDate = null;
+                System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
+                oTools.Msg();
             }
-            System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
-            oTools.Msg();
         }
 
 
@@ -741,7 +742,7 @@ namespace ImportWizard
             try
             {
                 oDsCustCommon = null;
-                if (oValidateThread != null)
+                if (oValidateThread != null && oValidateThread.IsAlive)
                     oValidateThread.Suspend();
 
                 
