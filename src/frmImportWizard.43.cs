@@ -437,6 +437,10 @@ namespace ImportWizard
 									break;
 								}
 							}
+							else
+							{
+								font.Dispose();
+							}
 							if (this.oTaskEditDlg.pnlProgress.Visible)
 							{
 								this.oTaskEditDlg.pnlProgress.Refresh();
