@@ -270,8 +270,6 @@ namespace ImportWizard
 
             try
             {
-                if (this.oDsWrenchVsExcel == null || this.oDsWrenchVsExcel.Tables.Count == 0) return;
-
                 if ((this.oValidateThread == null || this.oValidateThread.IsAlive == false))
                 {
 
@@ -490,6 +488,10 @@ namespace ImportWizard
                             }
                         }
                     }
+                    else
+                    {
+                        MessageBox.Show(sErr, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    }
                 }
 
                 // Both trees are rebuilt from filtered copies of oDsTasks. ToTable gives each tree
@@ -621,6 +623,10 @@ namespace ImportWizard
                                 oRow["SEL"] = 0;
                             }
                         }
+                    }
+                    else
+                    {
+                        MessageBox.Show(sErr, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                 }
                 oDsTasks.Tables[0].AcceptChanges();
@@ -786,7 +792,7 @@ namespace ImportWizard
                 for (int i = 0; i < rowHandles.Length; i++)
                 {
                     oRow = (grdSelCols8.FocusedView as DevExpress.XtraGrid.Views.Grid.GridView).GetDataRow(rowHandles[i]);
-                    if ((oRow["COL_NAME"].ToString()).Contains("(Actual)") || (oRow["COL_NAME"].ToString()).Contains("(Planned)") || (oRow["COL_NAME"].ToString()).Contains("(Forecasted)") || (oRow["COL_NAME"].ToString()).Contains("(Schedule_Code)"))
+                    if ((oRow["COL_NAME"].ToString()).Contains("(Actual)") || (oRow["COL_NAME"].ToString()).Contains("(Planned)") || (oRow["COL_NAME"].ToString()).Contains("(Forecasted)") || (oRow["COL_NAME"].ToString()).Contains("(Schedule_Code)") || (oRow["COL_NAME"].ToString()).Contains("(Estimated_Quantity)") || (oRow["COL_NAME"].ToString()).Contains("(New_Quantity)"))
                     {
                         iRuleSetItems--;
                     }
@@ -815,6 +821,11 @@ namespace ImportWizard
 
                     if (arrSelRows.Length > 0) arrSelRows += ",";
                     arrSelRows += oRow["LINK"].ToString();
+                    if (!roRuleSet.Equals(string.Empty))
+                    {
+                        arrSelRows += "," + roRuleSet;
+                        roRuleSet = string.Empty;
+                    }
                 }
                 if (arrSelRows.Length == 0) return;
 
