@@ -169,11 +169,9 @@ namespace ImportWizard
                 oWBSTools.iPackageBasedProgress = iPackageBasedProgress;
                 oWBSTools.GetWBSExportColumnsDetails(ref oDtExportData, oDsMasters, iMaxTaskLevel); 
                 oDtExportData.AcceptChanges();
-                // The copy is taken before GetSelectedTaskDetails appends task rows, so
-                // oDtColumnsOrg holds the column layout without task data.
+                // oDtColumnsOrg holds the column layout without task data; the picked tasks are
+                // added by ExportToExcel once the user has chosen them.
                 oDtColumnsOrg = oDtExportData.Copy();
-                if (eOperation == 1 && eFrom==0)
-                    GetSelectedTaskDetails();
 
                 // Custom properties are read after the standard columns, so custom columns are
                 // numbered after them. The code reads table index 2 from the result below.
@@ -269,9 +267,9 @@ namespace ImportWizard
                         // arrive grouped by field name.
                         if (sCol != oDsCustom.Tables[2].Rows[i]["FIELD_NAME"].ToString())
                         {
-                            // sCol keeps the CompileSQL form of the name, while the comparison
-                            // above uses the raw FIELD_NAME.
-                            sCol = oTools.CompileSQL(oDsCustom.Tables[2].Rows[i]["FIELD_NAME"].ToString());
+                            // sCol keeps the raw FIELD_NAME, the same form the comparison above
+                            // uses.
+                            sCol = oDsCustom.Tables[2].Rows[i]["FIELD_NAME"].ToString();
                             oRo = oDtAllCol.NewRow();
                             oRo["LINK"] = iSlNo++;
                             oRo["COL_NAME"] = oDsCustom.Tables[2].Rows[i]["FIELD_NAME"];
@@ -720,6 +718,7 @@ namespace ImportWizard
                         catch
                         {
                         }    	        
+	                    throw;
 	                }
 	                finally
 	                {
