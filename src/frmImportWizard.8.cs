@@ -825,7 +825,8 @@ namespace ImportWizard
                                         strObjectId = "CUSTOM_TASK_CHAR_DETAILS";
                                         tabcol[iRowCntr - 1] = " LEFT OUTER JOIN " + strObjectId + " ON WD.TASK_ID = " + strObjectId + ".OBJECT_ID AND WD.TASK_REVNO = " + strObjectId + ".OBJECT_REV_NO AND " + strObjectId + ".OBJECT_TYPE = 1 ";
 
-                                        sbQuery.Append(tabcol[iRowCntr - 1].ToString());
+                                        if (iRowCntr == 1)
+                                            sbQuery.Append(tabcol[iRowCntr - 1].ToString());
                                     }
                                     sbQuery.Append("WHERE(WD.WBS_ID = " + WbsId + ")");
                                     // Rows come back ordered by task and then revision, so all
