@@ -755,13 +755,13 @@ namespace ImportWizard
         /// </summary>
         private void wizardControl_CancelClick(object sender, CancelEventArgs e)
         {
-            // The import-result thread is suspended, not aborted, and the reference is then
-            // dropped even if the user goes on to answer No, so that thread can no longer be
-            // resumed from this form. Thread.Suspend is obsolete and can stop the thread while it
-            // holds a lock.
+            // The import-result thread is suspended, not aborted, while the user confirms; it is
+            // resumed if the user answers No, otherwise the reference is dropped and that thread
+            // can no longer be resumed from this form. Thread.Suspend is obsolete and can stop the
+            // thread while it holds a lock.
+            bool bImportSuspended = false;
             if (oTHProcessImportResult != null)
-                if (oTHProcessImportResult.IsAlive) oTHProcessImportResult.Suspend();
-            oTHProcessImportResult = null;
+                if (oTHProcessImportResult.IsAlive) { oTHProcessImportResult.Suspend(); bImportSuspended = true; }
             if (wizardControl.SelectedPage != wpComplition)
             {
 
@@ -783,6 +783,10 @@ namespace ImportWizard
                     if (MessageBox.Show(WMsg.MsgManager.GetMessage("M_729"), oTools.ApplicationName, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No) e.Cancel = true;
                 }
             }
+            if (e.Cancel && bImportSuspended)
+                oTHProcessImportResult.Resume();
+            else
+                oTHProcessImportResult = null;
         }
 
         /// <summary>
