@@ -505,7 +505,7 @@ namespace ImportWizard
 							int.TryParse(oDr["WF_TEAM_ID"].ToString(), out iNewTeamId);
 							if (oDs.Tables[0].Columns.Contains("SCH_START_DATE") && oDs.Tables[0].Columns.Contains("SCH_FINISH_DATE"))
 							{
-								if (oDr["SCH_START_DATE"] != DBNull.Value || !oDr["SCH_START_DATE"].ToString().Trim().Equals(string.Empty))
+								if (oDr["SCH_START_DATE"] != DBNull.Value && !oDr["SCH_START_DATE"].ToString().Trim().Equals(string.Empty))
 								{
 									// Dates are stored as text in the pattern "yyyy/MM/dd HH:mm
 									// tt" under en-US, so the separator and AM/PM marker do not
@@ -517,7 +517,7 @@ namespace ImportWizard
 										oDrsTaskIds["INTR_START_DATE"] = System.Convert.ToDateTime(oDr["SCH_START_DATE"].ToString()).ToString("yyyy/MM/dd HH:mm tt", CultureInfo.CreateSpecificCulture("en-US"));
 									}
 								}
-								if (oDr["SCH_FINISH_DATE"] != DBNull.Value || !oDr["SCH_FINISH_DATE"].ToString().Trim().Equals(string.Empty))
+								if (oDr["SCH_FINISH_DATE"] != DBNull.Value && !oDr["SCH_FINISH_DATE"].ToString().Trim().Equals(string.Empty))
 								{
 									oDrsTaskIds["SCH_FINISH_DATE"] = System.Convert.ToDateTime(oDr["SCH_FINISH_DATE"].ToString()).ToString("yyyy/MM/dd HH:mm tt", CultureInfo.CreateSpecificCulture("en-US"));
 									if (!oDr["TYPE31"].ToString().Trim().Equals(string.Empty) && oDr["TYPE31"].ToString().Trim().Equals("1"))
@@ -592,7 +592,8 @@ namespace ImportWizard
 									string sTemp2 = string.Empty;
 									sTemp2 = sTemp1[0].Trim().ToString();
 									sTempName = sTempName.Replace(")", "");
-									iRet = this.GetOriginCode(oDr["Origin Type"].ToString(), ref sErr);
+									if (oDs.Tables[0].Columns.Contains("Origin Type"))
+										iRet = this.GetOriginCode(oDr["Origin Type"].ToString(), ref sErr);
 									if (sTemp2.ToString().Length > 0)
 									{
 										oDrsTaskIds["ORGIN_NAME_CODE"] = sTemp2.Trim().ToString();
