@@ -786,7 +786,6 @@ namespace ImportWizard
                 // the failure page.
                 if (lProcessStatus != 1)
                 {
-                    wizardControl.SelectedPage.AllowCancel = false;
                     SelectedPageMainFailBulkImport(bIsThreadAborted);
 
                 }
