@@ -155,12 +155,10 @@ namespace ImportWizard {
                                             }
                                             else if (iDataType == 0 || iDataType == 2) {
                                                 // Numeric items are compared by decimal value, so 5
-                                                // and 5.0 match; an unparsable side counts as 0.
+                                                // and 5.0 match; an unparsable item matches no entry.
                                                 decimal dCSourceValue = 0;
                                                 decimal dTargetValue = 0;
-                                                decimal.TryParse(sCName.Trim(), out dCSourceValue);
-                                                decimal.TryParse(oDrCS["LOV_VALUE"].ToString().Trim(), out dTargetValue);
-                                                if (dCSourceValue == dTargetValue)
+                                                if (decimal.TryParse(sCName.Trim(), out dCSourceValue) && decimal.TryParse(oDrCS["LOV_VALUE"].ToString().Trim(), out dTargetValue) && dCSourceValue == dTargetValue)
                                                     bIsHavingLOV = true;
                                             }
                                             else if (oDrCS["LOV_VALUE"].ToString().Trim().Equals(sCName.Trim())) {
@@ -261,7 +259,7 @@ namespace ImportWizard {
                                                 // The sign is dropped so a minus does not count as a
                                                 // digit; for -123.4 the length checked is 3.
                                                 iLOV_ID = Math.Abs(iLOV_ID);
-                                                if (iLOV_ID.ToString().Length > iBeforeDecimalSize) {
+                                                if (sCharValueBeforeDecimal.Trim().TrimStart('-', '+').TrimStart('0').Length > iBeforeDecimalSize) {
                                                     oDrTaskRow["EWI"] = oDrTaskRow["EWI"] + sCharName + ":Number of digits before the decimal point is greater than the defined length [" + iBeforeDecimalSize + "];";
                                                     oDrTaskRow["TO_DROP"] = 1;
                                                     iHasError = 1;
