@@ -405,7 +405,7 @@ namespace ImportWizard
                                                 {
                                                     drError = this.oDsInterimError.Tables[0].NewRow();
                                                     drError["TASK_ID"] = drInterim["TASK_ID"];
-                                                    drError["Error"] = "The stage has attained maximum interim percentage. Maximum possible value is : " + (dRulePercentage + 0.01);
+                                                    drError["Error"] = "The interim percentage must be greater than the completed stage percentage. Minimum possible value is : " + (dRulePercentage + 0.01);
                                                     this.oDsInterimError.Tables[0].Rows.Add(drError);
                                                     this.oDsInterimError.AcceptChanges();
                                                 }
