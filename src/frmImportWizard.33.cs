@@ -489,8 +489,9 @@ namespace ImportWizard
             }
             catch (System.Exception ex)
             {
-                // Errors are reported but the method still returns true, so callers cannot tell a
-                // failed load from a good one.
+                // The error is shown and the partly built DataSet is discarded, so the method
+                // returns false and the caller stops.
+                oDsWrenchVsExcel = null;
                 System.Windows.Forms.MessageBox.Show(oTools.GetMessage(MsgManager.GetMessage("M_1381"), 2100038, true) + "\n\n" + ex.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 
                 try { oTools.ErrorLog(ex.ToString(), ex.Message, " ", this.Name, " WorkBreakdown"); }
@@ -499,7 +500,7 @@ namespace ImportWizard
             oTools.Msg();
             Cursor.Current = Cursors.Default;
 
-            return true;
+            return oDsWrenchVsExcel != null;
         }
         /// <summary>
         /// Returns 1 when the default task genealogy and its string were found; returns -1 with
@@ -729,8 +730,15 @@ namespace ImportWizard
                     wizardControl.SelectedPage.AllowNext = false;
                 }
             }
-            catch (Exception)
-            { }
+            catch (Exception ex)
+            {
+                System.Windows.Forms.MessageBox.Show(ex.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                try
+                {
+                    oTools.ErrorLog(ex.ToString(), ex.Message, "", this.Name, "ImportWizard");
+                }
+                catch { }
+            }
         }
         /// <summary>
         /// Method to Get Task Genealogy for the MSProject Import
