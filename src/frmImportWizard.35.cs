@@ -328,6 +328,7 @@ namespace ImportWizard
                             ds.Tables.Add(dt2);
                             Utilities.frmHelpGrid ofrmhelp = new frmHelpGrid("Bulk created details.", ds, "TASK_ID");
                             ofrmhelp.ShowDialog();
+                            ofrmhelp.Dispose();
                             return -1;
                         }
                     }
