@@ -268,6 +268,8 @@ namespace ImportWizard.Tests
                     oControl.Next();
                     Assert.False(oControl.SelectedPage.AllowNext);
                     Find<Button>(oForm, "btnProjectID7").PerformClick();
+                    // Picked a second time, the project's tasks are not exported with the picks.
+                    Find<Button>(oForm, "btnProjectID7").PerformClick();
                     Assert.Equal("P-22100", Find<TextBox>(oForm, "txtProjectID7").Text);
                     DevExpress.XtraTreeList.TreeList oAvailable = Find<DevExpress.XtraTreeList.TreeList>(oForm, "xtlAvaTasks7");
                     oAvailable.FindNodeByFieldValue("TASK_ID", 22101).Selected = true;

@@ -289,11 +289,12 @@ namespace ImportWizard.Tests
             Assert.Equal(new[] { "Road works|", "Clearing|Road works", "Paving|Road works", "Opening|" }, TasksWithParents());
             DataSet oDs = null;
             Assert.True(oTools.GetData(oTools.Native, new[] {
-                "*,SELECT WD.TASK_NAME, WD.ACT_START_DATE, WD.EXTERNAL_APPLINK_ID FROM WBS_DETAILS WD WHERE WD.WBS_ID = 20000 ORDER BY WD.SLNO",
+                "*,SELECT WD.TASK_NAME, WD.ACT_START_DATE, WD.EXTERNAL_APPLINK_ID, WD.PERCENT_COMPLETED FROM WBS_DETAILS WD WHERE WD.WBS_ID = 20000 ORDER BY WD.SLNO",
                 "*,SELECT P.TASK_NAME AS PRED, S.TASK_NAME AS SUC FROM TASK_LINKED_WBS TL INNER JOIN WBS_DETAILS P ON CAST(P.TASK_ID AS VARCHAR(50)) = TL.PRE_TASKS INNER JOIN WBS_DETAILS S ON S.TASK_ID = TL.TASK_ID WHERE TL.WBS_ID = 20000"
             }, ref oDs, ref sErr) == 1, sErr);
             Assert.Equal(new DateTime(2027, 3, 1, 8, 0, 0), oDs.Tables[0].Rows[1]["ACT_START_DATE"]);
             Assert.Equal(DBNull.Value, oDs.Tables[0].Rows[2]["ACT_START_DATE"]);
+            Assert.Equal(25m, oDs.Tables[0].Rows[1]["PERCENT_COMPLETED"]);
             Assert.Equal(4, oDs.Tables[0].Select("EXTERNAL_APPLINK_ID > 0").Length);
             Assert.Equal("Clearing>Paving", string.Join(",", oDs.Tables[1].Rows.Cast<DataRow>().Select(r => r["PRED"] + ">" + r["SUC"])));
         }
