@@ -843,7 +843,7 @@ namespace ImportWizard
                                     chkWriting10.Enabled = false;
                                     lblPercnt10.Text = "";
                                     pbrProgressBar.Value = 0;
-                                    // source 4.2.1 Issue 14 - Logic to detect last exported file path
+                                    // Logic to detect last exported file path
                                     CachedLastExportFilePath(false, ref sPath);
                                 }
                             }

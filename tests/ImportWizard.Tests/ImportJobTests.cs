@@ -142,7 +142,7 @@ namespace ImportWizard.Tests
         }
 
         /// <summary>
-        /// Job 1: a sheet laid out as the template is imported whole: hierarchy by Sl. No, each
+        /// Excel import: a sheet laid out as the template is imported whole: hierarchy by Sl. No, each
         /// row its own genealogy and SLNO, the rules, resources, budget and contribution worked
         /// out for the request, and the custom property.
         /// </summary>
@@ -181,7 +181,7 @@ namespace ImportWizard.Tests
         }
 
         /// <summary>
-        /// Job 1 with bad rows and job 3: a sheet with an invalid Sl. No, an unknown genealogy and
+        /// Excel import with bad rows, and their review: a sheet with an invalid Sl. No, an unknown genealogy and
         /// a row without its parent imports nothing; the failure page lists the errors per row in
         /// the review (frmExcelTaskEdit), where the user corrects two rows, drops the third and
         /// imports again.
@@ -231,7 +231,7 @@ namespace ImportWizard.Tests
         }
 
         /// <summary>
-        /// Job 1 with "Import by skipping the errors" and in batches of one task: the good rows
+        /// Excel import with "Import by skipping the errors" and in batches of one task: the good rows
         /// are imported, a child in a later batch than its parent under it; the bad rows stay
         /// for the review.
         /// </summary>
@@ -262,7 +262,7 @@ namespace ImportWizard.Tests
         }
 
         /// <summary>
-        /// Job 2: an MS Project file on the same pages, in batches of two tasks: its outline becomes the hierarchy, its
+        /// MS Project import: an MS Project file on the same pages, in batches of two tasks: its outline becomes the hierarchy, its
         /// predecessor link a task link, a started task keeps its actual start (read before it
         /// was cleared, .33.cs) and every task of every batch is linked to the file stored as a
         /// document (the path was cleared after the first batch, .35.cs).
@@ -312,7 +312,7 @@ namespace ImportWizard.Tests
         }
 
         /// <summary>
-        /// Job 4: a click on the page-2 link (Click and LinkClicked, as a mouse gives them) opens
+        /// Template layout: a click on the page-2 link (Click and LinkClicked, as a mouse gives them) opens
         /// the layout dialog once; the basic layout and a saved template of the WBS are written
         /// with the captions the import reads, and the copy-complete dialog names the file.
         /// </summary>
@@ -368,7 +368,7 @@ namespace ImportWizard.Tests
         }
 
         /// <summary>
-        /// Job 3: after a failed import, "Write to Excel" on the failure page writes the sheet's
+        /// Review of a failed import: after a failed import, "Write to Excel" on the failure page writes the sheet's
         /// rows with their TASK ERRORS and TASK WARNINGS columns to a workbook.
         /// </summary>
         [Fact]
@@ -400,7 +400,7 @@ namespace ImportWizard.Tests
         }
 
         /// <summary>
-        /// Job 6: the wizard's Cancel asks before it closes; a No keeps the wizard open.
+        /// Cancel: the wizard's Cancel asks before it closes; a No keeps the wizard open.
         /// </summary>
         [Fact]
         public void CancellingTheWizardAsksFirst()
@@ -439,7 +439,7 @@ namespace ImportWizard.Tests
         }
 
         /// <summary>
-        /// Job 5: on page 3 of a handed-in sheet whose columns are not named as in the template,
+        /// Column mapping: on page 3 of a handed-in sheet whose columns are not named as in the template,
         /// "Advanced" opens the mapping; the user links the columns, saves the links as Map20 with
         /// the document start the dialog opened with, picks another start, which clears the links,
         /// loads Map20 back, deletes it and imports with the links.
@@ -494,7 +494,7 @@ namespace ImportWizard.Tests
         }
 
         /// <summary>
-        /// Job 3 for an MS Project file: a task numbered under a task the file lacks stops the
+        /// Review of a failed MS Project import: a task numbered under a task the file lacks stops the
         /// import; the review (FrmMSProjectImportSubtask) shows its error, the user numbers it
         /// under the first task, is brought back to the file page and imports the corrected
         /// tasks with Next.
