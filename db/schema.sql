@@ -47,7 +47,7 @@ CREATE TABLE order_master (
     doc_rev_series_id int,
     -- the project's cost of a man hour (OrderTools.Get_ManHourRate)
     man_hour_rate     numeric(18,4),
-    -- 1 when the project's progress is reported by packages (frmImportWizard.35.cs:621-637)
+    -- 1 when the project's progress is reported by packages (frmImportWizard.UpdateBulkImport.cs:621-637)
     is_package_based_progress int
 );
 
@@ -61,8 +61,8 @@ CREATE TABLE wbs_header (
 -- and copied back with their ids), so it is no identity column. STATUS 4 is "completed".
 -- AREACODE_ID holds ORDER_AREA.ORD_AREA_ID, STRUCTURE_ID holds ORDER_SYSTEM.ORD_SYS_ID.
 -- PRIORITY (0 low, 1 medium, 2 high), IS_CUST_SCH, FORECAST_START_DATE and the *_MANUAL dates
--- are set by the C# on rows read with SELECT * (frmImportWizard.23.cs:401-540,
--- frmExportToWBS.7.cs:901-1033); the latter rows are copied back (frmExportToWbs.8.cs:105).
+-- are set by the C# on rows read with SELECT * (frmImportWizard.GetNullDataFromDBMSP.cs:401-540,
+-- frmExportToWBS.GetNullDataFromDB.cs:901-1033); the latter rows are copied back (frmExportToWBS.ModifyWbsBulkCopy.cs:105).
 CREATE TABLE wbs_details (
     task_id                 int PRIMARY KEY,
     wbs_id                  int,
@@ -119,8 +119,8 @@ CREATE TABLE wbs_details (
     last_edited_by          varchar(100) COLLATE ci,
     last_edited_on          timestamp,
     -- the task's planning values that the gateway's bulk import and update write
-    -- (INPUT_TASK_DETAILS, frmImportWizard.27.cs:449-1076; the TASKS rows of
-    -- frmImportWizard.38.cs:368-966)
+    -- (INPUT_TASK_DETAILS, frmImportWizard.BulkUpdateTaskToNucleus.cs:449-1076; the TASKS rows of
+    -- frmImportWizard.AddNewTaskRow.cs:368-966)
     early_start_date        timestamp,
     early_finish_date       timestamp,
     early_percent           numeric(18,4),
@@ -206,7 +206,7 @@ CREATE TABLE doc_info (
     doc_no   varchar(100) COLLATE ci,
     sheet_no varchar(16) COLLATE ci,
     -- the document's genealogy and numbers that cDocument.UpdateDocument writes
-    -- (frmImportWizard.28.cs:478-506)
+    -- (frmImportWizard.DocumentsAndResources.cs:478-506)
     geno_key      int,
     client_doc_no varchar(100) COLLATE ci,
     vendor_doc_no varchar(100) COLLATE ci,
@@ -316,7 +316,7 @@ CREATE TABLE wbs_task_rules (
     intr_stat_code        varchar(16) COLLATE ci,
     user_rev_no_value     varchar(50) COLLATE ci,
     -- a progress entry (RULE_TYPE 1) made under a rule, its earned quantity, and the customer's
-    -- planned value of a rule (INPUT_RULE_CREATE / _UPDATE, frmImportWizard.27.cs:1360-1421)
+    -- planned value of a rule (INPUT_RULE_CREATE / _UPDATE, frmImportWizard.BulkUpdateTaskToNucleus.cs:1360-1421)
     parent_rule_id        int,
     earned_value          numeric(18,4),
     cust_planned_value    numeric(18,4)
@@ -393,7 +393,7 @@ CREATE TABLE wf_team_stage_det (
     stage_name varchar(32) COLLATE ci,
     stage_type int,
     -- the user group that works the stage and the days allotted to it (cWorkFlow.GetResourcePool,
-    -- GetLeadTime; WBSTools.4.cs:356-440)
+    -- GetLeadTime; WBSTools.QueriesAndResources.cs:356-440)
     group_code int,
     time_allot numeric(18,4)
 );
@@ -535,7 +535,7 @@ CREATE TABLE discipline_mstr (
 );
 
 -- ORIGIN is the origin-type code compared with WBS_DETAILS.DOC_ORGIN_CODE
--- (frmImportWizard.20.cs:78).
+-- (frmImportWizard.BulkUpdateTaskValidations.cs:78).
 CREATE TABLE origin (
     origin      varchar(50) COLLATE ci,
     origin_code varchar(50) COLLATE ci,
@@ -661,7 +661,7 @@ CREATE TABLE custom_lov_in_objects (
 -- Values of custom properties (OBJECT 1: task). The property columns, named by
 -- CUSTOM_CHAR_MSTR.FIELD_NAME, are added by whoever defines a property, and so are the tables
 -- CUSTOM_OBJECT_CHAR_DETAILS_2 .. _n (n = MAX(CUSTOM_CHAR_MSTR.TABLE_ID)) and
--- CUSTOM_TASK_CHAR_DETAILS1 .. n (frmExportToWBS.2.cs:99); only the fixed columns of _1 and of
+-- CUSTOM_TASK_CHAR_DETAILS1 .. n (frmExportToWBS.CustomPropertiesAndLinks.cs:99); only the fixed columns of _1 and of
 -- CUSTOM_TASK_CHAR_DETAILS are created here.
 CREATE TABLE custom_object_char_details_1 (
     object        int,
@@ -716,14 +716,14 @@ CREATE TABLE wxx_msp_project_links (
     external_applink_id int,
     mpp_file_name       varchar(500) COLLATE ci,
     -- where the uploaded file was stored and its upload's number (cDocument.ManageFile,
-    -- frmImportWizard.34.cs:303-324)
+    -- frmImportWizard.SubtaskImport.cs:303-324)
     file_path           varchar(500) COLLATE ci,
     upload_doc_id       int
 );
 
 -- Settings each user keeps (the batch size of a bulk import or update, what to do with an
 -- exported file), by kind, item and code (cUtilities.CreateCache / GetCacheDetails,
--- frmImportWizard.10.cs:613-633, FrmImportWizard.42.cs:284-290).
+-- frmImportWizard.ProcessImportResult.cs:613-633, frmImportWizard.ExportPageEvents.cs:284-290).
 CREATE TABLE user_cache (
     login_name      varchar(100) COLLATE ci NOT NULL,
     cache_type      int NOT NULL,
@@ -734,7 +734,7 @@ CREATE TABLE user_cache (
 );
 
 -- Working hours of a project's days: a row without a date is its usual day, a row with a
--- date that day's own hours (cUtilities.GetCalendarDetailsOfTheDay, FrmImportWizard.42.cs:366-430).
+-- date that day's own hours (cUtilities.GetCalendarDetailsOfTheDay, frmImportWizard.ExportPageEvents.cs:366-430).
 CREATE TABLE order_calendar (
     order_id      int NOT NULL,
     calendar_date date,
@@ -743,9 +743,9 @@ CREATE TABLE order_calendar (
 );
 
 -- Staging tables, one set of rows per login session (LOGIN_ID: the session number, compared
--- with the session's number as text, N'<id>', and with -999, which has none, WBSTools.6.cs:94,163).
+-- with the session's number as text, N'<id>', and with -999, which has none, WBSTools.BulkDatasets.cs:94,163).
 -- WBS_BULK_UPDATE_TASKIDS: the task ids of a sheet being updated, under the session or the WBS
--- (two bulk copies, frmImportWizard.22.cs:120-139 and frmExportToWBS.5.cs:207-221).
+-- (two bulk copies, frmImportWizard.FetchWbsFromExcel.cs:120-139 and frmExportToWBS.FetchAndLookups.cs:207-221).
 CREATE TABLE wbs_bulk_update_taskids (
     task_id  int,
     wbs_id   int,
@@ -753,13 +753,13 @@ CREATE TABLE wbs_bulk_update_taskids (
 );
 
 -- TEMP_IMPORT_TASK: the task rows of an Excel bulk import, checked and completed by SQL
--- (WBSTools.BulkImportValidations, WBSTools.5.cs). The sheet's rows are merged into the table's
--- own columns (CreateDatasetForBulkImport, WBSTools.6.cs:133-172: SELECT * ... WHERE
+-- (WBSTools.BulkImportValidations, WBSTools.BulkValidations.cs). The sheet's rows are merged into the table's
+-- own columns (CreateDatasetForBulkImport, WBSTools.BulkDatasets.cs:133-172: SELECT * ... WHERE
 -- LOGIN_ID=-999), bulk-copied, completed and read back with SELECT *, and ValidateTasks
--- (frmImportWizard.11.cs:917) reads the columns it merges into the wizard's rows. So it holds
+-- (frmImportWizard.ResultPagesAndTaskValidation.cs:917) reads the columns it merges into the wizard's rows. So it holds
 -- the sheet fields the checks read, under the sheet's names without "\W", and the ids they fill
 -- in. The rows are staged before the wizard cuts texts to their lengths
--- (frmImportWizard.10.cs:84-597), so the texts are wide; the numbers are unbounded for the same
+-- (frmImportWizard.ProcessImportResult.cs:84-597), so the texts are wide; the numbers are unbounded for the same
 -- reason: the checks report out-of-range values instead of failing the copy.
 CREATE TABLE temp_import_task (
     login_id                    int,
@@ -803,22 +803,22 @@ CREATE TABLE temp_import_task (
 );
 
 -- TEMP_UPDATE_TASKS: the sheet rows of a bulk update, checked and completed by SQL
--- (WBSTools.5.cs:1140-1610). Its columns are what survives the round trip: the sheet is merged
--- into the table's own columns (WBSTools.6.cs:94-113), bulk-copied, read back with SELECT *
--- and passed on (frmImportWizard.21.cs:376-407, BulkUpdateTaskToNucleus in
--- frmImportWizard.27.cs), so it holds the sheet fields those steps read, under the sheet's
+-- (WBSTools.BulkValidations.cs:1140-1610). Its columns are what survives the round trip: the sheet is merged
+-- into the table's own columns (WBSTools.BulkDatasets.cs:94-113), bulk-copied, read back with SELECT *
+-- and passed on (frmImportWizard.ValidateMapping.cs:376-407, BulkUpdateTaskToNucleus in
+-- frmImportWizard.BulkUpdateTaskToNucleus.cs), so it holds the sheet fields those steps read, under the sheet's
 -- names, plus the ids the SQL fills in.
--- Dates are datetime, as the sheet text is parsed into them (WBSTools.6.cs:107-113, "SqlDateTime
--- overflow" WBSTools.5.cs:1256). TASK_NAME, TASK_CODE and REMARKS are wider than in
--- WBS_DETAILS: the SQL cuts longer values (WBSTools.5.cs:1423-1436).
+-- Dates are datetime, as the sheet text is parsed into them (WBSTools.BulkDatasets.cs:107-113, "SqlDateTime
+-- overflow" WBSTools.BulkValidations.cs:1256). TASK_NAME, TASK_CODE and REMARKS are wider than in
+-- WBS_DETAILS: the SQL cuts longer values (WBSTools.BulkValidations.cs:1423-1436).
 -- TASK_ID is float: the sheet's identifier column is a Double and is merged with the re-read
--- rows keyed on TASK_ID (frmImportWizard.21.cs:147,401-407; also frmImportWizard.26.cs:140-145 and
--- TASK_ID FLOAT in WBSTools.6.cs:230). Needs from the stand-in: ISNUMERIC(float)
--- (WBSTools.5.cs:1346) and float = '' / <> '' (WBSTools.5.cs:1310, 1350), which SQL Server
+-- rows keyed on TASK_ID (frmImportWizard.ValidateMapping.cs:147,401-407; also frmImportWizard.ModifyWbsBulkCopy.cs:140-145 and
+-- TASK_ID FLOAT in WBSTools.BulkDatasets.cs:230). Needs from the stand-in: ISNUMERIC(float)
+-- (WBSTools.BulkValidations.cs:1346) and float = '' / <> '' (WBSTools.BulkValidations.cs:1310, 1350), which SQL Server
 -- evaluates with '' as 0. Joins to WBS_DETAILS.TASK_ID (int) work as they are.
--- IS_MILESTONE and IS_CUST_SCH arrive as 'YES' / 'NO' and are set to 1 / 0 (WBSTools.5.cs:1356-
--- 1389), [Task Priority] as a name and is set to -1..2 (WBSTools.5.cs:1367-1370), [Genealogy
--- Identifier] and DOC_GENO_KEY as text (WBSTools.6.cs:81-89); TASK_GENO_KEY and [Document
+-- IS_MILESTONE and IS_CUST_SCH arrive as 'YES' / 'NO' and are set to 1 / 0 (WBSTools.BulkValidations.cs:1356-
+-- 1389), [Task Priority] as a name and is set to -1..2 (WBSTools.BulkValidations.cs:1367-1370), [Genealogy
+-- Identifier] and DOC_GENO_KEY as text (WBSTools.BulkDatasets.cs:81-89); TASK_GENO_KEY and [Document
 -- Genealogy] hold genealogy strings.
 CREATE TABLE temp_update_tasks (
     login_id                      int,
@@ -914,9 +914,9 @@ CREATE TABLE temp_update_tasks (
 );
 
 -- GET_CHILD_TASK_IDS(task): the task's descendants at every level, not the task itself (the
--- caller marks that one already, frmImportWizard.5.cs:417,553), and only tasks that are not
+-- caller marks that one already, frmImportWizard.ColumnMappingAndSelection.cs:417,553), and only tasks that are not
 -- deleted, as SELECT_WBS lists no deleted task and the caller looks every id up in that list
--- (frmImportWizard.5.cs:452-455,584-587).
+-- (frmImportWizard.ColumnMappingAndSelection.cs:452-455,584-587).
 CREATE FUNCTION get_child_task_ids(p_task_id int)
 RETURNS TABLE (task_id int)
 LANGUAGE sql STABLE
@@ -1040,9 +1040,9 @@ $$;
 
 -- GET_CUSTOM_CHAR_DETAILS(genealogy, object, login): the custom properties the classes of a
 -- genealogy give to an object type (1: task), with the columns the callers read
--- (frmImportWizard.24.cs:140-171, frmExportToWBS.2.cs:596-690, frmExportToWBS.6.cs:923-1047,
--- frmExportToWBS.7.cs:1360-1415, frmImportWizard.23.cs:1248-1296, frmImportWizard.25.cs:59-200):
--- built like the module's own property query (frmExportToWBS.2.cs:135). IS_MANDATORY is the
+-- (frmImportWizard.TaskHelpers.cs:140-171, frmExportToWBS.CustomPropertiesAndLinks.cs:596-690, frmExportToWBS.ModifyWbs.cs:923-1047,
+-- frmExportToWBS.GetNullDataFromDB.cs:1360-1415, frmImportWizard.GetNullDataFromDBMSP.cs:1248-1296, frmImportWizard.ImportData.cs:59-200):
+-- built like the module's own property query (frmExportToWBS.CustomPropertiesAndLinks.cs:135). IS_MANDATORY is the
 -- class's flag, else the property's. The login is not used.
 CREATE FUNCTION get_custom_char_details(p_geno_key int, p_object int, p_login varchar)
 RETURNS TABLE (obj_type_id int, class_id int, char_id int, char_name varchar, field_name varchar,
@@ -1065,11 +1065,11 @@ $$;
 
 -- SELECT_WBS(wbs, login, ..., task security, ...): the tasks of a WBS for the wizard's task
 -- trees, one row per task in SLNO order, deleted tasks left out, with the columns the trees
--- show (frmImportWizard.2.Designer.cs:923-1131) and CAN_VIEW (frmImportWizard.6.cs:460-528,
--- frmImportWizard.5.cs:471). CAN_VIEW is 1, except with task security on (not 0) for a task
+-- show (frmImportWizard.InitializeComponent.cs:923-1131) and CAN_VIEW (frmImportWizard.ExportTaskSelection.cs:460-528,
+-- frmImportWizard.ColumnMappingAndSelection.cs:471). CAN_VIEW is 1, except with task security on (not 0) for a task
 -- that has privileged users (WBS_TASK_USERS) among whom the login is not (compared without case,
 -- as on SQL Server): 0. The 3rd, 4th and 6th to 9th arguments ('', '', 0, '', 0, 0 from the
--- only caller, frmImportWizard.6.cs:469) are not used.
+-- only caller, frmImportWizard.ExportTaskSelection.cs:469) are not used.
 CREATE FUNCTION select_wbs(p_wbs_id int, p_login varchar, p3 varchar, p4 varchar,
                            p_task_security int, p6 int, p7 varchar, p8 int, p9 int)
 RETURNS TABLE (task_id int, parent_id int, slno int, wbs_id int, task_name varchar,

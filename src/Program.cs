@@ -227,7 +227,7 @@ namespace ImportWizard
             }
             if (iWbsId > 0) iOrderId = Convert.ToInt32(oDs.Tables[0].Rows[0]["ORDER_ID"]);
             // An update of a work breakdown is handed its tasks, as task linking is: the checks
-            // of an MS Project file read them (frmImportWizard.17.cs:477, .18.cs:329).
+            // of an MS Project file read them (frmImportWizard.BulkUpdateValidation.cs:477, frmImportWizard.MsProjectUpdateMapping.cs:329).
             DataSet oDsTasks = new DataSet();
             if (sJob == "update" && iWbsId > 0 && GetWbsTasks(oTools, iWbsId, ref oDsTasks, ref rsErr) != 1)
                 return null;
@@ -244,8 +244,8 @@ namespace ImportWizard
             if (sKind == "mpp" || sJob == "subtasks") oWizard.oImportFileType = frmImportWizard.ImportFileTypes.MsProject;
             if (iWbsId > 0) oWizard.sOrderNoForImport = oDs.Tables[0].Rows[0]["ORDER_NO"].ToString();
             // The MS Project file linked to the task is the one its subtasks were imported from:
-            // they, not the task, carry the file's link (frmImportWizard.34.cs:348); an update
-            // takes only a file of that name (frmImportWizard.33.cs:641-661).
+            // they, not the task, carry the file's link (frmImportWizard.SubtaskImport.cs:348); an update
+            // takes only a file of that name (frmImportWizard.MsProjectBulkImport.cs:641-661).
             // An update changes the subtasks of that file in place (MsProject_Interface.UpdateWrenchWBS).
             if (sJob == "subtasks" && sKind == "update")
             {
@@ -260,7 +260,7 @@ namespace ImportWizard
 
         /// <summary>
         /// The tasks of a work breakdown as the program's WBS screen hands them to the export
-        /// wizard, which exports them when all tasks are exported (frmImportWizard.30.cs:714):
+        /// wizard, which exports them when all tasks are exported (frmImportWizard.ExportToExcel.cs:714):
         /// every column of the export's layout (WBSTools.GetWBSExportColumnsDetails) that the
         /// task list gives, the coded ones (STATUS, PRIORITY, IS_MILESTONE, IS_CUST_SCH) as
         /// stored, without those the wizard adds itself (frmImportWizard.Designer.cs:330-339).
@@ -279,8 +279,8 @@ namespace ImportWizard
                 || oWbs.GetTaskList(viWbsId, sColumns, false, ref oDsTasks, ref oDsFilter, ref rsErr) != Shared.NucleusEnumerators.ReturnCode_Nucleus.SUCCESS)
                 return -1;
             roDtTasks = oDsTasks.Tables[0];
-            // The area column is shown as its list shows it, "description(code)" (WBSTools.2.cs:99,
-            // read back by WBSTools.5.cs:1165); the task list gives code and description apart.
+            // The area column is shown as its list shows it, "description(code)" (WBSTools.MastersAndFieldMapping.cs:99,
+            // read back by WBSTools.BulkValidations.cs:1165); the task list gives code and description apart.
             DataTable oDtArea = null;
             if (oWbs.GetTaskList(viWbsId, new[] { "TASK_ID", "AREA_CODE", "AREA_DESCRIPTION" }, false, ref oDsTasks, ref oDsFilter, ref rsErr) != Shared.NucleusEnumerators.ReturnCode_Nucleus.SUCCESS)
                 return -1;

@@ -2,7 +2,7 @@
  * Shows the rows of an Excel bulk import with the errors and warnings their validation found,
  * lets the user correct the sheet's cells or drop tasks, and hands the edited rows back for the
  * import to be validated again. The wizard opens it from its failure page
- * (frmImportWizard.29.cs:374-395). The form works on a copy of the rows, so closing it leaves the
+ * (frmImportWizard.UpdateMastersAndErrorLinks.cs:374-395). The form works on a copy of the rows, so closing it leaves the
  * wizard's rows as they were; "Import Again" sets iRestartImport to 1 and leaves the edited rows
  * in oDsWrenchVsExcel.
  */
@@ -148,7 +148,7 @@ namespace ImportWizard
 
         /// <summary>
         /// Drops the selected tasks, with their document rows, from the rows to import; the
-        /// wizard finishes when none are left (frmImportWizard.29.cs:380-383).
+        /// wizard finishes when none are left (frmImportWizard.UpdateMastersAndErrorLinks.cs:380-383).
         /// </summary>
         private void tsbDeleteTask_Click(object sender, System.EventArgs e)
         {
@@ -215,7 +215,7 @@ namespace ImportWizard
 
         /// <summary>
         /// The wizard shows the area as the sheet gave it, "description(code)", in the column
-        /// AREA_DESCRIPTION(AREA_CODE)\W (frmImportWizard.29.cs:344-369). As FillTaskList does,
+        /// AREA_DESCRIPTION(AREA_CODE)\W (frmImportWizard.UpdateMastersAndErrorLinks.cs:344-369). As FillTaskList does,
         /// each label of an area of the WBS's project becomes the area's code, any other text is
         /// kept as the code, and the column is AREA_CODE\W again. Returns 1, or -1 with rsErr.
         /// </summary>

@@ -102,7 +102,7 @@ namespace ImportWizard
             BulkImportingTasks = 4,
             BulkUpdateTasks = 5,
             Documents = 6,
-            // The names the page router gives the same modes (frmImportWizard.3.cs).
+            // The names the page router gives the same modes (frmImportWizard.PageChanging.cs).
             Import = TaskInitial,
             Export = TasksExportFromWrench,
             Iupdate = BulkUpdateContents,
@@ -111,8 +111,8 @@ namespace ImportWizard
         }
 
         /// <summary>
-        /// The modes of eOperation under the names the page loader (frmImportWizard.4.cs) and the
-        /// error review (frmImportWizard.29.cs) give them.
+        /// The modes of eOperation under the names the page loader (frmImportWizard.Navigation.cs) and the
+        /// error review (frmImportWizard.UpdateMastersAndErrorLinks.cs) give them.
         /// </summary>
         private enum ImportExportTypes
         {
@@ -167,7 +167,7 @@ namespace ImportWizard
         }
 
         /// <summary>
-        /// Where the import reads the WBS's current tasks from (frmImportWizard.35.cs): from the
+        /// Where the import reads the WBS's current tasks from (frmImportWizard.UpdateBulkImport.cs): from the
         /// server when the user browsed for the file, from the tasks already loaded when the
         /// caller handed the file in.
         /// </summary>

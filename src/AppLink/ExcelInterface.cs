@@ -274,7 +274,7 @@ namespace AppLink
 
                 DataTable oDtValues = voDsCustom.Tables[1];
                 // Without custom property tables the wizard's value query gives "SELECT 1"
-                // (frmImportWizard.8.cs): there are no values to copy.
+                // (frmImportWizard.ColumnCaptions.cs): there are no values to copy.
                 if (!oDtValues.Columns.Contains("OBJECT_ID")) return 1;
                 foreach (DataRow oTask in roDtData.Rows)
                 {
@@ -377,7 +377,7 @@ namespace AppLink
                         oSheet.Column(iCol).Style.Numberformat.Format = DATE_FORMAT;
 
                     string[] saList = GetList(voCaptions[iCol - 1], voDsMasters, voDsCustom);
-                    // A column whose list is empty is left free, as the wizard leaves it (frmImportWizard.32.cs).
+                    // A column whose list is empty is left free, as the wizard leaves it (frmImportWizard.ImportWbs.cs).
                     if (saList == null || saList.Length == 0) continue;
                     if (oLovSheet == null)
                     {

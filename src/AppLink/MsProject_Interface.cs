@@ -19,7 +19,7 @@ namespace AppLink
     {
         /// <summary>
         /// The text the wizard looks for to tell the user that the chosen file is no project
-        /// file (frmImportWizard.32.cs:1053).
+        /// file (frmImportWizard.ImportWbs.cs:1053).
         /// </summary>
         private const string INVALID_FILE = "Invalid file selected.";
 
@@ -212,7 +212,7 @@ namespace AppLink
         /// Fills IMPORT_TASKS of roDsImport (from GetWrenchTaskTemplate) with one row per task of
         /// roDsMSP (from ReadMSPTasks), for the work breakdown viWbsId: the outline becomes
         /// TASK_ID / PARENT_ID links, the customer weightage is 1 as in the wizard's other MS
-        /// Project imports (frmImportWizard.33.cs:341), and EXTERNAL_APLNIK_ID gets viMPPID, the
+        /// Project imports (frmImportWizard.MsProjectBulkImport.cs:341), and EXTERNAL_APLNIK_ID gets viMPPID, the
         /// id of the linked project file, when there is one (above 0). roDsWBS is not read: the
         /// parent task is read from the database when the subtasks are written. Returns 1, or -1
         /// when a row cannot be made.
@@ -278,8 +278,8 @@ namespace AppLink
         /// the others become new tasks in one bulk import of the gateway: each with its outline parent (a row of voDtTasks, or the
         /// chosen task for a row without one), its level below the chosen task, the default task
         /// genealogy (which the wizard made sure of before reading the file,
-        /// frmImportWizard.33.cs:675, and which the MS Project bulk import gives every task,
-        /// frmImportWizard.33.cs:51), its name, code, dates, duration, percent complete,
+        /// frmImportWizard.MsProjectBulkImport.cs:675, and which the MS Project bulk import gives every task,
+        /// frmImportWizard.MsProjectBulkImport.cs:51), its name, code, dates, duration, percent complete,
         /// customer weightage, milestone flag, remarks and linked file, and its links to the
         /// predecessors among the rows. A row the gateway refuses gets the reason in ERROR (a
         /// warning in WARNING). roDsUpdated gets a new table IMPORTED_TASKS with TASK_ID (the new
@@ -304,7 +304,7 @@ namespace AppLink
 
                 // The subtasks an earlier import brought in from the linked file (their
                 // EXTERNAL_APPLINK_ID, TASK_CODE "<link>_<the row's TASK_CODE>",
-                // frmImportWizard.34.cs:335-348) are changed in place, keyed here by the row's
+                // frmImportWizard.SubtaskImport.cs:335-348) are changed in place, keyed here by the row's
                 // TASK_ID; the other rows become new tasks.
                 Dictionary<int, int> oExisting = new Dictionary<int, int>();
                 List<DataRow> oRows = voDtTasks.Rows.Cast<DataRow>().Where(r => r.RowState != DataRowState.Deleted).ToList();
@@ -442,8 +442,8 @@ namespace AppLink
     }
 
     /// <summary>
-    /// Get_MsProjectDetails for callers that pass out arguments (frmExportToWBS.9.cs:923), next
-    /// to the ref form of MsProject_Interface (frmImportWizard.32.cs:1039): C# cannot overload a
+    /// Get_MsProjectDetails for callers that pass out arguments (frmExportToWBS.ValidationDisplay.cs:923), next
+    /// to the ref form of MsProject_Interface (frmImportWizard.ImportWbs.cs:1039): C# cannot overload a
     /// method on ref and out alone, so this form is an extension method.
     /// </summary>
     public static class MsProject_InterfaceOut

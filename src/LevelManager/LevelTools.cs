@@ -22,7 +22,7 @@ namespace LevelManager
 
         /// <summary>
         /// The genealogy a task gets when none is given (an MS Project import,
-        /// frmImportWizard.33.cs:519-545): a task genealogy at the last task level of
+        /// frmImportWizard.MsProjectBulkImport.cs:519-545): a task genealogy at the last task level of
         /// LEVEL_MASTER, the level at which tasks are classified, that carries the defaults tasks
         /// take from it (DP_LEVEL_TASK), the first defined (lowest GENO_KEY) when there are
         /// several. riGenoKey is 0 when the tables hold none.

@@ -37,7 +37,7 @@ namespace Nucleus_GateWay
         /// The empty request of UpdateDocument: table INPUT_MAIN, one row per document with
         /// PROCESS_ID (the caller's key), IDOC_ID (the document), the values to write (GENO_KEY,
         /// the document genealogy; DOC_NO, CLIENT_DOC_NO, VENDOR_DOC_NO, APR_REQ_CODE, SHEET_NO;
-        /// frmImportWizard.28.cs:478-506) and the result columns _PROCESS_STATUS_ and
+        /// frmImportWizard.DocumentsAndResources.cs:478-506) and the result columns _PROCESS_STATUS_ and
         /// _NUCLEUS_ERROR_MESSAGE_. Returns Success, or ERROR with the error in rsErr.
         /// </summary>
         public NucleusEnumerators.ReturnCode_Nucleus GetSchemaUpdateDocument(ref DataSet roDs, ref string rsErr)
@@ -70,7 +70,7 @@ namespace Nucleus_GateWay
         /// The document must exist and a GENO_KEY other than 0 must be a document genealogy
         /// (GENEALOGY.OBJECT 0). Every row gets _PROCESS_STATUS_ 1, or -1 with the reason in
         /// _NUCLEUS_ERROR_MESSAGE_; if one row fails none is written (the caller sends its list
-        /// of documents to be updated together, frmImportWizard.28.cs:510-514). The module's one
+        /// of documents to be updated together, frmImportWizard.DocumentsAndResources.cs:510-514). The module's one
         /// call passes vbOption false and nothing here depends on it, so it is not used.
         /// Returns Success, or ERROR with the reasons in rsErr.
         /// </summary>
@@ -149,9 +149,9 @@ namespace Nucleus_GateWay
         /// Records the MS Project file a WBS was imported from, as uploaded to the program's
         /// file store: a new WXX_MSP_PROJECT_LINKS entry (id MAX+1) with the file's name
         /// vsFileName, which a later update from the file is checked against
-        /// (frmImportWizard.33.cs:651-661), the stored file vsStoredPath and its upload number
+        /// (frmImportWizard.MsProjectBulkImport.cs:651-661), the stored file vsStoredPath and its upload number
         /// viUploadId. riDocumentId gets the entry's id, which the imported tasks then carry as
-        /// EXTERNAL_APPLINK_ID (frmImportWizard.34.cs:334-351). The user's own copy
+        /// EXTERNAL_APPLINK_ID (frmImportWizard.SubtaskImport.cs:334-351). The user's own copy
         /// (vsLocalPath), the file's original name (vsOriginalName) and viReserved (-1 from the
         /// one caller) are not recorded, as no caller reads them back; veType is the one kind of
         /// file recorded here. Returns Success, or Failure with the error in rsErr.

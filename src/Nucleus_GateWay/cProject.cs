@@ -29,9 +29,9 @@ namespace Nucleus_GateWay
         /// The details of the project viOrderId that voProperties asks for, as tables of a new
         /// roDs, in the order asked:
         /// project_properties: table PROJECT_PROPERTIES, the project's row of ORDER_MASTER with
-        /// IS_PACKAGE_BASED_PROGRESS (frmImportWizard.35.cs:621-624); no row for an unknown project.
+        /// IS_PACKAGE_BASED_PROGRESS (frmImportWizard.UpdateBulkImport.cs:621-624); no row for an unknown project.
         /// EnableScheduleModule: the project's schedule (rule of credit) module, four tables
-        /// (frmImportWizard.27.cs:1146-1171 reads 0 and 3): RULES, the rules of its rule sets
+        /// (frmImportWizard.BulkUpdateTaskToNucleus.cs:1146-1171 reads 0 and 3): RULES, the rules of its rule sets
         /// (RULE_SET_ID, RULE_SET_NAME, RULE_ID, SL_NO, RULE_DESCRIPTION, their default dates,
         /// COMPLETION_PERCENTAGE and COMPLETION_CUST_PERCENTAGE_RULE; EARLY_FINISH_DATE and
         /// LATE_FINISH_DATE, which rules here do not hold, empty); STAGE_TEMPLATE and

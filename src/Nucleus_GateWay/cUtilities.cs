@@ -30,7 +30,7 @@ namespace Nucleus_GateWay
         /// The user's setting of the kind viCacheType, item viCacheItemType and code vsCacheCode
         /// (callers pass "" for none): table 0 of a new roDs with CACHE_TYPE, CACHE_ITEM_TYPE,
         /// CACHE_CODE and CACHE_VALUE, no row when the user has not kept it
-        /// (FrmImportWizard.42.cs:289-300, WBSTools.3.cs:606-618). Returns Success, or Failure
+        /// (frmImportWizard.ExportPageEvents.cs:289-300, WBSTools.ExportAndTemplate.cs:606-618). Returns Success, or Failure
         /// with the error in rsErr.
         /// </summary>
         public NucleusEnumerators.ReturnCode_Nucleus GetCacheDetails(ref DataSet roDs, int viCacheType, int viCacheItemType, string vsCacheCode, ref string rsErr)
@@ -57,7 +57,7 @@ namespace Nucleus_GateWay
         /// <summary>
         /// The empty request of CreateCache: table INPUT_MAIN with PROCESS_ID, CACHE_TYPE,
         /// CACHE_ITEM_TYPE, CACHE_CODE (empty for none) and CACHE_VALUE
-        /// (frmImportWizard.10.cs:618-625). Returns Success, or Failure with the error in rsErr.
+        /// (frmImportWizard.ProcessImportResult.cs:618-625). Returns Success, or Failure with the error in rsErr.
         /// </summary>
         public NucleusEnumerators.ReturnCode_Nucleus GetSchemaCreateCache(ref DataSet roDs, ref string rsErr)
         {
@@ -85,7 +85,7 @@ namespace Nucleus_GateWay
         /// <summary>
         /// Keeps the settings of the request roDs (GetSchemaCreateCache) for the user, each
         /// replacing the value the user had under its kind, item and code; all or none. Returns
-        /// Success (which frmImportWizard.25.cs:491 compares as Done), or Failure with the error
+        /// Success (which frmImportWizard.ImportData.cs:491 compares as Done), or Failure with the error
         /// in rsErr.
         /// </summary>
         public NucleusEnumerators.ReturnCode_Nucleus CreateCache(ref DataSet roDs, ref string rsErr)
@@ -123,7 +123,7 @@ namespace Nucleus_GateWay
         /// with one row, START_TIME and END_TIME that day's own hours and DAY_START_TIME and
         /// DAY_END_TIME the project's usual day, each as the date vdtDate at that time and empty
         /// where the calendar has none; no row when the project has no calendar
-        /// (FrmImportWizard.42.cs:366-430, WBSTools.6.cs:611-660). Returns Success (also
+        /// (frmImportWizard.ExportPageEvents.cs:366-430, WBSTools.BulkDatasets.cs:611-660). Returns Success (also
         /// compared as SUCESSFULLY_COMPLETED), or Failure with the error in rsErr.
         /// </summary>
         public NucleusEnumerators.ReturnCode_Nucleus GetCalendarDetailsOfTheDay(DateTime vdtDate, int viOrderId, ref DataSet roDs, ref string rsErr)

@@ -15,8 +15,8 @@ namespace Nucleus_GateWay
     /// INPUT_MAIN row per task, and rows of the other tables tied to their task by PROCESS_ID.
     /// A request is written in one transaction; each INPUT_MAIN row comes back with
     /// _PROCESS_STATUS_ 1 (written), 2 (written, with a warning in _NUCLEUS_ERROR_MESSAGE_) or -1
-    /// (not written, the reasons in _NUCLEUS_ERROR_MESSAGE_), as frmImportWizard.35.cs:647-786
-    /// and frmImportWizard.27.cs:2336-2480 read them.
+    /// (not written, the reasons in _NUCLEUS_ERROR_MESSAGE_), as frmImportWizard.UpdateBulkImport.cs:647-786
+    /// and frmImportWizard.BulkUpdateTaskToNucleus.cs:2336-2480 read them.
     /// </summary>
     public class cWorkBreakdownStructure
     {
@@ -34,14 +34,14 @@ namespace Nucleus_GateWay
 
         /// <summary>
         /// GetSchemaWBSFilter's condition that limits GetTaskList to the task ids listed, comma
-        /// separated, in VALUE (frmImportWizard.6.cs:613-620).
+        /// separated, in VALUE (frmImportWizard.ExportTaskSelection.cs:613-620).
         /// </summary>
         private const int CONDITION_TASK_IDS = 4;
 
         /// <summary>
         /// The columns of a task that a bulk request sets by another name: the callers send the
-        /// task's system (ORDER_SYSTEM.ORD_SYS_ID) as SYSTEM_ID (frmImportWizard.27.cs:288,
-        /// frmImportWizard.38.cs:118-123), which WBS_DETAILS keeps in STRUCTURE_ID.
+        /// task's system (ORDER_SYSTEM.ORD_SYS_ID) as SYSTEM_ID (frmImportWizard.BulkUpdateTaskToNucleus.cs:288,
+        /// frmImportWizard.AddNewTaskRow.cs:118-123), which WBS_DETAILS keeps in STRUCTURE_ID.
         /// </summary>
         private static readonly Dictionary<string, string> oTaskColumnAliases = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
         {
@@ -54,7 +54,7 @@ namespace Nucleus_GateWay
         private static readonly string[] sMainOwnColumns = { "PROCESS_ID", "TASK_ID", "CAN_UPDATE_PRED_DETAILS", STATUS_COLUMN, MESSAGE_COLUMN };
 
         /// <summary>
-        /// The task values INPUT_TASK_DETAILS carries (frmImportWizard.27.cs:163-1082). They take
+        /// The task values INPUT_TASK_DETAILS carries (frmImportWizard.BulkUpdateTaskToNucleus.cs:163-1082). They take
         /// the caller's value as it is (text, number or date); a cell left empty (DBNull) keeps
         /// the stored value, an empty text clears it.
         /// </summary>
@@ -73,7 +73,7 @@ namespace Nucleus_GateWay
         /// <summary>
         /// The values of a task's rule (WBS_TASK_RULES) that INPUT_RULE_CREATE and
         /// INPUT_RULE_UPDATE carry as the caller has them: numbers, dates or their text
-        /// (frmImportWizard.26.cs:441-838, frmImportWizard.27.cs:1098-1971, frmImportWizard.41.cs:483-561).
+        /// (frmImportWizard.ModifyWbsBulkCopy.cs:441-838, frmImportWizard.BulkUpdateTaskToNucleus.cs:1098-1971, frmImportWizard.RuleSetsAndFormClosed.cs:483-561).
         /// </summary>
         private static readonly string[] sRuleValueColumns = {
             "COMPLETION_PERCENTAGE", "EARNED_VALUE", "CUST_PLANNED_VALUE", "FORECAST_FINISH_DATE", "PLAN_FINISH_DATE",
@@ -118,7 +118,7 @@ namespace Nucleus_GateWay
         /// <summary>
         /// The empty filter of GetTaskList: table INPUT_MAIN with CONDITION and VALUE. The one
         /// condition is 4: VALUE lists the task ids to return, comma separated
-        /// (frmImportWizard.6.cs:606-620). Returns SUCCESS.
+        /// (frmImportWizard.ExportTaskSelection.cs:606-620). Returns SUCCESS.
         /// </summary>
         public NucleusEnumerators.ReturnCode_Nucleus GetSchemaWBSFilter(ref DataSet roDs, ref string rsErr)
         {
@@ -143,7 +143,7 @@ namespace Nucleus_GateWay
         /// The tasks of the WBS viWbsId that are not deleted, in SLNO order, as table TASKS of a
         /// new roDs with the columns vsColumns names (blanks around the names are dropped, a name
         /// given twice is returned once) and ROW_STATUS 'O' (an existing task) for the caller's own
-        /// new rows to be told apart (frmImportWizard.38.cs:728, .35.cs:461). A name that is no
+        /// new rows to be told apart (frmImportWizard.AddNewTaskRow.cs:728, frmImportWizard.UpdateBulkImport.cs:461). A name that is no
         /// column of WBS_DETAILS is looked up where the task refers to it (its genealogy, team,
         /// area, system, rule set, documents and predecessors); one that this database does not
         /// hold comes back empty. roDsFilter, from GetSchemaWBSFilter, may limit the tasks to a
@@ -318,7 +318,7 @@ namespace Nucleus_GateWay
 
         /// <summary>
         /// The empty request of BulkImport and BulkUpdate, INPUT_MAIN first (the callers address
-        /// it as Tables[0], frmImportWizard.26.cs:252, .35.cs:633):
+        /// it as Tables[0], frmImportWizard.ModifyWbsBulkCopy.cs:252, frmImportWizard.UpdateBulkImport.cs:633):
         /// INPUT_MAIN: PROCESS_ID (the caller's key of the row), TASK_ID (the task; in an import
         /// the caller's provisional id, which other rows name as PARENT_ID or PRE_TASK_ID),
         /// CAN_UPDATE_PRED_DETAILS (1: the task's links become those of INPUT_TASK_LINKED_WBS),
@@ -588,7 +588,7 @@ namespace Nucleus_GateWay
                     {
                         // The real ids of the rows' tasks and parents (for a row not written, the
                         // parent as far as it is known, which a later retry takes over,
-                        // frmImportWizard.35.cs:596-606).
+                        // frmImportWizard.UpdateBulkImport.cs:596-606).
                         Dictionary<string, int> oTask;
                         DataRow oParentRow = ProvisionalParent(oRow, oProvisional);
                         if (oWritten.TryGetValue(oRow, out oTask)) oRow["TASK_ID"] = oTask["TASK_ID"];
@@ -689,7 +689,7 @@ namespace Nucleus_GateWay
         /// <summary>
         /// Checks one task row and adds its INSERT (vbImport) or UPDATE of WBS_DETAILS to voSql,
         /// stamped with the user and the server's time (LAST_EDITED_BY / _ON, as the module's own
-        /// task updates do, frmExportToWBS.6.cs:604). Returns the task's TASK_ID, WBS_ID,
+        /// task updates do, frmExportToWBS.ModifyWbs.cs:604). Returns the task's TASK_ID, WBS_ID,
         /// TASK_REVNO and (where it has one) PARENT_ID, or null with the reasons in voErrors.
         /// </summary>
         private Dictionary<string, int> WriteTask(DataRow voRow, bool vbImport, int viWbsId, int viParentTaskId, DataRow voParentRow,
@@ -760,7 +760,7 @@ namespace Nucleus_GateWay
                 oValues["PARENT_ID"] = viParentTaskId > 0 ? (object)viParentTaskId : DBNull.Value;
 
             // A new task sent without a level (the module sends one only from MS Project,
-            // frmImportWizard.38.cs:690-708) is one level below its parent, 1 at the top.
+            // frmImportWizard.AddNewTaskRow.cs:690-708) is one level below its parent, 1 at the top.
             if (vbImport && (!oValues.ContainsKey("TASK_LEVEL") || oValues["TASK_LEVEL"] == DBNull.Value))
             {
                 DataRow[] oParentTask = oValues.ContainsKey("PARENT_ID") && TryInt(oValues["PARENT_ID"], out iParent) ? voDsRef.Tables["TASKS"].Select("TASK_ID = " + Number(iParent)) : new DataRow[0];
@@ -810,7 +810,7 @@ namespace Nucleus_GateWay
         /// The rules on a task's values: a new task needs a name and a genealogy, and neither can
         /// be cleared; the genealogy must be a task genealogy (GENEALOGY.OBJECT 1), the document
         /// genealogy a document one (0), and the team, system and area must exist, where given
-        /// and not 0 (the callers send -1 for a name they did not find, frmImportWizard.27.cs:183).
+        /// and not 0 (the callers send -1 for a name they did not find, frmImportWizard.BulkUpdateTaskToNucleus.cs:183).
         /// </summary>
         private static void CheckTaskValues(Dictionary<string, object> voValues, bool vbImport, DataSet voDsRef, List<string> voErrors)
         {
@@ -1035,7 +1035,7 @@ namespace Nucleus_GateWay
 
         /// <summary>
         /// The list of predecessor ids that TASK_LINKED_WBS.PRE_TASKS keeps, cut after the last
-        /// whole id that fits its 50 characters (the module cuts it so too, frmExportToWBS.6.cs:610;
+        /// whole id that fits its 50 characters (the module cuts it so too, frmExportToWBS.ModifyWbs.cs:610;
         /// every link is in TASK_LINKED_WBS_DTL).
         /// </summary>
         private static string PredecessorList(List<string> voIds)
@@ -1136,7 +1136,7 @@ namespace Nucleus_GateWay
 
         /// <summary>
         /// A date from a date or a text in the user's, the invariant or the en-US form (the
-        /// callers write rule dates as "dd-MMM-yyyy HH:mm" en-US, frmImportWizard.27.cs:1237).
+        /// callers write rule dates as "dd-MMM-yyyy HH:mm" en-US, frmImportWizard.BulkUpdateTaskToNucleus.cs:1237).
         /// </summary>
         private static bool TryDate(object voValue, out DateTime rdtValue)
         {

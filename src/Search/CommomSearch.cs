@@ -25,7 +25,7 @@ namespace Search
         /// list holds one row per work breakdown (WBS_HEADER, the project's sub-project) and only
         /// projects that have one; without it one row per project. On a pick roDs gets one table
         /// with one row: ORDER_ID, ORDER_NO and, with sub-projects, WBS_ID and WBS_NAME
-        /// (frmImportWizard.4.cs:503-509); rsSubProjName the picked work breakdown's name,
+        /// (frmImportWizard.Navigation.cs:503-509); rsSubProjName the picked work breakdown's name,
         /// rbSubVisible whether sub-projects were listed, riEventId 1. On cancel roDs is an empty
         /// DataSet, rsSubProjName empty, rbSubVisible false and riEventId 0. Returns 1, or -1 with
         /// the error in rsErr.

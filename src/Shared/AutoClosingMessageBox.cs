@@ -6,7 +6,7 @@ namespace Shared
 {
     /// <summary>
     /// A message box with OK and Cancel that closes itself after a given time, so that a long
-    /// job goes on unless the user stops it (frmImportWizard.10.cs:756-767). Creating it shows it
+    /// job goes on unless the user stops it (frmImportWizard.ProcessImportResult.cs:756-767). Creating it shows it
     /// and waits until it closes; iBatchstatus then tells how it closed.
     /// </summary>
     public class AutoClosingMessageBox : Form

@@ -7,10 +7,10 @@ namespace Shared
     /// <summary>
     /// Turns the date texts of sheets and grids into dates: texts in the user's date format
     /// (appSettings DateTimeFormat, the format of Tools.sLocalDateTimeFormat), texts as the
-    /// machine's culture writes dates (the Excel readers, frmImportWizard.4.cs:857, and dates
-    /// turned into text, frmImportWizard.7.cs:101), the formats the module writes itself
-    /// ("dd-MMM-yyyy HH:mm", frmImportWizard.7.cs:114), ISO, and whatever Tools.ValidateDate,
-    /// which the validations ask first (WBSTools.5.cs:498-501), takes for a date.
+    /// machine's culture writes dates (the Excel readers, frmImportWizard.Navigation.cs:857, and dates
+    /// turned into text, frmImportWizard.DateBasedData.cs:101), the formats the module writes itself
+    /// ("dd-MMM-yyyy HH:mm", frmImportWizard.DateBasedData.cs:114), ISO, and whatever Tools.ValidateDate,
+    /// which the validations ask first (WBSTools.BulkValidations.cs:498-501), takes for a date.
     /// </summary>
     public class CDateTimeFormatter
     {

@@ -61,16 +61,16 @@ namespace Shared
         /// <summary>
         /// What the workflow team viWfTeamId brings to the task viTaskId (revision viRevNo) of
         /// the project viOrderId, from the team's stages and resource pool as Workflow.cWorkFlow
-        /// gives them (the same look-ups as WBSTools.4.cs:356-440):
+        /// gives them (the same look-ups as WBSTools.QueriesAndResources.cs:356-440):
         /// roDsTeam: the team's stages with their days (STAGE_NAME, TIME_ALLOT, GetLeadTime).
         /// roDsTeamMembers, table MEMBERS: the task's resources, one row per user of the team's
         /// pool in the project (GetResourcePool), a user in several of its groups once, with the
         /// first group: TASK_ID, TASK_REVNO, LOGIN_NAME, GROUP_CODE, DURATION, the lead time
-        /// shared evenly and rounded to two decimals as WBSTools.4.cs:422-437 shares it.
+        /// shared evenly and rounded to two decimals as WBSTools.QueriesAndResources.cs:422-437 shares it.
         /// roDsResults, table REMOVED: the task's present resources (WBS_TASK_RESOURCE_DUR) that
         /// the team does not hold (TASK_ID, LOGIN_NAME).
         /// rdDuration gets the lead time (the sum of TIME_ALLOT), rdCost the duration at the
-        /// project's man-hour rate (ORDER_MASTER.MAN_HOUR_RATE, as frmImportWizard.40.cs:307-314
+        /// project's man-hour rate (ORDER_MASTER.MAN_HOUR_RATE, as frmImportWizard.UpdateBulkImportFinalize.cs:307-314
         /// costs it), rdMatCost 0, as the program keeps no material of tasks.
         /// Not read: vbDocElement and viDocGenoKey (the caller has already chosen the team, also
         /// for a document task) and viDataType (the callers ask for the data sets, the only form
@@ -155,7 +155,7 @@ namespace Shared
         /// DURATION, as GetTaskWorkflowResources gives them) resources of the task viTaskId in
         /// its revision viRevNo: one INSERT into WBS_TASK_RESOURCE_DUR per user, edited by the
         /// login user at the server's time, in rsSql for the caller to run after deleting the
-        /// task's former resources (frmExportToWbs.8.cs:488-501). Returns 1, or -1 with the
+        /// task's former resources (frmExportToWBS.ModifyWbsBulkCopy.cs:488-501). Returns 1, or -1 with the
         /// error in rsErr.
         /// </summary>
         public int AddResourcesToTask(int viTaskId, int viRevNo, DataSet voMembers, ref string[] rsSql, ref string rsErr)

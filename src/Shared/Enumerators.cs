@@ -2,7 +2,7 @@ namespace Shared
 {
     /// <summary>
     /// The program's common enumerations. A class rather than a namespace, as the module writes
-    /// Enumerators.X where only "using Shared;" supplies it (frmImportWizard.32.cs:115).
+    /// Enumerators.X where only "using Shared;" supplies it (frmImportWizard.ImportWbs.cs:115).
     /// </summary>
     public static class Enumerators
     {
@@ -58,8 +58,8 @@ namespace Shared
         /// <summary>
         /// Return codes of the program's gateway calls. Failed is the gateway's own failure code:
         /// the same call, cUtilities.GetSchemaCreateCache, is compared with Failed
-        /// (frmImportWizard.25.cs:473) and with NucleusEnumerators.ReturnCode_Nucleus.Failure
-        /// (frmImportWizard.10.cs:612), so both must be one value of one type.
+        /// (frmImportWizard.ImportData.cs:473) and with NucleusEnumerators.ReturnCode_Nucleus.Failure
+        /// (frmImportWizard.ProcessImportResult.cs:612), so both must be one value of one type.
         /// </summary>
         public static class ReturnCode
         {

@@ -3,18 +3,18 @@ namespace Shared
     /// <summary>
     /// Enumerations of the program's gateway (its business layer). A class rather than a
     /// namespace: the module writes NucleusEnumerators.X where only "using Shared;" supplies it
-    /// (FrmImportWizard.42.cs:278), and imports its types with "using static".
+    /// (frmImportWizard.ExportPageEvents.cs:278), and imports its types with "using static".
     /// </summary>
     public static class NucleusEnumerators
     {
         /// <summary>
         /// What a gateway call returns. The module compares the result of one call with names
-        /// spelt differently (GetTaskList with Normal and SUCCESS, frmImportWizard.35.cs:86 and
-        /// frmImportWizard.6.cs:649; GetProjectDetails with Succeess and Normal,
-        /// frmImportWizard.27.cs:100 and frmImportWizard.35.cs:616; CreateCache with Success and
-        /// Done, frmImportWizard.10.cs:632 and frmImportWizard.25.cs:491; GetCalendarDetailsOfTheDay
+        /// spelt differently (GetTaskList with Normal and SUCCESS, frmImportWizard.UpdateBulkImport.cs:86 and
+        /// frmImportWizard.ExportTaskSelection.cs:649; GetProjectDetails with Succeess and Normal,
+        /// frmImportWizard.BulkUpdateTaskToNucleus.cs:100 and frmImportWizard.UpdateBulkImport.cs:616; CreateCache with Success and
+        /// Done, frmImportWizard.ProcessImportResult.cs:632 and frmImportWizard.ImportData.cs:491; GetCalendarDetailsOfTheDay
         /// with SUCCESS and SUCESSFULLY_COMPLETED), so every success name is 1. Every failure
-        /// name is -1, the value the module also casts for "not yet set" (frmImportWizard.16.cs:79).
+        /// name is -1, the value the module also casts for "not yet set" (frmImportWizard.MsProjectTaskList.cs:79).
         /// </summary>
         public enum ReturnCode_Nucleus
         {
@@ -43,9 +43,9 @@ namespace Shared
 
         /// <summary>
         /// The objects the security checks are made on. Digital_Doc is a document (GENEALOGY.OBJECT
-        /// and WBS_OBJECTS.OBJECT_TYPE 0, frmExportToWBS.4.cs:421,451); TASK, PROJECT_TASK and
-        /// Project are all given task ids or task genealogies (frmImportWizard.31.cs:253,
-        /// frmExportToWBS.7.cs:185, frmExportToWBS.4.cs:657,705), the project's tasks, object 1.
+        /// and WBS_OBJECTS.OBJECT_TYPE 0, frmExportToWBS.ValidateMapping.cs:421,451); TASK, PROJECT_TASK and
+        /// Project are all given task ids or task genealogies (frmImportWizard.ExportColumns.cs:253,
+        /// frmExportToWBS.GetNullDataFromDB.cs:185, frmExportToWBS.ValidateMapping.cs:657,705), the project's tasks, object 1.
         /// </summary>
         public enum Nucleus_Objects
         {
@@ -78,7 +78,7 @@ namespace Shared
         {
             /// <summary>
             /// The kinds of file a document holds. MSPROJECT_FILE and MSP_FILE are both the MS
-            /// Project file an import came from (frmImportWizard.34.cs:321, frmImportWizard.35.cs:882).
+            /// Project file an import came from (frmImportWizard.SubtaskImport.cs:321, frmImportWizard.UpdateBulkImport.cs:882).
             /// </summary>
             public enum DocumentType
             {
@@ -116,9 +116,9 @@ namespace Shared
 
             /// <summary>
             /// What happens with a file once it is written, as the cached setting names it
-            /// (FrmImportWizard.42.cs:311-322, WBSTools.3.cs:631-650): ask the user, open the
+            /// (frmImportWizard.ExportPageEvents.cs:311-322, WBSTools.ExportAndTemplate.cs:631-650): ask the user, open the
             /// file, open its folder, or nothing. The batch settings read through this type
-            /// carry a batch size instead (frmImportWizard.4.cs:810, frmImportWizard.16.cs:101).
+            /// carry a batch size instead (frmImportWizard.Navigation.cs:810, frmImportWizard.MsProjectTaskList.cs:101).
             /// </summary>
             public enum WBS_ExportCopyOption
             {
@@ -130,8 +130,8 @@ namespace Shared
         }
 
         /// <summary>
-        /// Levels of the program's cached settings. USER_LEVEL is 10: FrmImportWizard.42.cs:284
-        /// reads the file option after an export at (USER_LEVEL, 0, "") and WBSTools.3.cs:606-608
+        /// Levels of the program's cached settings. USER_LEVEL is 10: frmImportWizard.ExportPageEvents.cs:284
+        /// reads the file option after an export at (USER_LEVEL, 0, "") and WBSTools.ExportAndTemplate.cs:606-608
         /// reads the same setting at (10, 0, "").
         /// </summary>
         public enum ApplicationLevels
@@ -140,8 +140,8 @@ namespace Shared
         }
 
         /// <summary>
-        /// Kinds of entry in the program's cache. BULK_IMPORT is 54: frmImportWizard.25.cs:482
-        /// writes the same batch size entry as frmImportWizard.10.cs:620 with the literal 54.
+        /// Kinds of entry in the program's cache. BULK_IMPORT is 54: frmImportWizard.ImportData.cs:482
+        /// writes the same batch size entry as frmImportWizard.ProcessImportResult.cs:620 with the literal 54.
         /// </summary>
         public enum CACHE_TYPE
         {
@@ -149,8 +149,8 @@ namespace Shared
         }
 
         /// <summary>
-        /// Items of a cache entry. ROW_COUNT is 4: frmImportWizard.25.cs:483 writes the batch size
-        /// item that frmImportWizard.10.cs:621 writes as ROW_COUNT with the literal 4.
+        /// Items of a cache entry. ROW_COUNT is 4: frmImportWizard.ImportData.cs:483 writes the batch size
+        /// item that frmImportWizard.ProcessImportResult.cs:621 writes as ROW_COUNT with the literal 4.
         /// </summary>
         public enum CACHE_ITEM_TYPE
         {
@@ -187,7 +187,7 @@ namespace Shared
         public static class SearchPage_Converter_Entity
         {
             /// <summary>
-            /// Whether a record exists: 1 yes, 0 no (WBSTools.3.cs:711).
+            /// Whether a record exists: 1 yes, 0 no (WBSTools.ExportAndTemplate.cs:711).
             /// </summary>
             public enum ExistsUpdatePrv
             {

@@ -18,7 +18,7 @@ namespace Shared
         /// INSERT into vsTable, "U" (updated) an UPDATE of the row whose key columns vsKeys hold
         /// its values; other rows ("O" and the like) are already stored and get none. Every column
         /// is written under its own name except ROW_STATUS and the columns of vsSkipColumns
-        /// (columns the table lacks, such as USER_NAME, frmImportWizard.40.cs:398). A key is
+        /// (columns the table lacks, such as USER_NAME, frmImportWizard.UpdateBulkImportFinalize.cs:398). A key is
         /// compared as the type vsKeyTypes names ("System.Int32", "System.String"), under the
         /// table's column vsKeyAliases names, or its own name where that is empty, and is not
         /// set by the UPDATE. The statements go into rsSql from index 0, which grows only when it

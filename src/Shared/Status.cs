@@ -3,7 +3,7 @@ namespace Shared
     /// <summary>
     /// A task's STATUS in WBS_DETAILS by the two-letter code of its TASK_STATUS_INTERNAL: CR
     /// unscheduled, AP scheduled, WI work in progress, RE issued, CO completed
-    /// (frmImportWizard.12.cs:204-226), the numbers WBSExcelEnum.cGridTaskStatus gives them.
+    /// (frmImportWizard.MasterValidation.cs:204-226), the numbers WBSExcelEnum.cGridTaskStatus gives them.
     /// </summary>
     public enum Status
     {

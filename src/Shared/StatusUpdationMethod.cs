@@ -2,7 +2,7 @@ namespace Shared
 {
     /// <summary>
     /// How a task's status is updated (WBS_DETAILS.STATUS_UPDATE_METHOD): by hand (0) or by its
-    /// workflow (1) (frmImportWizard.37.cs:169-176).
+    /// workflow (1) (frmImportWizard.MappingDataIntoNucleus.cs:169-176).
     /// </summary>
     public enum StatusUpdationMethod
     {

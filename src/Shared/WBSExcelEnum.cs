@@ -7,7 +7,7 @@ namespace Shared
     {
         /// <summary>
         /// A task status as a sheet names it, valued as the status the program stores
-        /// (frmImportWizard.12.cs:204-226): 0 CR unscheduled, 1 AP scheduled, 2 WI work in
+        /// (frmImportWizard.MasterValidation.cs:204-226): 0 CR unscheduled, 1 AP scheduled, 2 WI work in
         /// progress, 3 RE issued, 4 CO completed. NONE, no or an unknown status, is outside 0..4,
         /// so that the row is flagged as invalid.
         /// </summary>

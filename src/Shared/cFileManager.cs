@@ -26,7 +26,7 @@ namespace Shared
         /// Copies vsFile into the file store as "&lt;id&gt;_&lt;its name&gt;", the id one above the
         /// highest id in the store (1 in an empty one), creating the store's folder when missing.
         /// riFileId gets the id and rsStoredFile the full path of the copy. The module passes -1
-        /// and null for viReserved and voReserved (frmImportWizard.34.cs:306); this store has no
+        /// and null for viReserved and voReserved (frmImportWizard.SubtaskImport.cs:306); this store has no
         /// option they would select, so they are not read. Returns 1, or -1 with the error in rsErr.
         /// </summary>
         public int UploadFile(string vsFile, ref string rsStoredFile, ref int riFileId, ref string rsErr, int viReserved, object voReserved)

@@ -110,7 +110,7 @@ namespace Utilities
         /// Writes the given fields into the documents (DOC_INFO) whose IDOC_IDs vsIdocIdList
         /// lists, comma-separated: DOC_NO, CLIENT_DOC_NO, VENDOR_DOC_NO, SHEET_NO and APR_REQ_CODE
         /// where the text is not empty, GENO_KEY where viDocGenoKey is above 0; the others stay
-        /// (frmExportToWbs.8.cs:398-404). Returns 1, also when there is nothing to write, or -1
+        /// (frmExportToWBS.ModifyWbsBulkCopy.cs:398-404). Returns 1, also when there is nothing to write, or -1
         /// with rsErr (e.g. for an id that is no number).
         /// </summary>
         public int UpdateDocumentDetails(string vsIdocIdList, int viDocGenoKey, string vsDocNo, string vsClientDocNo, string vsVendorDocNo,
@@ -211,7 +211,7 @@ namespace Utilities
         /// <summary>
         /// True when the file vsFilePath exists and cannot be opened for writing alone, i.e. it is
         /// held open elsewhere or may not be written, so that it cannot be replaced
-        /// (frmImportWizard.3.cs:65); false for a free or missing file.
+        /// (frmImportWizard.PageChanging.cs:65); false for a free or missing file.
         /// </summary>
         public bool FileInUse(string vsFilePath)
         {
@@ -252,7 +252,7 @@ namespace Utilities
         /// <summary>
         /// For a date without a time of day (midnight) gives in rdtEndOfDay 23:59:59 of that day
         /// and true, so that a date-only due date is not due at its very start
-        /// (frmImportWizard.21.cs:569-576). A value that carries a time of day keeps it: false,
+        /// (frmImportWizard.ValidateMapping.cs:569-576). A value that carries a time of day keeps it: false,
         /// and the caller uses the value as it is.
         /// </summary>
         public bool SetTimeToEndOfDay(DateTime vdtValue, ref DateTime rdtEndOfDay)
@@ -264,7 +264,7 @@ namespace Utilities
 
         /// <summary>
         /// As SetTimeToEndOfDay(DateTime, ...) for a value that is a date or a date text; false
-        /// for null, DBNull and anything that is no date (frmImportWizard.41.cs:496-506).
+        /// for null, DBNull and anything that is no date (frmImportWizard.RuleSetsAndFormClosed.cs:496-506).
         /// </summary>
         public bool SetTimeToEndOfDay(object voValue, ref DateTime rdtEndOfDay)
         {

@@ -22,7 +22,7 @@ namespace Utilities
 
         /// <summary>
         /// The end and start date of the project viOrderId, in that order of the arguments
-        /// (frmImportWizard.11.cs:951), as "yyyy-MM-dd HH:mm:ss"; a date the project lacks comes
+        /// (frmImportWizard.ResultPagesAndTaskValidation.cs:951), as "yyyy-MM-dd HH:mm:ss"; a date the project lacks comes
         /// back empty. Returns 1, or -1 with rsErr for a project that does not exist or a failed
         /// query.
         /// </summary>
@@ -48,7 +48,7 @@ namespace Utilities
         /// <summary>
         /// The cost of one man-hour on the project viOrderId (ORDER_MASTER.MAN_HOUR_RATE), by
         /// which the import multiplies a task's budgeted hours into its budgeted cost
-        /// (frmImportWizard.40.cs:307-315); a project without a rate costs 0. Returns 1, or -1
+        /// (frmImportWizard.UpdateBulkImportFinalize.cs:307-315); a project without a rate costs 0. Returns 1, or -1
         /// with rsErr for a project that does not exist or a failed query, leaving rdRate as it
         /// was.
         /// </summary>

@@ -11,7 +11,7 @@ namespace Utilities
     /// Work breakdown routines the program shares: a task's new revision, and the columns of a
     /// task row that are not written into WBS_DETAILS (custom properties, shown names and
     /// genealogy texts), which the callers skip when they turn task rows into WBS_DETAILS
-    /// statements (frmImportWizard.40.cs:476-498).
+    /// statements (frmImportWizard.UpdateBulkImportFinalize.cs:476-498).
     /// </summary>
     public class WBSPublicTools
     {
@@ -20,8 +20,8 @@ namespace Utilities
         /// <summary>
         /// The shown columns of the program's task rows that WBS_DETAILS does not keep: names and
         /// descriptions looked up from the masters, lock and rights flags, document counts and the
-        /// predecessor texts (the task list of frmImportWizard.35.cs:84). The caller may change
-        /// the list, e.g. take CLIENT_REF out (frmImportWizard.35.cs:348).
+        /// predecessor texts (the task list of frmImportWizard.UpdateBulkImport.cs:84). The caller may change
+        /// the list, e.g. take CLIENT_REF out (frmImportWizard.UpdateBulkImport.cs:348).
         /// </summary>
         public string[] sExcludedColumns =
         {
@@ -41,7 +41,7 @@ namespace Utilities
 
         /// <summary>
         /// Gives the task viTaskId a new revision once its details changed after it was scheduled
-        /// (frmImportWizard.34.cs:176-196). With vbNewRevision (the task's EDIT_ACTUAL is 1) its
+        /// (frmImportWizard.SubtaskImport.cs:176-196). With vbNewRevision (the task's EDIT_ACTUAL is 1) its
         /// TASK_REVNO rises by one: the rows of the old revision that the program keeps history
         /// of (users, workflow stages, plan template) are copied into their _REV tables, and the
         /// task's rows keyed by the revision move to the new one, so that joins on the revision
@@ -120,7 +120,7 @@ namespace Utilities
         /// <summary>
         /// Puts into rsColumns the columns (CUSTOM_CHAR_MSTR.FIELD_NAME) of the custom properties
         /// of tasks of the task genealogy viGenoKey, -999 standing for every genealogy, as the
-        /// callers ask (frmImportWizard.35.cs:343, frmImportWizard.40.cs:483). On a failure
+        /// callers ask (frmImportWizard.UpdateBulkImport.cs:343, frmImportWizard.UpdateBulkImportFinalize.cs:483). On a failure
         /// rsColumns stays as it was and the error is logged.
         /// </summary>
         public void GetColumnsOfCustumChar(int viGenoKey, ref string[] rsColumns)
@@ -152,7 +152,7 @@ namespace Utilities
         /// <summary>
         /// Puts into rsColumns the columns of a task row that carry the task's and its
         /// document's genealogy as text or as the document genealogy's key (GENEALOGY_STRING,
-        /// DOC_GENEALOGY, DOC_GENEALOGY_STRING, filled at frmImportWizard.37.cs:342-352); WBS_DETAILS
+        /// DOC_GENEALOGY, DOC_GENEALOGY_STRING, filled at frmImportWizard.MappingDataIntoNucleus.cs:342-352); WBS_DETAILS
         /// keeps the genealogies only as GENO_KEY and DOC_GENO_KEY.
         /// </summary>
         public void GetColumnsOfTaskAndDocGenealogy(ref string[] rsColumns)

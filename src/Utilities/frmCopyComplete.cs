@@ -5,10 +5,10 @@ using System.Windows.Forms;
 namespace Utilities
 {
     /// <summary>
-    /// Shown once a file has been written (an export or a template, FrmImportWizard.42.cs:267-323,
-    /// WBSTools.3.cs:586-650): names the file and offers to open it, to open its folder or just to
+    /// Shown once a file has been written (an export or a template, frmImportWizard.ExportPageEvents.cs:267-323,
+    /// WBSTools.ExportAndTemplate.cs:586-650): names the file and offers to open it, to open its folder or just to
     /// close; with IsExportCopyOpt, the mode of the setting "copy to clipboard", it also offers to
-    /// put the file on the clipboard (WBSTools.3.cs:586-591).
+    /// put the file on the clipboard (WBSTools.ExportAndTemplate.cs:586-591).
     /// </summary>
     public class frmCopyComplete : Form
     {

@@ -5,7 +5,7 @@ namespace Utilities
 {
     /// <summary>
     /// Shows the rows of the first table of a DataSet in a read-only grid under a message, e.g.
-    /// the tasks an import left out and why (frmImportWizard.35.cs:318-325). Every column shows
+    /// the tasks an import left out and why (frmImportWizard.UpdateBulkImport.cs:318-325). Every column shows
     /// under its caption except the key column, the rows' internal id (TASK_ID).
     /// </summary>
     public class frmHelpGrid : Form

@@ -20,7 +20,7 @@ namespace WSecurity
     ///   linked to no task is refused, as no project grants it;
     /// - a genealogy is open when it is one of the object's genealogies that records can take
     ///   (GENEALOGY.OBJECT of the object, LEVEL_NUMBER 0 or more, as the wizard lists them,
-    ///   frmImportWizard.14.cs:362). The tables hold no rights of users on single genealogies,
+    ///   frmImportWizard.ValidationThread.cs:362). The tables hold no rights of users on single genealogies,
     ///   so every enabled user holds every right on them.
     /// The tables hold one right per object, so the kind of access asked for does not change
     /// the rule; it names the right in the messages.
@@ -29,8 +29,8 @@ namespace WSecurity
     {
         /// <summary>
         /// The kinds of access a check is made for. Add and ADD are the same right, adding tasks
-        /// (frmExportToWBS.4.cs:705, frmImportWizard.13.cs:525); WLTT is writing a spreadsheet's
-        /// values into existing tasks (frmExportToWBS.7.cs:185).
+        /// (frmExportToWBS.ValidateMapping.cs:705, frmImportWizard.TaskListAndDocumentChecks.cs:525); WLTT is writing a spreadsheet's
+        /// values into existing tasks (frmExportToWBS.GetNullDataFromDB.cs:185).
         /// </summary>
         public enum SecurityAccess
         {

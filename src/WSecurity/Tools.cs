@@ -26,7 +26,7 @@ namespace WSecurity
         /// resources (ORDER_RESOURCES of the WBS's order) give them, in two tables of LOGIN_NAME
         /// and USER_NAME: WBS_MANAGE, the users with the WBS edit right (EDIT_WBS = 1), and
         /// WBS_APPROVE, the users with the WBS permission (WBS_PERMISSION = 1), whom the wizard
-        /// asks of whoever scheduled a task (frmImportWizard.12.cs:266-271). Returns 1, or -1 with
+        /// asks of whoever scheduled a task (frmImportWizard.MasterValidation.cs:266-271). Returns 1, or -1 with
         /// the error in rsErr.
         /// </summary>
         public int GetWBSAccessUsers(int viWbsId, ref DataSet roDsUsers, ref string rsErr)

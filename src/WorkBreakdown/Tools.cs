@@ -19,8 +19,8 @@ namespace WorkBreakdown
 
         /// <summary>
         /// The server's date and time as "yyyy-MM-dd HH:mm:ss", for the LAST_EDITED_ON of rows
-        /// (frmImportWizard.41.cs:259); the local clock's when the server cannot be asked, as the
-        /// module's own WBSTools.GetDate does (WBSTools.4.cs:64-82).
+        /// (frmImportWizard.RuleSetsAndFormClosed.cs:259); the local clock's when the server cannot be asked, as the
+        /// module's own WBSTools.GetDate does (WBSTools.QueriesAndResources.cs:64-82).
         /// </summary>
         public string GetDate()
         {

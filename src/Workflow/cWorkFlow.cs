@@ -10,14 +10,14 @@ namespace Workflow
     /// one (WF_RUN), what a workflow team's stages are (WF_TEAM_STAGE_DET), who works for a team
     /// in a project, and sending tasks into their teams' workflows. A run in progress has STATUS
     /// 0 in WF_RUN; its open stage has STATUS 0 in WF_RUN_STAGE_STATUS, and the users it is sent
-    /// to are rows of ROUTE_SUB_TYPE 2 in WF_RUN_ROUTING_HISTORY (frmImportWizard.8.cs:617-655).
+    /// to are rows of ROUTE_SUB_TYPE 2 in WF_RUN_ROUTING_HISTORY (frmImportWizard.ColumnCaptions.cs:617-655).
     /// Every function returns 1, or -1 with the error in its ref string.
     /// </summary>
     public class cWorkFlow
     {
         /// <summary>
         /// The workflow team that stands for a single user, the task's workspace user, rather
-        /// than a team (frmImportWizard.41.cs:200-203).
+        /// than a team (frmImportWizard.RuleSetsAndFormClosed.cs:200-203).
         /// </summary>
         private const int WORKSPACE_USER_TEAM = 1;
 
@@ -40,7 +40,7 @@ namespace Workflow
         /// Whether the object viObjectId of the kind vsObjectType has a workflow run: rbHasWF is
         /// true when it has one, and riNotActive then takes the STATUS of its latest run (0 while
         /// it runs); without a run rbHasWF is false and riNotActive 1. An id below 1 or an unknown
-        /// kind gives -1. The wizard keeps a copy of this check (frmImportWizard.25.cs:352).
+        /// kind gives -1. The wizard keeps a copy of this check (frmImportWizard.ImportData.cs:352).
         /// </summary>
         public int HasWorkFlow(int viObjectId, string vsObjectType, ref bool rbHasWF, ref int riNotActive, ref string rsErr)
         {
@@ -70,8 +70,8 @@ namespace Workflow
 
         /// <summary>
         /// True when the workflow team viWfTeamId has a release or transmittal stage
-        /// (WF_TEAM_STAGE_DET.STAGE_TYPE 2 or 3, as the wizard tells them, frmImportWizard.14.cs:376
-        /// and its copy of this check, frmImportWizard.25.cs:406); false for no team (0 or less)
+        /// (WF_TEAM_STAGE_DET.STAGE_TYPE 2 or 3, as the wizard tells them, frmImportWizard.ValidationThread.cs:376
+        /// and its copy of this check, frmImportWizard.ImportData.cs:406); false for no team (0 or less)
         /// and, logged, when the stages cannot be read. The stages are the
         /// team's alone, so the object (viObjectId of the kind vsObjectType) the team is meant for
         /// does not change the answer.

@@ -309,7 +309,7 @@ namespace ImportWizard.Tests
         }
 
         /// <summary>
-        /// The export through the running Excel (frmImportWizard.32.cs with eFrom 0), step by step
+        /// The export through the running Excel (frmImportWizard.ImportWbs.cs with eFrom 0), step by step
         /// as the wizard drives it; the user then saves the workbook.
         /// </summary>
         [Fact]

@@ -10,8 +10,8 @@ namespace ImportWizard.Tests
 {
     /// <summary>
     /// The Excel bulk import's server-side check of the sheet's rows (WBSTools.BulkImportValidations,
-    /// as ValidateTasks calls it, frmImportWizard.11.cs:905-917) and the review of its errors
-    /// (frmExcelTaskEdit, as frmImportWizard.29.cs:374-395 opens it). Rows of ids 11000-11999.
+    /// as ValidateTasks calls it, frmImportWizard.ResultPagesAndTaskValidation.cs:905-917) and the review of its errors
+    /// (frmExcelTaskEdit, as frmImportWizard.UpdateMastersAndErrorLinks.cs:374-395 opens it). Rows of ids 11000-11999.
     /// </summary>
     public class BulkImportValidationTests
     {
@@ -56,7 +56,7 @@ namespace ImportWizard.Tests
         }
 
         /// <summary>
-        /// WRENCH_EXCEL_TASK as FillTaskList builds it (frmImportWizard.13.cs:565-625): the
+        /// WRENCH_EXCEL_TASK as FillTaskList builds it (frmImportWizard.TaskListAndDocumentChecks.cs:565-625): the
         /// wizard's own columns, then the sheet's fields with "\W", under the sheet's captions.
         /// </summary>
         private static DataSet SheetRows(params string[][] vsRows)
@@ -180,7 +180,7 @@ namespace ImportWizard.Tests
             oDocs.Columns.Add("PARENT_TASK_SLNO", typeof(int));
             oDocs.Rows.Add(1, 2);
             oDocs.Rows.Add(1, 3);
-            // As the wizard shows the area (frmImportWizard.29.cs:344-369).
+            // As the wizard shows the area (frmImportWizard.UpdateMastersAndErrorLinks.cs:344-369).
             DataTable oTasks = oDsWrenchVsExcel.Tables["WRENCH_EXCEL_TASK"];
             oTasks.Columns["AREA_CODE\\W"].ColumnName = "AREA_DESCRIPTION(AREA_CODE)\\W";
             oTasks.Columns["AREA_DESCRIPTION(AREA_CODE)\\W"].Caption = "Area Description(Area Code)";

@@ -22,7 +22,7 @@ namespace ImportWizard.Tests
         }
 
         /// <summary>
-        /// The MS Project task table of frmImportWizard.33.cs, three tasks each under the one before.
+        /// The MS Project task table of frmImportWizard.MsProjectBulkImport.cs, three tasks each under the one before.
         /// </summary>
         private static DataSet MsProjectTasks()
         {

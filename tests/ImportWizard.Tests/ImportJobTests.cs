@@ -264,8 +264,8 @@ namespace ImportWizard.Tests
         /// <summary>
         /// MS Project import: an MS Project file on the same pages, in batches of two tasks: its outline becomes the hierarchy, its
         /// predecessor link a task link, a started task keeps its actual start (read before it
-        /// was cleared, .33.cs) and every task of every batch is linked to the file stored as a
-        /// document (the path was cleared after the first batch, .35.cs).
+        /// was cleared, frmImportWizard.MsProjectBulkImport.cs) and every task of every batch is linked to the file stored as a
+        /// document (the path was cleared after the first batch, frmImportWizard.UpdateBulkImport.cs).
         /// </summary>
         [Fact]
         public void AnMsProjectFileIsImportedIntoTheWbs()

@@ -28,7 +28,7 @@ namespace ImportWizard.Tests
         [Fact]
         public void BulkImportListsTheTasksWithOutlinePredecessorsAndResources()
         {
-            // As SelectProjectFileForMSProjectBulkImport (frmImportWizard.32.cs:1039).
+            // As SelectProjectFileForMSProjectBulkImport (frmImportWizard.ImportWbs.cs:1039).
             DataSet oDsMsProjectTask = new DataSet();
             Assert.Equal(1, new MsProject_Interface().Get_MsProjectDetails(sProjectFile, ref oDsMsProjectTask, ref sErr));
             DataTable oTasks = oDsMsProjectTask.Tables[0];
@@ -54,7 +54,7 @@ namespace ImportWizard.Tests
 
         /// <summary>
         /// The subtasks of the task 8001 of WBS 8000 read from the file and prepared as
-        /// FetchWBSFromMSProject does (frmImportWizard.33.cs:637-731).
+        /// FetchWBSFromMSProject does (frmImportWizard.MsProjectBulkImport.cs:637-731).
         /// </summary>
         private DataSet PrepareSubtasks()
         {
@@ -118,7 +118,7 @@ namespace ImportWizard.Tests
             try
             {
                 DataSet dsIMPORT = PrepareSubtasks();
-                // As ImportSubTaskFromMSProject (frmImportWizard.34.cs:149-155).
+                // As ImportSubTaskFromMSProject (frmImportWizard.SubtaskImport.cs:149-155).
                 MsProject_Interface otasks = new MsProject_Interface(ref oTools, 8000, 8001, new DataSet());
                 DataSet dsUpdatedMSPTasks = new DataSet();
                 bool bSuccessWithFailure = true;
@@ -140,7 +140,7 @@ namespace ImportWizard.Tests
                 DataTable oLinks = Query("SELECT PRE_TASK_ID, TYPE, LAG FROM TASK_LINKED_WBS_DTL WHERE TASK_ID = " + oWritten.Rows[2]["TASK_ID"]);
                 Assert.Equal(new object[] { oWritten.Rows[1]["TASK_ID"], "FS", 2m }, oLinks.Rows.Cast<DataRow>().Single().ItemArray);
 
-                // SaveFIleDetailsForMSP (frmImportWizard.34.cs:335-343) stamps these tasks by TASK_ID and TASK_CODE.
+                // SaveFIleDetailsForMSP (frmImportWizard.SubtaskImport.cs:335-343) stamps these tasks by TASK_ID and TASK_CODE.
                 Assert.Equal(Column(oWritten, "TASK_ID").Zip(Column(oWritten, "TASK_CODE"), (i, c) => i + ":" + c),
                     dsUpdatedMSPTasks.Tables[0].Rows.Cast<DataRow>().Select(r => r["TASK_ID"] + ":" + r["TASK_CODE"]));
             }
@@ -153,8 +153,8 @@ namespace ImportWizard.Tests
         [Fact]
         public void AFileThatIsNoProjectFileIsRefusedAsAnInvalidFile()
         {
-            // frmImportWizard.32.cs:1053 shows "Failed to collect Ms Project details." for this
-            // text; frmImportWizard.16.cs:43 and frmExportToWBS.cs:297 for any -1.
+            // frmImportWizard.ImportWbs.cs:1053 shows "Failed to collect Ms Project details." for this
+            // text; frmImportWizard.MsProjectTaskList.cs:43 and frmExportToWBS.cs:297 for any -1.
             string sNoProject = Path.Combine(sData, "Tasks.xlsx");
             DataSet oDs = new DataSet();
             Assert.Equal(-1, new MsProject_Interface().Get_MsProjectDetails(sNoProject, ref oDs, ref sErr));

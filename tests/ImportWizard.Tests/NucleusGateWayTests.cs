@@ -9,8 +9,8 @@ namespace ImportWizard.Tests
 {
     /// <summary>
     /// The gateway's bulk import and update of tasks, through requests shaped as the wizard
-    /// shapes them: UpdateBulkImportBasedOnNucleus (frmImportWizard.35.cs), BulkUpdateTaskToNucleus
-    /// (frmImportWizard.27.cs) and ModifyWBS_BulkCopyforNucleus (frmImportWizard.26.cs). Project
+    /// shapes them: UpdateBulkImportBasedOnNucleus (frmImportWizard.UpdateBulkImport.cs), BulkUpdateTaskToNucleus
+    /// (frmImportWizard.BulkUpdateTaskToNucleus.cs) and ModifyWBS_BulkCopyforNucleus (frmImportWizard.ModifyWbsBulkCopy.cs). Project
     /// 7001 has WBS 7001 (root task 7001) for imports and WBS 7002 (tasks 7011-7013) for updates.
     /// </summary>
     public class NucleusGateWayTests
@@ -21,7 +21,7 @@ namespace ImportWizard.Tests
 
         /// <summary>
         /// The task columns UpdateBulkImportBasedOnNucleus asks GetTaskList for, as it writes them
-        /// (frmImportWizard.35.cs:84), blanks, line breaks and the doubled APPROVED_BY included.
+        /// (frmImportWizard.UpdateBulkImport.cs:84), blanks, line breaks and the doubled APPROVED_BY included.
         /// </summary>
         private const string TASK_COLUMNS = "IS_CHECKEDOUT, TASK_ID, WBS_ID, TASK_REVNO, SLNO, PARENT_ID, TASK_NAME, STATUS, FORECAST_START_DATE,      \r\n                            FORECAST_FINISH_DATE, ACT_START_DATE,CLIENT_REF, ACT_FINISH_DATE, INTR_START_DATE, INTR_FINISH_DATE,PLAN_START_DATE,PLAN_FINISH_DATE, DOC_CREATED_ON,     \r\n                            FORCAST_DATE,  MEETING_DATE, PERCENT_COMPLETED, REMARKS, WF_TEAM_ID, PRIORITY, ACT_START_DATE_MANUAL, ACT_FINISH_DATE_MANUAL,  \r\n                            EARLY_START_DATE,EARLY_FINISH_DATE,EARLY_PERCENT,LATE_START_DATE,LATE_FINISH_DATE,LATE_PERCENT,   \r\n                            STATUS_UPDATE_METHOD,  IS_MILESTONE, IS_CUST_SCH, IS_EXPORTABLE, IS_DOCUMENTTASK, IS_SUMMARY,   \r\n                            CUST_WEIGHTAGE,  CONTRIBUTION_TO_PROJECT, BUDGETED_COST, KEY_TASK_ID, BASELINE_START_DATE,  DOC_TASK,     \r\n                            BASELINE_FINISH_DATE, BASELINE_DURATION,CHECKLIST_ID, CHECK_LIST_DESC, DOC_ORGIN_CODE,     \r\n                            ORGIN_NAME_CODE, ORIGIN_NAME , APR_REQ_CODE,  CONSTRAINT_START, CONSTRAINT_FINISH, CONSTRAINT_CREATED_BY,      \r\n                            DOC_NO, SHEET_NO, CLIENT_DOC_NO, VENDOR_DOC_NO, TASK_CHAR_GROUP_ID,  SYSTEM_ID, APP_STATUS_CODE,\r\n                            EXTERNAL_APPLINK_ID, LAST_EDITED_BY, LAST_EDITED_ON, RECIVE_BACK_ON, APPROVED_BY,  APPROVED_BY    \r\n                            ,APPROVED_ON, CLOSED_BY, CLOSED_ON, TASK_LEVEL, TASK_CODE, WORK_PERCENT,    \r\n                            PLANNED_PERCENT, FORECAST_PERCENT, SI_NO, GROUP_CODE,  UOM, QTY, PART_NO, GROUP_DESC, PART_DESCR,    \r\n                            SYS_PART_GENEALOGY_STRING, HAS_DOCUMENT, WF_TEAM_NAME, APR_REQ_DESC,  \r\n                            DOC_ORG_DESC,  GENO_KEY, GENEALOGY_STRING, DOC_GENO_KEY,  DOC_GENEALOGY_STRING,     \r\n                            PART_GENO_KEY,PART_GENEALOGY_STRING, AREACODE_ID, AREA_CODE, AREA_DESCRIPTION, NEXT_MAND_DATE,  \r\n                            HAS_LINKED_TASK, PREDECESSORS, PRED_TASK_IDS, PRED_DETAILS,CAN_VIEW,CAN_EDIT,CANT_VIEW_ALL_CHILD,CLIENT_CODE,RULE_SET_NAME,\r\n                            PROGRESS_VALUE_TYPE,BUDGETED_QUANTITY,WEIGHTAGE,CONVERSION_FACTOR,AS_BUILT_QUANTITY,CONTRIBUTION_TOWARDS,ALPHA_VALUE,BETA_VALUE,BETA_INTERVAL,BETA_DISTRIBUTION_TYPE ";
 
@@ -59,9 +59,9 @@ namespace ImportWizard.Tests
 
         /// <summary>
         /// The tasks of the WBS with the caller's columns, plus new rows as AddNewTaskRow adds
-        /// them (frmImportWizard.38.cs): TASK_ID the sheet's SL_NO, PARENT_ID its parent's SL_NO,
+        /// them (frmImportWizard.AddNewTaskRow.cs): TASK_ID the sheet's SL_NO, PARENT_ID its parent's SL_NO,
         /// ROW_STATUS 'A'; then INPUT_MAIN filled from the 'A' rows with PROCESS_ID = TASK_ID
-        /// (frmImportWizard.35.cs:456-484).
+        /// (frmImportWizard.UpdateBulkImport.cs:456-484).
         /// </summary>
         private DataSet ImportRequest(params object[][] voNewTasks)
         {
@@ -91,7 +91,7 @@ namespace ImportWizard.Tests
             oAdded.Columns.Add("PROCESS_ID", typeof(int), "TASK_ID");
             oDsRequest.Tables["INPUT_MAIN"].Merge(oAdded);
 
-            // One link row per predecessor, as frmImportWizard.35.cs:541-558 makes it.
+            // One link row per predecessor, as frmImportWizard.UpdateBulkImport.cs:541-558 makes it.
             foreach (DataRow oTask in oAdded.Select("PRED_TASK_IDS IS NOT NULL"))
             {
                 DataRow oLink = oDsRequest.Tables["INPUT_TASK_LINKED_WBS"].NewRow();
@@ -172,7 +172,7 @@ namespace ImportWizard.Tests
             DataTable oBefore = Query("SELECT * FROM WBS_DETAILS WHERE WBS_ID = 7002 ORDER BY TASK_ID");
             DataSet oDsRequest = null;
             Assert.Equal(NucleusEnumerators.ReturnCode_Nucleus.Success, oWbs.GetSchema_Task(NucleusEnumerators.Task.Operations.BulkUpdate, ref oDsRequest, ref sErr));
-            // As frmImportWizard.27.cs:154-1082 fills them: the main row names the task, its
+            // As frmImportWizard.BulkUpdateTaskToNucleus.cs:154-1082 fills them: the main row names the task, its
             // details the mapped cells; an empty text clears, a cell not mapped stays DBNull.
             oDsRequest.Tables["INPUT_MAIN"].Rows.Add(1, 7011);
             oDsRequest.Tables["INPUT_MAIN"].Rows.Add(2, 7999);
@@ -201,7 +201,7 @@ namespace ImportWizard.Tests
         [Fact]
         public void BulkUpdateWritesTheMergedTaskRowsAndReplacesTheFlaggedTasksLinks()
         {
-            // As frmImportWizard.26.cs:150-256 builds INPUT_MAIN: the tasks' rows as read with
+            // As frmImportWizard.ModifyWbsBulkCopy.cs:150-256 builds INPUT_MAIN: the tasks' rows as read with
             // SELECT *, changed in memory, CONTRIBUTION_TO_PROJECT taken out, PROCESS_ID = TASK_ID.
             DataTable oTasks = Query("SELECT WBS_DETAILS.*, N'' AS [RuleSet Name] FROM WBS_DETAILS WHERE WBS_ID = 7002 AND TASK_ID IN (7012, 7013) ORDER BY TASK_ID");
             oTasks.Rows[0]["PERCENT_COMPLETED"] = 55m;
@@ -216,7 +216,7 @@ namespace ImportWizard.Tests
             oDsRequest.Tables["INPUT_MAIN"].Merge(oTasks);
             Execute("UPDATE WBS_DETAILS SET CONTRIBUTION_TO_PROJECT = 9 WHERE TASK_ID = 7012");
 
-            // 7013 follows 7011; the sheet makes it follow 7012 instead (frmImportWizard.26.cs:1094-1179).
+            // 7013 follows 7011; the sheet makes it follow 7012 instead (frmImportWizard.ModifyWbsBulkCopy.cs:1094-1179).
             oDsRequest.Tables["INPUT_MAIN"].Select("TASK_ID = 7013")[0]["CAN_UPDATE_PRED_DETAILS"] = 1;
             DataRow oLink = oDsRequest.Tables["INPUT_TASK_LINKED_WBS"].NewRow();
             oLink["PROCESS_ID"] = 7013;

@@ -33,7 +33,7 @@ namespace ImportWizard.Tests
         }
 
         /// <summary>
-        /// Opens the picker as SelectProject does (frmImportWizard.4.cs:498-499) and lets voUser
+        /// Opens the picker as SelectProject does (frmImportWizard.Navigation.cs:498-499) and lets voUser
         /// act on it; returns Get_Order's result.
         /// </summary>
         private int PickProject(Action<Form> voUser, out DataSet roDs, out string rsSubProjName, out int riEventId)
@@ -89,7 +89,7 @@ namespace ImportWizard.Tests
             Assert.True(oDoc.SetTimeToEndOfDay((object)new DateTime(2026, 3, 1), ref dtEnd));
             Assert.Equal(dtEndOfDay, dtEnd);
 
-            // frmImportWizard.21.cs:573-576 and .41.cs:500-506 then use the value as it is.
+            // frmImportWizard.ValidateMapping.cs:573-576 and frmImportWizard.RuleSetsAndFormClosed.cs:500-506 then use the value as it is.
             dtEnd = default(DateTime);
             Assert.False(oDoc.SetTimeToEndOfDay(new DateTime(2026, 3, 1, 14, 30, 0), ref dtEnd));
             Assert.False(oDoc.SetTimeToEndOfDay("2026-03-01 14:30", ref dtEnd));
@@ -105,7 +105,7 @@ namespace ImportWizard.Tests
             string sErr = string.Empty;
             DataSet oDs = null;
 
-            // frmImportWizard.34.cs:192, a task whose EDIT_ACTUAL is 1.
+            // frmImportWizard.SubtaskImport.cs:192, a task whose EDIT_ACTUAL is 1.
             Assert.True(1 == oPublicTools.ReviseTask(7721, 4, false, ref sErr, true), sErr);
             Assert.True(1 == oTools.GetData(oTools.Native, new[] {
                 "*,SELECT TASK_REVNO, LAST_EDITED_BY FROM WBS_DETAILS WHERE TASK_ID = 7721",
@@ -130,7 +130,7 @@ namespace ImportWizard.Tests
             Utilities.OrderTools oOrd = new Utilities.OrderTools(ref oTools);
             string sEnd = string.Empty, sStart = string.Empty, sErr = string.Empty;
 
-            // frmImportWizard.11.cs:951 passes the end date first.
+            // frmImportWizard.ResultPagesAndTaskValidation.cs:951 passes the end date first.
             Assert.True(1 == oOrd.Get_Order_Dates(7701, ref sEnd, ref sStart, ref sErr), sErr);
             DateTime dtStart = default(DateTime), dtEnd = default(DateTime);
             Shared.CDateTimeFormatter oFormatter = new Shared.CDateTimeFormatter();

@@ -76,7 +76,7 @@ namespace ImportWizard.Tests
         public void TasksAndDocumentsAreOpenToEnabledUsersWithTheWbsEditRightOfTheirProjects()
         {
             WSecurity.CSecurity oSecurity = new WSecurity.CSecurity(ref oTools);
-            // frmExportToWBS.4.cs:657, 745: Edit on one task; the reason goes into the row's errors.
+            // frmExportToWBS.ValidateMapping.cs:657, 745: Edit on one task; the reason goes into the row's errors.
             Assert.True(oSecurity.SM_CheckSecurity(Nucleus_Objects.Project, 66011, "sec6_editor", SecurityAccess.Edit, ref sErr));
             Assert.Equal("", sErr);
             Assert.False(oSecurity.SM_CheckSecurity(Nucleus_Objects.Project, 66011, "sec6_viewer", SecurityAccess.Edit, ref sErr));
@@ -85,13 +85,13 @@ namespace ImportWizard.Tests
             Assert.False(oSecurity.SM_CheckSecurity(Nucleus_Objects.Project, 66012, "sec6_editor", SecurityAccess.Edit, ref sErr));
             Assert.False(oSecurity.SM_CheckSecurity(Nucleus_Objects.Project, 66021, "sec6_editor", SecurityAccess.Edit, ref sErr));
 
-            // frmExportToWBS.7.cs:180-185: the sheet's tasks with the genealogies it gives them.
+            // frmExportToWBS.GetNullDataFromDB.cs:180-185: the sheet's tasks with the genealogies it gives them.
             DataSet oDsTasks = Rows("OBJECT_ID,GENO_KEY", new object[] { "66011", "6601" }, new object[] { "66011", "" },
                 new object[] { "66011", "6603" }, new object[] { "66021", "6601" });
             Assert.False(oSecurity.SM_CheckSecurity(Nucleus_Objects.PROJECT_TASK, ref oDsTasks, "sec6_editor", SecurityAccess.WLTT));
             Assert.Equal(new[] { 1, 1, 0, 0 }, Permissions(oDsTasks));
 
-            // frmExportToWBS.4.cs:963-990: the documents linked to a task, open only where every
+            // frmExportToWBS.ValidateMapping.cs:963-990: the documents linked to a task, open only where every
             // task they are linked to is.
             DataSet oDsDocs = Rows("OBJECT_ID", new object[] { "6601" }, new object[] { "6602" });
             Assert.False(oSecurity.SM_CheckSecurity(Nucleus_Objects.Digital_Doc, ref oDsDocs, "sec6_editor", SecurityAccess.Edit));
@@ -104,7 +104,7 @@ namespace ImportWizard.Tests
         public void GenealogiesAreOpenToEnabledUsersWhenTheyAreTheObjectsOwn()
         {
             WSecurity.CSecurity oSecurity = new WSecurity.CSecurity(ref oTools);
-            // frmExportToWBS.4.cs:705: Add on the genealogy a task moves into.
+            // frmExportToWBS.ValidateMapping.cs:705: Add on the genealogy a task moves into.
             Assert.True(oSecurity.SM_CheckGenealogySecurity(Nucleus_Objects.Project, 6601, "sec6_viewer", SecurityAccess.Add, ref sErr));
             Assert.Equal("", sErr);
             Assert.False(oSecurity.SM_CheckGenealogySecurity(Nucleus_Objects.Project, 6603, "sec6_viewer", SecurityAccess.Add, ref sErr));
@@ -112,12 +112,12 @@ namespace ImportWizard.Tests
             Assert.False(oSecurity.SM_CheckGenealogySecurity(Nucleus_Objects.Project, 6602, "sec6_viewer", SecurityAccess.Add, ref sErr));
             Assert.False(oSecurity.SM_CheckGenealogySecurity(Nucleus_Objects.Project, 6601, "sec6_disabled", SecurityAccess.Add, ref sErr));
 
-            // frmImportWizard.31.cs:249-259: the denied genealogies are those marked 0.
+            // frmImportWizard.ExportColumns.cs:249-259: the denied genealogies are those marked 0.
             DataSet oDsKeys = Rows("GENO_KEY", new object[] { "6601" }, new object[] { "6603" });
             Assert.False(oSecurity.SM_CheckGenealogySecurity(Nucleus_Objects.TASK, ref oDsKeys, "sec6_editor", SecurityAccess.copy));
             Assert.Equal(new[] { 1, 0 }, Permissions(oDsKeys));
 
-            // frmImportWizard.13.cs:525: the task genealogies a user may not add tasks for.
+            // frmImportWizard.TaskListAndDocumentChecks.cs:525: the task genealogies a user may not add tasks for.
             WSecurity.Tools oSecurityTools = new WSecurity.Tools(ref oTools);
             DataSet oDsDenied = null;
             Assert.Equal(1, oSecurityTools.GetTaskEditDenyGenealogy("sec6_disabled", "6601,6602,6603", SecurityAccess.ADD, ref oDsDenied, ref sErr));
@@ -129,7 +129,7 @@ namespace ImportWizard.Tests
         [Fact]
         public void WbsManagersAndApproversAreTheProjectsEnabledResourcesWithEachRight()
         {
-            // frmImportWizard.14.cs:127-134 and 12.cs:266-271: Scheduled By must be an approver.
+            // frmImportWizard.ValidationThread.cs:127-134 and frmImportWizard.MasterValidation.cs:266-271: Scheduled By must be an approver.
             DataSet oDsUsers = null;
             Assert.Equal(1, new WSecurity.Tools(ref oTools).GetWBSAccessUsers(6601, ref oDsUsers, ref sErr));
             Assert.Equal(new[] { "sec6_editor" }, Column(oDsUsers.Tables[0], "LOGIN_NAME"));
@@ -144,11 +144,11 @@ namespace ImportWizard.Tests
                     "(6601, N'Review', 1), (6601, N'Transmit', 3), (6602, N'Review', 1), (6602, N'Approve', 0)",
                     "INSERT INTO WF_RUN (RUN_ID, OBJECT_ID, OBJECT_TYPE, STATUS) VALUES (6601, 66011, N'TSK', 0)");
             Workflow.cWorkFlow oWorkflow = new Workflow.cWorkFlow(ref oTools);
-            // frmExportToWBS.4.cs:1989: a non-document task may not take team 6601.
+            // frmExportToWBS.ValidateMapping.cs:1989: a non-document task may not take team 6601.
             Assert.True(oWorkflow.IsWF_HavingTransmittalStage(66011, "TSK", 6601));
             Assert.False(oWorkflow.IsWF_HavingTransmittalStage(66011, "TSK", 6602));
 
-            // frmExportToWBS.4.cs:1886: a task in a running workflow keeps its team.
+            // frmExportToWBS.ValidateMapping.cs:1886: a task in a running workflow keeps its team.
             bool bHasWF = false;
             int iNotActive = -5;
             Assert.Equal(1, oWorkflow.HasWorkFlow(66011, "TSK", ref bHasWF, ref iNotActive, ref sErr));
@@ -168,7 +168,7 @@ namespace ImportWizard.Tests
                     "INSERT INTO ORDER_RES_GROUP (ORDER_ID, LOGIN_NAME, USER_GROUP_ID) VALUES (6601, N'sec6_editor', 6601), " +
                     "(6601, N'sec6_viewer', 6602), (6601, N'sec6_disabled', 6601), (6601, N'sec6_other', 6603), (6602, N'sec6_other', 6601)");
             Workflow.cWorkFlow oWorkflow = new Workflow.cWorkFlow(ref oTools);
-            // WBSTools.4.cs:356-420: one resource row per user, the lead time split between them.
+            // WBSTools.QueriesAndResources.cs:356-420: one resource row per user, the lead time split between them.
             DataSet oDsPool = null;
             Assert.Equal(1, oWorkflow.GetResourcePool(6603, 6601, 0, 0, ref oDsPool, ref sErr));
             Assert.Equal(new[] { "sec6_editor|Editor|6601", "sec6_viewer|Viewer|6602" },
@@ -181,7 +181,7 @@ namespace ImportWizard.Tests
         [Fact]
         public void TheDefaultTaskGenealogyIsTheFirstOfTheLastTaskLevelWithTaskDefaults()
         {
-            // frmImportWizard.33.cs:519-545: an MS Project import gives every task this genealogy.
+            // frmImportWizard.MsProjectBulkImport.cs:519-545: an MS Project import gives every task this genealogy.
             Execute("DELETE FROM LEVEL_MASTER WHERE OBJECT = 1 AND LEVEL_NUMBER = 66",
                 "INSERT INTO LEVEL_MASTER (OBJECT, LEVEL_NUMBER) VALUES (1, 66)",
                 "INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, GENEALOGY_STRING) VALUES (6604, 1, 66, N'Sec6.Leaf.B'), " +

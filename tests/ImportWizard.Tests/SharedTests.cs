@@ -23,9 +23,9 @@ namespace ImportWizard.Tests
             DateTime dtValue = DateTime.MinValue;
             string sErr = "text of an earlier error";
 
-            // The module's own export format (frmImportWizard.7.cs:114), the user's format of
+            // The module's own export format (frmImportWizard.DateBasedData.cs:114), the user's format of
             // App.config (month first), ISO, and a date as a DataRow gives it as text
-            // (frmImportWizard.7.cs:101).
+            // (frmImportWizard.DateBasedData.cs:101).
             Assert.True(oFormatter.ForceFormat("05-Jan-2026 14:45", ref dtValue, ref sErr));
             Assert.Equal(new DateTime(2026, 1, 5, 14, 45, 0), dtValue);
             Assert.Equal("", sErr);
@@ -38,7 +38,7 @@ namespace ImportWizard.Tests
             Assert.True(oFormatter.ForceFormat(new DateTime(2026, 3, 4, 5, 6, 7).ToString(), ref dtValue, ref sErr));
             Assert.Equal(new DateTime(2026, 3, 4, 5, 6, 7), dtValue);
 
-            // The validations write their message only when err is set (WBSTools.5.cs:524).
+            // The validations write their message only when err is set (WBSTools.BulkValidations.cs:524).
             foreach (string sNoDate in new[] { "", "not a date", "13/45/2026" })
             {
                 sErr = string.Empty;
@@ -57,7 +57,7 @@ namespace ImportWizard.Tests
                 "DELETE FROM WBS_TASK_RESOURCE_DUR WHERE TASK_ID BETWEEN 9601 AND 9602",
                 "INSERT INTO WBS_TASK_RESOURCE_DUR (TASK_ID, TASK_REVNO, LOGIN_NAME, DURATION, GROUP_CODE) VALUES (9601, 1, N'o''neil', 0, 3)" }, ref sResults, ref sErr), sErr);
 
-            // The resource rows of frmImportWizard.40.cs:351-389: USER_NAME is no column of the
+            // The resource rows of frmImportWizard.UpdateBulkImportFinalize.cs:351-389: USER_NAME is no column of the
             // table and is skipped; ROW_STATUS says which rows to add (A) or update (U).
             DataTable oRows = new DataTable();
             oRows.Columns.Add("TASK_ID", typeof(int));
@@ -75,7 +75,7 @@ namespace ImportWizard.Tests
             oRows.Rows.Add(9601, 2, "o'neil", "O'Neil", 4.25m, "admin", dtEdited, "U", 9);
             oRows.Rows.Add(9602, 1, "carl", "Carl", 1m, "admin", dtEdited, "O", 1);
 
-            // The caller's array has more slots than statements (frmImportWizard.40.cs:401-407).
+            // The caller's array has more slots than statements (frmImportWizard.UpdateBulkImportFinalize.cs:401-407).
             string[] sSql = new string[10];
             int iCount = -1;
             Assert.True(1 == SqlTools.MakeSql(oRows, "WBS_TASK_RESOURCE_DUR", ref sSql, ref iCount, new[] { "TASK_ID", "LOGIN_NAME" },
@@ -107,7 +107,7 @@ namespace ImportWizard.Tests
             Assert.Equal(1, oBox.iBatchstatus);
             Assert.InRange(oWatch.ElapsedMilliseconds, 250, 10000);
 
-            // frmImportWizard.10.cs:764 stops the batches on -1.
+            // frmImportWizard.ProcessImportResult.cs:764 stops the batches on -1.
             Dialogs.Drive<AutoClosingMessageBox>(() => oBox = new AutoClosingMessageBox("1/2 tasks has been processed.", "Import", 60000),
                 oShown => ((Button)oShown.Controls["btnCancel"]).PerformClick());
             Assert.Equal(-1, oBox.iBatchstatus);
@@ -121,7 +121,7 @@ namespace ImportWizard.Tests
             string sValue = "caller's value";
             try
             {
-                // frmImportWizard.2.cs:317: a failed read leaves the caller's value.
+                // frmImportWizard.PageChanged.cs:317: a failed read leaves the caller's value.
                 Assert.Equal(-1, Manager.ReadData("WBS_TEMPLATE", "LAST_CACHED_PATH", ref sValue, sFile, ref sErr));
                 Assert.Equal("caller's value", sValue);
                 Assert.NotEqual("", sErr);

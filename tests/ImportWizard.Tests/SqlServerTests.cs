@@ -42,7 +42,7 @@ namespace ImportWizard.Tests
                 "INSERT INTO TEMP_UPDATE_TASKS (LOGIN_ID, TASK_ID, DOC_NO, WF_TEAM_NAME, TASK_GENO_KEY, [Task Priority]) VALUES " +
                 "(901, 9001, N'', N'team one', N'CIVIL.ROADS', N'High'), (902, 9001, N'', N'team one', N'Other', N'low')");
 
-            // WBSTools.5.cs:1395 (the target named by its table, the FROM naming it by an alias),
+            // WBSTools.BulkValidations.cs:1395 (the target named by its table, the FROM naming it by an alias),
             // :1336 (no alias), :1290 (the target named by the alias) and :1367-1370.
             Execute(" UPDATE TEMP_UPDATE_TASKS SET DOC_NO= null  FROM TEMP_UPDATE_TASKS T INNER JOIN WBS_DETAILS WD ON T.TASK_ID =WD.TASK_ID  WHERE (T.DOC_NO ='' or T.DOC_NO IS NULL)  AND T.LOGIN_ID=N'901'; ",
                 " UPDATE TEMP_UPDATE_TASKS SET TEMP_UPDATE_TASKS.WF_TEAM_ID= WF_TEAM_MST.WF_TEAM_ID   FROM TEMP_UPDATE_TASKS INNER JOIN WF_TEAM_MST ON  WF_TEAM_MST.WF_TEAM_NAME=TEMP_UPDATE_TASKS.WF_TEAM_NAME and LOGIN_ID=N'901';",
@@ -58,7 +58,7 @@ namespace ImportWizard.Tests
         [Fact]
         public void ResultColumnsAreNamedAsSqlServerNamesThem()
         {
-            // WBSTools.5.cs:1266, WBSTools.4.cs:98, frmImportWizard.23.cs:214, frmImportWizard.15.cs:49.
+            // WBSTools.BulkValidations.cs:1266, WBSTools.QueriesAndResources.cs:98, frmImportWizard.GetNullDataFromDBMSP.cs:214, frmImportWizard.MasterClones.cs:49.
             string[] sAll = Names(Query("SELECT *,CASE WHEN  EWI is null THEN '' ELSE EWI END AS EWI_NEW FROM TEMP_UPDATE_TASKS WHERE LOGIN_ID=N'0' order by SLNO "));
             Assert.Contains("Task Priority", sAll);
             Assert.Equal(new[] { "LOGIN_ID", "TASK_ID" }, sAll.Take(2));
@@ -73,7 +73,7 @@ namespace ImportWizard.Tests
         [Fact]
         public void BulkCopyAndItsPreStatementsAreOneUnit()
         {
-            // frmImportWizard.22.cs:120-139: the session's task ids replace the ones it had.
+            // frmImportWizard.FetchWbsFromExcel.cs:120-139: the session's task ids replace the ones it had.
             Execute("DELETE FROM WBS_BULK_UPDATE_TASKIDS WHERE LOGIN_ID = 903", "INSERT INTO WBS_BULK_UPDATE_TASKIDS (TASK_ID, LOGIN_ID) VALUES (1, 903)");
             DataSet oDs = new DataSet();
             DataTable oIds = oDs.Tables.Add();
@@ -94,7 +94,7 @@ namespace ImportWizard.Tests
                 "DELETE FROM WBS_DETAILS WHERE WBS_ID = 904", "INSERT INTO CUSTOM_CHAR_MSTR (CHAR_ID, TABLE_ID) VALUES (904, 1)",
                 "INSERT INTO CUSTOM_TASK_CHAR_DETAILS (OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO) VALUES (1, 9041, 0)",
                 "INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, GENO_KEY) VALUES (9041, 904, 12), (9042, 904, 11), (9043, 904, 12)");
-            // frmImportWizard.17.cs:694 with a custom property, .8.cs:721, .20.cs:1853 (TOP).
+            // frmImportWizard.BulkUpdateValidation.cs:694 with a custom property, frmImportWizard.ColumnCaptions.cs:721, frmImportWizard.BulkUpdateTaskValidations.cs:1853 (TOP).
             DataTable oIf = Query(" IF (SELECT MAX(TABLE_ID) FROM CUSTOM_CHAR_MSTR) >0  SELECT * FROM CUSTOM_TASK_CHAR_DETAILS WHERE  OBJECT_TYPE=1 AND  OBJECT_ID IN (SELECT TASK_ID FROM WBS_DETAILS  WHERE  WBS_ID=904) ELSE SELECT 1");
             Assert.Equal(new object[] { 1, 9041, 0 }, oIf.Rows[0].ItemArray.Take(3));
             string sIds = Query("SELECT STUFF((SELECT (',' +CONVERT(NVARCHAR, GENO_KEY)) FROM (SELECT DISTINCT GENO_KEY FROM WBS_DETAILS WHERE WBS_ID=904)as T2 FOR XML PATH('')), 1,1, '') As OBJ_TYPE_ID").Rows[0]["OBJ_TYPE_ID"].ToString();

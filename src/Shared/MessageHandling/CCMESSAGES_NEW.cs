@@ -2,7 +2,7 @@ namespace Shared.MessageHandling
 {
     /// <summary>
     /// Ids of the Excel import messages, handed with the message text to Tools.GetMessage
-    /// (frmImportWizard.19.cs:132-251), which keeps them for the message catalog.
+    /// (frmImportWizard.ExcelDataValidation.cs:132-251), which keeps them for the message catalog.
     /// </summary>
     public enum CCMESSAGES_NEW
     {

@@ -22,7 +22,7 @@ namespace ImportWizard {
 		/// <summary>
 		/// The objects whose custom property values CUSTOM_OBJECT_CHAR_DETAILS_n holds, by the
 		/// number in its OBJECT column: 1 for tasks, the number ModifyWBS_BulkCopy deletes the
-		/// task rows by (frmExportToWbs.8.cs:87).
+		/// task rows by (frmExportToWBS.ModifyWbsBulkCopy.cs:87).
 		/// </summary>
 		private static class CustomProceduresAndEnums
 		{
@@ -34,8 +34,8 @@ namespace ImportWizard {
 	}
 
 	/// <summary>
-	/// Message numbers of SelectGeneric's argument errors (frmExportToWBS.5.cs:335/340), the
-	/// numbers the wizard's SelectGeneric gives the same messages (frmImportWizard.15.cs:297/302).
+	/// Message numbers of SelectGeneric's argument errors (frmExportToWBS.FetchAndLookups.cs:335/340), the
+	/// numbers the wizard's SelectGeneric gives the same messages (frmImportWizard.MasterClones.cs:297/302).
 	/// </summary>
 	public enum MsgVal
 	{

@@ -489,9 +489,9 @@ namespace ImportWizard
                 oDtData.Columns.Add("TASK_LEVEL", typeof(string)).Caption = "Task Level Number";
                 oDtData.Columns.Add("PARENT_ID", typeof(string)).Caption = "Parent Task Identifier";
                 oDtData.Columns.Add("RES_NAME", typeof(string)).Caption = "Resource Names";
-                // The task's predecessors and successors, which AddItemToExport (WBSTools.3.cs:369-371)
-                // and GetSelectedWBSTasks (frmImportWizard.9.cs:213-215) write and
-                // AddCaptionsToColumns captions (frmImportWizard.8.cs:298-305).
+                // The task's predecessors and successors, which AddItemToExport (WBSTools.ExportAndTemplate.cs:369-371)
+                // and GetSelectedWBSTasks (frmImportWizard.SelectedTasksAndLinks.cs:213-215) write and
+                // AddCaptionsToColumns captions (frmImportWizard.ColumnCaptions.cs:298-305).
                 oDtData.Columns.Add("PR_TASK", typeof(string)).Caption = "Predecessors";
                 oDtData.Columns.Add("SUC_TASK", typeof(string)).Caption = "Successors";
                 

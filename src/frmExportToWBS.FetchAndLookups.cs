@@ -518,7 +518,7 @@ namespace ImportWizard
 
         /// <summary>
         /// Checks that the document number sDocNo and sheet number sSheetNo of the task iTaskID
-        /// are free, by the rules of the wizard's check (frmImportWizard.24.cs:376) without its
+        /// are free, by the rules of the wizard's check (frmImportWizard.TaskHelpers.cs:376) without its
         /// last step, which needs the wizard's import set: a sheet number needs a document number;
         /// no other task of oDtTasks, no document linked to another task (oDsDoc table 1) and no
         /// task of another WBS (oDsDoc table 0) holds the number, or the pair when a sheet is

@@ -191,7 +191,7 @@ namespace ImportWizard
         /// ImportData) and shows the outcome on page 6 and the completion page. While rows have
         /// errors nothing is sent, unless "Import by skipping the errors" (chkDelTask) is ticked:
         /// page 6 offers the rows for review, correction and writing to Excel, and Next with the
-        /// box ticked comes back here (frmImportWizard.3.cs:610) to send the other rows; the box is
+        /// box ticked comes back here (frmImportWizard.PageChanging.cs:610) to send the other rows; the box is
         /// cleared once they were sent. Failures are shown to the user and logged.
         /// </summary>
         private void ValidateUpdate()

@@ -1710,7 +1710,7 @@ namespace ImportWizard
                     throw new Exception(rsErr);
 
                 // Task status: blank is Unscheduled; the text gives the stored two-letter code
-                // (GetTaskStatus, frmImportWizard.12.cs:180-221); a text naming no status is an error.
+                // (GetTaskStatus, frmImportWizard.MasterValidation.cs:180-221); a text naming no status is an error.
                 oSqlList.Add(" UPDATE TEMP_IMPORT_TASK SET TASK_STATUS='UNSCHEDULED' WHERE ISNULL(LTRIM(RTRIM(TASK_STATUS)),'')='' AND" + sRowsSql);
                 oSqlList.Add(" UPDATE TEMP_IMPORT_TASK SET TASK_STATUS_INTERNAL= CASE UPPER(LTRIM(RTRIM(TASK_STATUS))) " +
                              " WHEN 'UNSCHEDULED' THEN 'CR' WHEN 'SCHEDULED' THEN 'AP' WHEN 'WIP' THEN 'WI' WHEN 'WORK IN PROGRESS' THEN 'WI' " +
@@ -1719,7 +1719,7 @@ namespace ImportWizard
 
                 // Genealogies: the task's is required; document and part genealogies are checked
                 // only when given. Texts are compared trimmed, as the MS Project path does
-                // (frmImportWizard.12.cs:140-162).
+                // (frmImportWizard.MasterValidation.cs:140-162).
                 oSqlList.Add(" UPDATE T SET GENO_KEY=G.GENO_KEY FROM TEMP_IMPORT_TASK T INNER JOIN GENEALOGY G " +
                              " ON LTRIM(RTRIM(G.GENEALOGY_STRING))=LTRIM(RTRIM(T.TASK_GENEALOGY)) AND G.OBJECT=1 AND G.LEVEL_NUMBER>=0 WHERE T." + sRowsSql.Trim());
                 oSqlList.Add(" UPDATE TEMP_IMPORT_TASK SET IS_ERROR=ISNULL(IS_ERROR,'')+'Invalid Task Genealogy;' WHERE GENO_KEY IS NULL AND" + sRowsSql);
@@ -1734,7 +1734,7 @@ namespace ImportWizard
 
                 // Workflow teams by name, active ones only. A task that is not a document task
                 // may not take a team with a client comment stage (stage type 2 or 3), as in
-                // ValidateTaskUsingTaskType (frmImportWizard.15.cs:459-485); a document team may
+                // ValidateTaskUsingTaskType (frmImportWizard.MasterClones.cs:459-485); a document team may
                 // be any active team.
                 oSqlList.Add(" UPDATE T SET WF_TEAM_ID=W.WF_TEAM_ID FROM TEMP_IMPORT_TASK T INNER JOIN WF_TEAM_MST W " +
                              " ON W.WF_TEAM_NAME=LTRIM(RTRIM(T.WF_TEAM_NAME)) AND W.STATUS=1 WHERE T." + sRowsSql.Trim() + " AND (" + sIsDocumentTaskSql +
@@ -1762,7 +1762,7 @@ namespace ImportWizard
                              " WHERE ISNULL(LTRIM(RTRIM(RULE_SET_NAME)),'')<>'' AND RULE_SET_ID IS NULL AND" + sRowsSql);
 
                 // A document task's approval requirement code must be a known one
-                // (ValidateApprReqCode, frmImportWizard.15.cs:384-403).
+                // (ValidateApprReqCode, frmImportWizard.MasterClones.cs:384-403).
                 oSqlList.Add(" UPDATE T SET IS_ERROR=ISNULL(T.IS_ERROR,'')+'Invalid Approval Requirement Code;' FROM TEMP_IMPORT_TASK T " +
                              " WHERE ISNULL(LTRIM(RTRIM(T.APR_REQ_CODE)),'')<>'' AND" + sIsDocumentTaskSql + "AND T." + sRowsSql.Trim() +
                              " AND LTRIM(RTRIM(T.APR_REQ_CODE)) NOT IN (SELECT APR_REQ_CODE FROM DOC_APR_REQ_CODES_MSTR WHERE APR_REQ_CODE IS NOT NULL)");
@@ -1780,7 +1780,7 @@ namespace ImportWizard
                              " FROM TEMP_IMPORT_TASK T WHERE ISNULL(T.PROGRESS_VALUE_TYPE_STRING,'')<>'' AND T." + sRowsSql.Trim());
 
                 // Weightage and contribution ranges of the MS Project path
-                // (frmImportWizard.12.cs:318-350); a blank weightage counts 1.
+                // (frmImportWizard.MasterValidation.cs:318-350); a blank weightage counts 1.
                 oSqlList.Add(" UPDATE TEMP_IMPORT_TASK SET IS_ERROR=ISNULL(IS_ERROR,'')+'Customer Weightage factor must be between 1 - 99999;' " +
                              " WHERE (CUST_WEIGHTAGE<=0 OR CUST_WEIGHTAGE>99999) AND" + sRowsSql);
                 oSqlList.Add(" UPDATE TEMP_IMPORT_TASK SET CUST_WEIGHTAGE=1 WHERE CUST_WEIGHTAGE IS NULL AND" + sRowsSql);
@@ -1788,7 +1788,7 @@ namespace ImportWizard
                              " WHERE (CONTRIBUTION_TO_PROJECT<0 OR CONTRIBUTION_TO_PROJECT>9999999) AND" + sRowsSql);
 
                 // A client or vendor document number used by another row of the sheet, or by a
-                // task of the WBS, is a warning (the texts of frmExportToWBS.4.cs:1670-1767).
+                // task of the WBS, is a warning (the texts of frmExportToWBS.ValidateMapping.cs:1670-1767).
                 foreach (string[] sDocNo in new string[][] { new string[] { "CLIENT_DOC_NO", "Client", "with other task in WBS(existing task);" },
                                                              new string[] { "VENDOR_DOC_NO", "Vendor", "with the exisitng task in WBS;" } })
                 {

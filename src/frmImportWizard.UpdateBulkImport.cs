@@ -245,7 +245,7 @@ namespace ImportWizard
                 {
                     TaskID_ = Sltask - 1;
                 }
-                // A later batch's rows keep their sheet numbers (RecordCount, .10.cs), which count
+                // A later batch's rows keep their sheet numbers (RecordCount, frmImportWizard.ProcessImportResult.cs), which count
                 // the rows of the earlier batches that are already among the existing SLNOs.
                 if (oDsTasksToImport.Tables["WRENCH_EXCEL_TASK"].Columns.Contains("RecordCount") && oDsTasksToImport.Tables["WRENCH_EXCEL_TASK"].Rows.Count > 0)
                     TaskID_ -= Convert.ToInt32(oDsTasksToImport.Tables["WRENCH_EXCEL_TASK"].Compute("MIN(RecordCount)", "")) - 1;

@@ -87,7 +87,7 @@ namespace ImportWizard
                 // IS_LATEST\W is also in the parent list. It is skipped here before that list is
                 // consulted.
                 case @"IS_LATEST\W":
-                // IS_SUMMARY\W is written by the validation itself (.12.cs), so a task checked
+                // IS_SUMMARY\W is written by the validation itself (frmImportWizard.MasterValidation.cs), so a task checked
                 // again after its review carries it.
                 case @"IS_SUMMARY\W":
                     return true;

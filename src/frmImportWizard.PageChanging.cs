@@ -257,7 +257,7 @@ namespace ImportWizard
                             {
                                 e.Page = this.wpPage3;
                                 // As on the file page, a known project fills and locks the
-                                // project box; its Tag is what lets Next go on (.2.cs:138).
+                                // project box; its Tag is what lets Next go on (frmImportWizard.PageChanged.cs:138).
                                 if (iOrderId > 0)
                                 {
                                     txtProject3.Text = sOrderNoForImport;
