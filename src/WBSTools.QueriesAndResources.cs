@@ -465,9 +465,8 @@ namespace ImportWizard
                                             ref sErr);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string str = ex.ToString();
                 throw;
             }
         }
@@ -591,9 +590,8 @@ namespace ImportWizard
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string str = ex.ToString();
                 throw;
             }
         }
