@@ -843,7 +843,7 @@ namespace ImportWizard
 								// Remarks are limited to 2000 characters, and empty import remarks
 								// never clear the stored text.
 								if (oTools.CompileSQL(oDr["REMARKS"].ToString()).Length > 2000)
-									oDrsTaskIds["REMARKS"] = oTools.CompileSQL(oDr["REMARKS"].ToString()).Substring(1, 2000);
+									oDrsTaskIds["REMARKS"] = oTools.CompileSQL(oDr["REMARKS"].ToString()).Substring(0, 2000);
 								else
 									oDrsTaskIds["REMARKS"] = oTools.CompileSQL(oDr["REMARKS"].ToString());
 							}
@@ -1094,12 +1094,12 @@ namespace ImportWizard
 								if (!oDr["PR_TASK"].ToString().Trim().Equals("") || !oDr["SUC_TASK"].ToString().Trim().Equals(""))
 								{
 									if (oTools.CompileSQL(oDr["PR_TASK"].ToString()).Length > 50)
-										sPredTasks = oTools.CompileSQL(oDr["PR_TASK"].ToString()).Substring(1, 50);
+										sPredTasks = oTools.CompileSQL(oDr["PR_TASK"].ToString()).Substring(0, 50);
 									else
 										sPredTasks = oTools.CompileSQL(oDr["PR_TASK"].ToString());
 
 									if (oTools.CompileSQL(oDr["SUC_TASK"].ToString()).Length > 50)
-										sSucTasks = oTools.CompileSQL(oDr["SUC_TASK"].ToString()).Substring(1, 50);
+										sSucTasks = oTools.CompileSQL(oDr["SUC_TASK"].ToString()).Substring(0, 50);
 									else
 										sSucTasks = oTools.CompileSQL(oDr["SUC_TASK"].ToString());
 

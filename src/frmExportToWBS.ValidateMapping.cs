@@ -454,12 +454,12 @@ namespace ImportWizard
                 // a missing flag into 0 so Convert.ToInt32 can read it.
                 sMasters[6] = " *,SELECT L.GENO_KEY,ISNULL(L.GENO_CORRES,0) AS GENO_CORRES FROM DP_LEVEL_DOC L INNER JOIN GENEALOGY G ON L.GENO_KEY=G.GENO_KEY WHERE G.LEVEL_NUMBER>=0 AND G.OBJECT=" + (int)Nucleus_Objects.Digital_Doc;
 
-                // Result table 7: serial numbers of the tasks in the first row's WBS that are not
-                // part of this import, used for the serial number clash check.
+                // Result table 7: serial numbers of the tasks in this WBS that are not part of
+                // this import, used for the serial number clash check.
                 sMasters[7] = "*,SELECT TASK_ID, SLNO FROM WBS_DETAILS " +
                     " WHERE NOT EXISTS (SELECT 1 FROM WBS_BULK_UPDATE_TASKIDS where WBS_ID = " + iSharedWbsId +
                     " and WBS_BULK_UPDATE_TASKIDS.TASK_ID = WBS_DETAILS.TASK_ID )" +
-                    "  AND WBS_ID=" + Convert.ToInt32(oDsLoc.Tables[0].Rows[0]["WBS_ID"].ToString());
+                    "  AND WBS_ID=" + iSharedWbsId;
 
                 // The code treats 1 as success. Any other result, or a batch with no tables, stops
                 // validation before the row loop.
@@ -588,7 +588,7 @@ namespace ImportWizard
                             oDr["TYPE4"] = 0;
 
                         // The three branches cover a mapped but empty genealogy, a mapped
-                        // non-empty one, and the column not being mapped at all.
+                        // changed one, and an unchanged or unmapped one.
                         if (oDsLoc.Tables[0].Columns.Contains("TASK_GENO_KEY") && oDr["TASK_GENO_KEY"].ToString().Trim().Equals(""))
                         {
                             oDr["EWI"] += "Task Genealogy cannot be empty";
@@ -596,11 +596,9 @@ namespace ImportWizard
                             oDr["TO_DROP"] = 1;
                             iInvalidRows = 1;
                         }
-                        else if (oDsLoc.Tables[0].Columns.Contains("TASK_GENO_KEY") && oDr["TASK_GENO_KEY"].ToString().Trim().Length > 0)
+                        else if (oDsLoc.Tables[0].Columns.Contains("TASK_GENO_KEY") && oDr["TASK_GENO_KEY"].ToString().Trim().Length > 0 && oDr["TASK_GENO_KEY"].ToString() != oDrShared["GENEALOGY_STRING"].ToString())
                         {
-                            // Work is done only when the string differs from the stored
-                            // GENEALOGY_STRING; an unchanged genealogy needs no lookup or
-                            // permission check.
+                            // An unchanged genealogy takes the last branch.
                             if (oDr["TASK_GENO_KEY"].ToString() != oDrShared["GENEALOGY_STRING"].ToString())
                             {
                                 
@@ -739,8 +737,8 @@ namespace ImportWizard
                         }
                         else
                         {
-                            // When the genealogy column is not mapped, the stored key is used as
-                            // iCount1. The document number check later reads it to test
+                            // When the genealogy column is not mapped or unchanged, the stored key
+                            // is used as iCount1. The document number check later reads it to test
                             // DOC_NO_REQ_SCHE; edit permission on the task is still required.
                             iCount1 = Convert.ToInt32(oDrShared["GENO_KEY"].ToString());
                             bTaskLock = oSecurity.SM_CheckSecurity(Nucleus_Objects.Project,
@@ -836,15 +834,15 @@ namespace ImportWizard
                                 if (oDr["Document Genealogy"] != DBNull.Value && oDr["Document Genealogy"].ToString().Length > 0)
                                 {
                                     // The string is resolved to a key only when it differs from
-                                    // the stored DOC_GENEALOGY_STRING. An empty cell sets iDocId
-                                    // to 0, meaning no change.
+                                    // the stored DOC_GENEALOGY_STRING. An empty cell or an
+                                    // unchanged string sets iDocId to 0, meaning no change.
+                                    iDocId = 0;
                                     if (oDr["Document Genealogy"].ToString() != oDrShared["DOC_GENEALOGY_STRING"].ToString())
                                     {
                                         try
                                         {
                                             // When no genealogy string matches, indexing the empty
-                                            // result throws inside the empty catch, so this lookup
-                                            // does not update iDocId.
+                                            // result throws inside the empty catch, so iDocId stays 0.
                                             int.TryParse(oDsDocs.Tables[5].Select("GENEALOGY_STRING='" + oDr["Document Genealogy"].ToString() + "'")[0]["GENO_KEY"].ToString(), out iDocId);
                                         }
                                         catch
@@ -1235,10 +1233,9 @@ namespace ImportWizard
                         {
                             if (!oDr["SCH_START_DATE"].ToString().Trim().Equals(string.Empty) && !oDr["SCH_FINISH_DATE"].ToString().Trim().Equals(string.Empty))
                             {
-                                // Parsing happens only when both start and finish differ from the
-                                // stored values as strings; if either one is unchanged, neither is
-                                // checked here.
-                                if (oDr["SCH_START_DATE"].ToString() != oDrShared["SCH_START_DATE"].ToString() && oDr["SCH_FINISH_DATE"].ToString() != oDrShared["SCH_FINISH_DATE"].ToString())
+                                // Parsing happens when start or finish differs from the stored
+                                // value as a string; if both are unchanged, neither is checked here.
+                                if (oDr["SCH_START_DATE"].ToString() != oDrShared["SCH_START_DATE"].ToString() || oDr["SCH_FINISH_DATE"].ToString() != oDrShared["SCH_FINISH_DATE"].ToString())
                                 {
                                     //date validations for forecasted start date
                                     ParseDateObject(oDr, "SCH_START_DATE", ref blIsDateStart, ref dtStart, "Forecasted Start");
@@ -1531,25 +1528,25 @@ namespace ImportWizard
 
                         if (bWF_DR_TRAN || bWF_WSDN_TRAN)
                         {
-                            // sDrNo and strPreTask are read from the stored shared row, not from
-                            // the imported cells, and only when that table has the column.
+                            // sDrNo and strPreTask are the imported cells where mapped, else the
+                            // stored shared row's, and only when that table has the column.
                             oDrTemps = new DataRow[1];
                             oDrTemps[0] = oDrShared;
                             if (oDrTemps.Length > 0)
                             {
                                 if (oDsShared.Tables[1].Columns.Contains("DOC_NO"))
                                 {
-                                    sDrNo = oDrTemps[0]["DOC_NO"].ToString();
+                                    sDrNo = (oDsLoc.Tables[0].Columns.Contains("DOC_NO") ? oDr : oDrTemps[0])["DOC_NO"].ToString();
                                 }
 
                                 if (oDsShared.Tables[1].Columns.Contains("SHEET_NO"))
                                 {
-                                    strPreTask = oDrTemps[0]["SHEET_NO"].ToString();
+                                    strPreTask = (oDsLoc.Tables[0].Columns.Contains("SHEET_NO") ? oDr : oDrTemps[0])["SHEET_NO"].ToString();
                                 }
                             }
                             if (bWF_DR_TRAN || bWF_WSDN_TRAN)
                             {
-                                // A blank stored document number on a document task with status 1,
+                                // A blank document number on a document task with status 1,
                                 // 2 or 3 is an error when the task's genealogy has DOC_NO_REQ_SCHE
                                 // set to 1.
                                 if (sDrNo == string.Empty || !(sDrNo.Length > 0))

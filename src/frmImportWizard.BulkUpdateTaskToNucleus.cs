@@ -2400,10 +2400,9 @@ namespace ImportWizard
                                                 bHasErrors_1 = true;
                                             }
                                         }
-                                        // DError here still holds the result of the Select a few
-                                        // lines above. That lookup is what decides whether this
-                                        // task has any interim error left.
-                                        DRGlobalError = oDsInterimError.Tables[0].Select("TASK_ID =" + Convert.ToInt32(DError[0]["TASK_ID"].ToString()));
+                                        // This lookup decides whether this task has any interim
+                                        // error left.
+                                        DRGlobalError = oDsInterimError.Tables[0].Select("TASK_ID =" + Convert.ToInt32(oInputMainDs.Tables["INPUT_MAIN"].Rows[iRow]["TASK_ID"].ToString()));
                                         if (DRGlobalError.Length == 0)
                                         {
                                             DDsErr = oDsUpdateErrors.Tables[0].Select("TASK_ID =" + Convert.ToInt32(oInputMainDs.Tables["INPUT_MAIN"].Rows[iRow]["TASK_ID"].ToString()));

@@ -1886,7 +1886,7 @@ namespace ImportWizard
                                             oDsExcelData.Tables[0].Rows[i]["EWI"] = oDsExcelData.Tables[0].Rows[i]["EWI"] + " The interim percentage must be greater than the completed stage percentage. Minimum possible value is : " + dblStageCompletion;
                                         }
                                         //Condition to check whether the actual finish date is greater than current system date.
-                                        else if (Convert.ToDateTime(ActualFinishDate) > Convert.ToDateTime(CurrentDateTime))
+                                        else if (Convert.ToDateTime(ActualFinishDate, CultureInfo.CreateSpecificCulture("en-US")) > Convert.ToDateTime(CurrentDateTime, CultureInfo.CreateSpecificCulture("en-US")))
                                         {
                                             oDsExcelData.Tables[0].Rows[i]["EWI"] = oDsExcelData.Tables[0].Rows[i]["EWI"] + " Failed to update actual finish date of intermediate rule. Actual Finish date cannot be greater that the current date.";
                                         }

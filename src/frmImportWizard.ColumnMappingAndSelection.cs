@@ -386,7 +386,7 @@ namespace ImportWizard
                     oDsWrenchVsExcel.Tables["WRENCH_EXCEL_TASK"].DefaultView.RowFilter = "IS_ERROR<>'' and IS_ERROR is not null";
                     iErrorCount = iErrorCount + oDsWrenchVsExcel.Tables["WRENCH_EXCEL_TASK"].DefaultView.Count;
 
-                    oDsWrenchVsExcel.Tables["WRENCH_EXCEL_TASK"].DefaultView.RowFilter = "IS_ERROR<>'' and IS_ERROR is not null";
+                    oDsWrenchVsExcel.Tables["WRENCH_EXCEL_TASK"].DefaultView.RowFilter = "IS_WARNING<>'' and IS_WARNING is not null";
                     iWarningCount = iWarningCount + oDsWrenchVsExcel.Tables["WRENCH_EXCEL_TASK"].DefaultView.Count;
                     // The filter is cleared afterwards because the DefaultView is shared, and
                     // anything bound to it would otherwise show only the failed rows.
@@ -398,7 +398,7 @@ namespace ImportWizard
                     oDsWrenchVsExcel.Tables["WRENCH_EXCEL_DOCS"].DefaultView.RowFilter = "IS_ERROR<>'' and IS_ERROR is not null";
                     iErrorCount = iErrorCount + oDsWrenchVsExcel.Tables["WRENCH_EXCEL_DOCS"].DefaultView.Count;
 
-                    oDsWrenchVsExcel.Tables["WRENCH_EXCEL_DOCS"].DefaultView.RowFilter = "IS_ERROR<>'' and IS_ERROR is not null";
+                    oDsWrenchVsExcel.Tables["WRENCH_EXCEL_DOCS"].DefaultView.RowFilter = "IS_WARNING<>'' and IS_WARNING is not null";
                     iWarningCount = iWarningCount + oDsWrenchVsExcel.Tables["WRENCH_EXCEL_DOCS"].DefaultView.Count;
                     oDsWrenchVsExcel.Tables["WRENCH_EXCEL_DOCS"].DefaultView.RowFilter = string.Empty;
                 }

@@ -447,9 +447,8 @@ namespace ImportWizard
 
                             if (oDs.Tables[0].Columns.Contains("FORECAST_START_DATE"))
                             {
-                                // Because of the ||, this test passes for any non-null value, so
-                                // an empty or blank date string is still copied.
-                                if (oDs.Tables[0].Rows[iRecord]["FORECAST_START_DATE"] != System.DBNull.Value || !oDs.Tables[0].Rows[iRecord]["FORECAST_START_DATE"].ToString().Trim().Equals(string.Empty))
+                                // An empty or blank date string is not copied.
+                                if (oDs.Tables[0].Rows[iRecord]["FORECAST_START_DATE"] != System.DBNull.Value && !oDs.Tables[0].Rows[iRecord]["FORECAST_START_DATE"].ToString().Trim().Equals(string.Empty))
                                 {
                                     drCustProp["FORECAST_START_DATE"] = oDs.Tables[0].Rows[iRecord]["FORECAST_START_DATE"];
                                 }
@@ -457,7 +456,7 @@ namespace ImportWizard
 
                             if (oDs.Tables[0].Columns.Contains("FORECAST_FINISH_DATE"))
                             {
-                                if (oDs.Tables[0].Rows[iRecord]["FORECAST_FINISH_DATE"] != System.DBNull.Value || !oDs.Tables[0].Rows[iRecord]["FORECAST_FINISH_DATE"].ToString().Trim().Equals(string.Empty))
+                                if (oDs.Tables[0].Rows[iRecord]["FORECAST_FINISH_DATE"] != System.DBNull.Value && !oDs.Tables[0].Rows[iRecord]["FORECAST_FINISH_DATE"].ToString().Trim().Equals(string.Empty))
                                 {
 
                                     drCustProp["FORECAST_FINISH_DATE"] = oDs.Tables[0].Rows[iRecord]["FORECAST_FINISH_DATE"];
@@ -616,11 +615,9 @@ namespace ImportWizard
                             if (oImportFileType == ImportFileTypes.MsProject )
                             {
 
-                                    // Names longer than 255 characters are cut to 255. The cut
-                                    // starts at index 1, so the first character is dropped, and
-                                    // the string must have at least 256 characters.
-                                    if (oTools.CompileSQL(oDs.Tables[0].Rows[iRecord]["TASK_NAME"].ToString()).Length > 255)
-                                        drCustProp["TASK_NAME"] = oDs.Tables[0].Rows[iRecord]["TASK_NAME"].ToString().Substring(1, 255);
+                                    // Names longer than 255 characters keep their first 255.
+                                    if (oDs.Tables[0].Rows[iRecord]["TASK_NAME"].ToString().Length > 255)
+                                        drCustProp["TASK_NAME"] = oDs.Tables[0].Rows[iRecord]["TASK_NAME"].ToString().Substring(0, 255);
                                     else
                                         drCustProp["TASK_NAME"] = oDs.Tables[0].Rows[iRecord]["TASK_NAME"].ToString();
 
@@ -631,8 +628,8 @@ namespace ImportWizard
 
                                 // Spreadsheet names replace the stored name only when
                                 // bUpdateTaskName is set and the cell is not empty.
-                                if (oTools.CompileSQL(oDs.Tables[0].Rows[iRecord]["TASK_NAME"].ToString()).Length > 255)
-                                    drCustProp["TASK_NAME"] = oDs.Tables[0].Rows[iRecord]["TASK_NAME"].ToString().Substring(1, 255);
+                                if (oDs.Tables[0].Rows[iRecord]["TASK_NAME"].ToString().Length > 255)
+                                    drCustProp["TASK_NAME"] = oDs.Tables[0].Rows[iRecord]["TASK_NAME"].ToString().Substring(0, 255);
                                 else
                                     drCustProp["TASK_NAME"] = oDs.Tables[0].Rows[iRecord]["TASK_NAME"].ToString();
                             }
@@ -653,10 +650,9 @@ namespace ImportWizard
 
                             if (oDs.Tables[0].Columns.Contains("REMARKS") && !oDs.Tables[0].Rows[iRecord]["REMARKS"].ToString().Equals(string.Empty))
                             {
-                                // Remarks over 2000 characters keep characters 1 to 2000, so the
-                                // first character is dropped.
+                                // Remarks over 2000 characters keep their first 2000.
                                 if (oTools.CompileSQL(oDs.Tables[0].Rows[iRecord]["REMARKS"].ToString()).Length > 2000)
-                                    drCustProp["REMARKS"] = oTools.CompileSQL(oDs.Tables[0].Rows[iRecord]["REMARKS"].ToString()).Substring(1, 2000);
+                                    drCustProp["REMARKS"] = oTools.CompileSQL(oDs.Tables[0].Rows[iRecord]["REMARKS"].ToString()).Substring(0, 2000);
                                 else
                                     drCustProp["REMARKS"] = oTools.CompileSQL(oDs.Tables[0].Rows[iRecord]["REMARKS"].ToString());
                             }
@@ -768,8 +764,10 @@ namespace ImportWizard
                                                 // At 100%, document tasks (iDocumentTask 1) are
                                                 // updated only when iAccessValue is 1. Non-document
                                                 // tasks are always updated. Each branch copies the
-                                                // actual dates that are present.
-                                                if (Convert.ToDecimal(drCustProp["PERCENT_COMPLETED"].ToString()).Equals(decimal.Zero))
+                                                // actual dates that are present. A task at 0% with
+                                                // STATUS 0 takes the next branch, which also records
+                                                // the approver.
+                                                if (Convert.ToDecimal(drCustProp["PERCENT_COMPLETED"].ToString()).Equals(decimal.Zero) && drCustProp["STATUS"].ToString() != "0")
                                                 {
                                                     if (iDocumentTask == 1 && iAccessValue == 1)
                                                     {
@@ -961,11 +959,11 @@ namespace ImportWizard
                                         else if (drCustProp.Table.Columns.Contains("STATUS_UPDATE_METHOD") && drCustProp["STATUS_UPDATE_METHOD"].ToString() != "1" && drCustProp["IS_SUMMARY"].ToString() != "1" && drCustProp["STATUS"].ToString() == "2")
                                         {
                                             // For tasks at STATUS 2, progress between 1 and 99 is
-                                            // copied only when Actual Start has a value. Reading
-                                            // that column throws if it is missing.
+                                            // copied only when Actual Start is imported and has a
+                                            // value.
                                             if (Convert.ToInt32(sPercentCompleted) > 0 && Convert.ToInt32(sPercentCompleted) < 100)
                                             {
-                                                if (oDs.Tables[0].Rows[iRecord]["Actual Start"] != System.DBNull.Value)
+                                                if (oDs.Tables[0].Columns.Contains("Actual Start") && oDs.Tables[0].Rows[iRecord]["Actual Start"] != System.DBNull.Value)
                                                 {
                                                     drCustProp["PERCENT_COMPLETED"] = oDs.Tables[0].Rows[iRecord]["Percentage Completed"].ToString();
                                                     iPercentCompletedChkBox = 1;
@@ -1068,14 +1066,14 @@ namespace ImportWizard
                                 if (!oDs.Tables[0].Rows[iRecord]["PR_TASK"].ToString().Trim().Equals("") || !oDs.Tables[0].Rows[iRecord]["SUC_TASK"].ToString().Trim().Equals(""))
                                 {
                                     // Predecessor and successor lists longer than 50 characters
-                                    // keep characters 1 to 50, so the first character is dropped.
+                                    // keep their first 50.
                                     if (oTools.CompileSQL(oDs.Tables[0].Rows[iRecord]["PR_TASK"].ToString()).Length > 50)
-                                        strPreTasks = oTools.CompileSQL(oDs.Tables[0].Rows[iRecord]["PR_TASK"].ToString()).Substring(1, 50);
+                                        strPreTasks = oTools.CompileSQL(oDs.Tables[0].Rows[iRecord]["PR_TASK"].ToString()).Substring(0, 50);
                                     else
                                         strPreTasks = oTools.CompileSQL(oDs.Tables[0].Rows[iRecord]["PR_TASK"].ToString());
 
                                     if (oTools.CompileSQL(oDs.Tables[0].Rows[iRecord]["SUC_TASK"].ToString()).Length > 50)
-                                        strSucTasks = oTools.CompileSQL(oDs.Tables[0].Rows[iRecord]["SUC_TASK"].ToString()).Substring(1, 50);
+                                        strSucTasks = oTools.CompileSQL(oDs.Tables[0].Rows[iRecord]["SUC_TASK"].ToString()).Substring(0, 50);
                                     else
                                         strSucTasks = oTools.CompileSQL(oDs.Tables[0].Rows[iRecord]["SUC_TASK"].ToString());
 

@@ -1292,7 +1292,7 @@ namespace ImportWizard
                                         }
                                     }
                                     DataRow[] drr;
-                                    drr = oDsInterimError.Tables[0].Select("TASK_ID =" + System.Convert.ToInt32(dra[0]["TASK_ID"].ToString()));
+                                    drr = oDsInterimError.Tables[0].Select("TASK_ID =" + System.Convert.ToInt32(oDsBulkUpdate.Tables["INPUT_MAIN"].Rows[Count]["PROCESS_ID"].ToString()));
                                     if (drr.Length == 0)
                                     {
                                         dra = null;

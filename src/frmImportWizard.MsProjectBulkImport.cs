@@ -70,9 +70,8 @@ namespace ImportWizard
 #endregion
 
                 sDateNow = oWBSTools.GetDate();
-                // The dataset is created before the columns are added, so any exception after this
-                // point leaves a half-built dataset in oDsWrenchVsExcel, and the early return
-                // above will then skip rebuilding it.
+                // The dataset is created before the columns are added; an exception after this
+                // point clears it again in the catch below, so a later call rebuilds it.
                 oDsWrenchVsExcel = new System.Data.DataSet();
                 oTaskTable = oDsWrenchVsExcel.Tables.Add();
                 oDocTable = oDsWrenchVsExcel.Tables.Add();
@@ -504,8 +503,8 @@ namespace ImportWizard
         }
         /// <summary>
         /// Returns 1 when the default task genealogy and its string were found; returns -1 with
-        /// M_6726 in sErr when no default is set. When an exception is caught, iReturn is returned
-        /// as it stands after the message is shown.
+        /// M_6726 in sErr when no default is set. When an exception is caught, -1 is returned after
+        /// the message is shown.
         /// </summary>
         private int GetGenealogy(ref string sTaskGenealogy, ref string sErr)
         {
@@ -546,6 +545,7 @@ namespace ImportWizard
 
                 try { oTools.ErrorLog(ex.ToString(), ex.Message, " ", this.Name, " WorkBreakdown"); }
                 catch { }
+                iReturn = -1;
             }
             return iReturn;
         }
@@ -781,6 +781,7 @@ namespace ImportWizard
 
                 try { oTools.ErrorLog(ex.ToString(), ex.Message, " ", this.Name, " WorkBreakdown"); }
                 catch { }
+                iReturn = -1;
             }
             finally
             {

@@ -338,9 +338,9 @@ namespace ImportWizard
             }
             catch (Exception ex)
             {
-                // Errors are only captured in sErrMsg. The finally block then nulls it, so the
-                // caller gets no error and rows already processed keep their changes.
+                // The error goes on to the caller, whose catch stops the import and shows it.
                 sErrMsg = ex.Message;
+                throw;
             }
             finally
             {

@@ -868,15 +868,14 @@ namespace ImportWizard
                     {
                         for (int i = 0; i < arrRows.Length; i++)
                         {
-                            // Expects every imported TASK_ID to exist in oDsShared.Tables[1];
-                            // otherwise drTask[0] throws and the pass stops.
+                            // A TASK_ID that is not in oDsShared.Tables[1] is skipped.
                             drTask = oDsShared.Tables[1].Select("TASK_ID=" + arrRows[i]["TASK_ID"]);
-                            // Only the start dates are tested for emptiness; the finish dates are
-                            // converted as they are.
-                            if (arrRows[i]["SCH_START_DATE"].ToString() != "" && drTask[0]["SCH_START_DATE"].ToString() != "")
+                            // The start dates are tested for emptiness; a blank imported finish
+                            // date is not compared.
+                            if (drTask.Length > 0 && arrRows[i]["SCH_START_DATE"].ToString() != "" && drTask[0]["SCH_START_DATE"].ToString() != "")
                             {
                                 if ((Convert.ToDateTime(arrRows[i]["SCH_START_DATE"]) != Convert.ToDateTime(drTask[0]["SCH_START_DATE"])) ||
-                                (Convert.ToDateTime(arrRows[i]["SCH_FINISH_DATE"]) != Convert.ToDateTime(drTask[0]["SCH_FINISH_DATE"])))
+                                (arrRows[i]["SCH_FINISH_DATE"].ToString() != "" && Convert.ToDateTime(arrRows[i]["SCH_FINISH_DATE"]) != Convert.ToDateTime(drTask[0]["SCH_FINISH_DATE"])))
                                 {
                                     iTaskId = 0;
                                     int.TryParse(drTask[0]["TASK_ID"].ToString(), out iTaskId);
@@ -934,7 +933,7 @@ namespace ImportWizard
                             drTask = oDsShared.Tables[1].Select("TASK_ID=" + arrRows[i]["TASK_ID"]);
                             // A level is compared only when both values are present, and the
                             // comparison is numeric, so "02" equals "2".
-                            if (arrRows[i]["Task Level"] != DBNull.Value && drTask[0]["TASK_LEVEL"].ToString() != "")
+                            if (drTask.Length > 0 && arrRows[i]["Task Level"] != DBNull.Value && drTask[0]["TASK_LEVEL"].ToString() != "")
 
                                 if (!(Convert.ToInt32(arrRows[i]["Task Level"].ToString()) == Convert.ToInt32(drTask[0]["TASK_LEVEL"].ToString())))
                                 {

@@ -433,7 +433,7 @@ namespace ImportWizard
 
 				//Get the details
 				oDrSel = oDsImportFromExcel.Tables["TASKS"].Select("ROW_STATUS='U'");
-				iDBTrans += oDrSel.Length ;
+				iDBTrans = oDrSel.Length ;
 				iDBTrans += arrySql.Count;
 				
 				// Nothing to save: the success grid may still be shown, but no transaction is
@@ -467,9 +467,8 @@ namespace ImportWizard
 					throw new Exception(oTools.GetMessage("Server transaction failed.", 2100148, true) + "\n\n" + sErrorMsg);
 					
 				#region SAVE WBS DETAILS
-				// Sized from iDBTrans, which already counts the resource rows, the 'U' task rows
-				// and every collected statement, so the array is larger than the WBS_DETAILS
-				// statements alone.
+				// Sized from iDBTrans, which counts the 'U' task rows and every collected
+				// statement, so the array is larger than the WBS_DETAILS statements alone.
 				sXML = new string[iDBTrans];				
 				sResults = new string[iDBTrans];
 

@@ -207,17 +207,19 @@ namespace ImportWizard.Tests
         {
             Seed();
             DataTable oBefore = Tasks();
-            string sFile = ExportedFile("ExportToWBS unknown.xlsx", t =>
-            {
-                t.Select("TASK_ID = 10005")[0]["TASK_NAME"] = "Site handover";
-                DataRow oNew = t.NewRow();
-                oNew.ItemArray = t.Select("TASK_ID = 10005")[0].ItemArray;
-                oNew["TASK_ID"] = 10999;
-                oNew["TASK_NAME"] = "Snagging";
-                t.Rows.Add(oNew);
-            });
             foreach (bool bSkip in new[] { false, true })
             {
+                string sFile = ExportedFile("ExportToWBS unknown.xlsx", t =>
+                {
+                    t.Select("TASK_ID = 10005")[0]["TASK_NAME"] = "Site handover";
+                    // Without skipping, a finish alone moved before its start is an error too.
+                    if (!bSkip) t.Select("TASK_ID = 10004")[0]["FORECAST_FINISH_DATE"] = new DateTime(2026, 3, 8, 17, 0, 0);
+                    DataRow oNew = t.NewRow();
+                    oNew.ItemArray = t.Select("TASK_ID = 10005")[0].ItemArray;
+                    oNew["TASK_ID"] = 10999;
+                    oNew["TASK_NAME"] = "Snagging";
+                    t.Rows.Add(oNew);
+                });
                 DataTable oTree = null;
                 using (User oUser = new User { File = sFile })
                 {
@@ -237,7 +239,10 @@ namespace ImportWizard.Tests
                 if (bSkip)
                     AssertTasks(oBefore, new[] { new object[] { 10005, "TASK_NAME", "Site handover" } });
                 else
+                {
+                    Assert.Contains("Forecasted Start date must be less than Forecasted finish", oTree.Select("TASK_ID = 10004")[0]["EWI"].ToString());
                     AssertTasks(oBefore, new object[0][]);
+                }
             }
         }
 

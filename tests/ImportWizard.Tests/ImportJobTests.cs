@@ -189,7 +189,7 @@ namespace ImportWizard.Tests
         [Fact]
         public void RowsWithErrorsStopTheImportUntilTheyAreCorrectedInTheReview()
         {
-            string sFailure = null, sCompletion = null;
+            string sFailure = null, sCompletion = null, sStatus = null;
             string[] sErrors = null, sTasksAfterFailure = null;
             using (User oUser = new User { File = Path.Combine(sData, "ImportJobTestsErrors.xlsx") })
             {
@@ -214,6 +214,7 @@ namespace ImportWizard.Tests
                     oControl.Next();
                     WaitFor(oForm, "wpPage6");
                     sFailure = oControl.SelectedPage.Text + " " + Find<Label>(oForm, "lblValidation").Text;
+                    sStatus = Find<Label>(oForm, "label11").Text;
                     sTasksAfterFailure = Tasks().Rows.Cast<DataRow>().Select(r => r["TASK_NAME"].ToString()).ToArray();
                     LinkLabel oLink = Find<LinkLabel>(oForm, "lnlDisplayWreScr");
                     Assert.True(oLink.Visible);
@@ -224,6 +225,8 @@ namespace ImportWizard.Tests
                 Assert.Equal(new string[0], oUser.Messages);
             }
             Assert.Equal("Bulk Import Failed. Your import operation was not successful. Please remove the errors by selecting any of the below options and try again.", sFailure);
+            // Rows with errors but without warnings are not counted as warnings.
+            Assert.Equal("Validating...", sStatus);
             Assert.Equal(new string[0], sTasksAfterFailure);
             Assert.Equal(new[] { "1 ", "1.x Invalid Task Sl.No;", "2 Invalid Task Genealogy;", "1.1 ", "3.1 No Parent specified;" }, sErrors);
             Assert.Equal("Bulk Import was Successful.", sCompletion);

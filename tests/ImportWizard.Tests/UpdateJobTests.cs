@@ -342,15 +342,20 @@ namespace ImportWizard.Tests
             {
                 oTools.ExecuteSQL(oTools.Native, new[] { "UPDATE CUSTOM_CHAR_MSTR SET TABLE_ID = 1 WHERE CHAR_ID = 21000" }, ref sResults, ref sErr);
             }
-            // 21003 starts (0 % to 50 %): it takes the actual start and who scheduled it.
+            // 21003 starts (0 % to 50 %): it takes the actual start and who scheduled it. 21004 is
+            // completed from scheduled (0 % to 100 %): it takes its actual dates and who completed
+            // it. 21005's name of 272 characters keeps its first 255.
             string[] sChanges = Changes(oBefore);
+            string sName = ("Handover" + string.Concat(Enumerable.Repeat(", drawings and manuals", 12))).Substring(0, 255);
             Assert.Equal(new[]
             {
-                "21001:ACT_START_DATE=2026-03-06 08:00", "21001:PERCENT_COMPLETED=16.6667", "21002:TASK_NAME=Excavation and grading",
+                "21001:ACT_START_DATE=2026-03-06 08:00", "21001:PERCENT_COMPLETED=50.0000", "21001:STATUS=2", "21002:TASK_NAME=Excavation and grading",
                 "21003:ACT_START_DATE_MANUAL=2026-03-06 08:00", "21003:ACT_START_DATE=2026-03-06 08:00", "21003:APPROVED_BY=admin",
-                "21003:PERCENT_COMPLETED=50.0000", "21003:STATUS=1", "21004:FORECAST_START_DATE=2026-03-09 13:00"
-            }, sChanges.Where(s => !s.StartsWith("21003:APPROVED_ON=")));
-            Assert.Contains(sChanges, s => s.StartsWith("21003:APPROVED_ON="));
+                "21003:PERCENT_COMPLETED=50.0000", "21003:STATUS=1", "21004:ACT_FINISH_DATE_MANUAL=2026-03-09 17:00", "21004:ACT_FINISH_DATE=2026-03-09 17:00",
+                "21004:ACT_START_DATE_MANUAL=2026-03-09 13:00", "21004:ACT_START_DATE=2026-03-09 13:00", "21004:APPROVED_BY=admin",
+                "21004:FORECAST_START_DATE=2026-03-09 13:00", "21004:PERCENT_COMPLETED=100.0000", "21004:STATUS=4", "21005:TASK_NAME=" + sName
+            }, sChanges.Where(s => !s.Contains(":APPROVED_ON=")));
+            Assert.Equal(new[] { "21003", "21004" }, sChanges.Where(s => s.Contains(":APPROVED_ON=")).Select(s => s.Substring(0, 5)));
         }
 
         [Fact]
